@@ -10,7 +10,7 @@ using SAPbobsCOM;
 
 namespace CALLAZA.INTRASTAT
 {
-    public class CALLAZA_Bussiness:Base.Bussiness.CALLAZA_Bussiness
+    public partial class CALLAZA_Bussiness:Base.Bussiness.CALLAZA_Bussiness
     {
       
             /// <summary>
@@ -432,55 +432,61 @@ namespace CALLAZA.INTRASTAT
                 }
             }
 
-            /// <summary>
-            /// Reads the add-on settings from the first settings row; with no rows, the fields keep
-            /// their previous values.
-            /// </summary>
-            public void CALLAZA_m_GetAddOnSettings()
-            {
-                System.Data.DataTable oNastavRST = null;
-                try
-                {
-                    oNastavRST = CALLAZA_m_GetNastavenia();
+        /// <summary>
+        /// Nacitanie hodnot doplnku INTRASTAT
+        /// </summary>
+        public void CALLAZA_m_GetAddOnSettings()
+        {
+            // The variable is declared outside the try block so that finally can release the table
+            // even when loading fails partway.
+            System.Data.DataTable callaza_l_dNastavenia = null;
+            try
+            {                
+                callaza_l_dNastavenia = CALLAZA_m_GetNastavenia();
 
-                    if (oNastavRST.Rows.Count > 0)
+                if (callaza_l_dNastavenia.Rows.Count > 0)
+                {
+                    // An empty DPP setting is mapped to 0 instead of being parsed.
+                    if(callaza_l_dNastavenia.Rows[0]["U_CALLAZA_DPP"].ToString()!="")
                     {
-                        // An empty DPP value is stored as 0 rather than being parsed.
-                        if (oNastavRST.Rows[0]["U_CALLAZA_DPP"].ToString() != "")
-                        {
-                            this.callaza_i_iDPP = CALLAZA_m_ParseInt(oNastavRST.Rows[0]["U_CALLAZA_DPP"].ToString());
-                        }
-                        else
-                        {
-                            this.callaza_i_iDPP = 0;
-                        }
-
-                        this.callaza_i_sTYPD = oNastavRST.Rows[0]["U_CALLAZA_TYPD"].ToString();
-                        this.callaza_i_sANP = oNastavRST.Rows[0]["U_CALLAZA_ANP"].ToString();
-                        // int.Parse throws on an empty or non-numeric value; the empty catch then
-                        // skips every setting after this one, so later fields keep their old
-                        // values.
-                        this.callaza_i_iLPP = int.Parse(oNastavRST.Rows[0]["U_CALLAZA_LPP"].ToString());
-                        this.callaza_i_sKPCS = oNastavRST.Rows[0]["U_CALLAZA_KPCS"].ToString();
-
-                        this._sDO = oNastavRST.Rows[0]["U_CALLAZA_DO"].ToString();
-                        this._sDP = oNastavRST.Rows[0]["U_CALLAZA_DP"].ToString();
-                        
-                        // Flag columns count as true only when the value is exactly "Y".
-                        this._bDRFH = oNastavRST.Rows[0]["U_CALLAZA_DRFH"].ToString() == "Y";
-                        this._bORFH = oNastavRST.Rows[0]["U_CALLAZA_ORFH"].ToString() == "Y";
-                        this._sDOPR = oNastavRST.Rows[0]["U_CALLAZA_DOPR"].ToString();
-                        this._bAZV = oNastavRST.Rows[0]["U_CALLAZA_AZV"].ToString() == "Y";
-                        this._iLZV = int.Parse(oNastavRST.Rows[0]["U_CALLAZA_LZV"].ToString());
-                        this._iLRH = int.Parse(oNastavRST.Rows[0]["U_CALLAZA_LRH"].ToString());
+                        callaza_i_iDPP = CALLAZA_m_ParseInt(callaza_l_dNastavenia.Rows[0]["U_CALLAZA_DPP"].ToString());
                     }
-                }
-                catch { }
-                finally
-                {
-                    CALLAZA_m_ReleaseDataTable(oNastavRST);
+                    else
+                    {
+                        callaza_i_iDPP = 0;
+                    }
+                    callaza_i_sTYPD = callaza_l_dNastavenia.Rows[0]["U_CALLAZA_TYPD"].ToString();
+                    callaza_i_sANP = callaza_l_dNastavenia.Rows[0]["U_CALLAZA_ANP"].ToString();
+                    // LPP, LZV and LRH use int.Parse. An empty or non-numeric value throws, which
+                    // the silent catch below turns into an early return. Fields assigned before
+                    // the failing line keep their new values, and the rest keep their previous
+                    // values.
+                    callaza_i_iLPP = int.Parse(callaza_l_dNastavenia.Rows[0]["U_CALLAZA_LPP"].ToString());
+                    callaza_i_sKPCS = callaza_l_dNastavenia.Rows[0]["U_CALLAZA_KPCS"].ToString();
+                    
+
+                    _sDO = callaza_l_dNastavenia.Rows[0]["U_CALLAZA_DO"].ToString();
+                    _sDP = callaza_l_dNastavenia.Rows[0]["U_CALLAZA_DP"].ToString();
+                    _sDOPR = callaza_l_dNastavenia.Rows[0]["U_CALLAZA_DOPR"].ToString();
+                    // Flags are true only for the exact value "Y". Any other value, including
+                    // empty, means false.
+                    _bDRFH = callaza_l_dNastavenia.Rows[0]["U_CALLAZA_DRFH"].ToString() == "Y" ? true : false;
+                    _bORFH = callaza_l_dNastavenia.Rows[0]["U_CALLAZA_ORFH"].ToString() == "Y" ? true : false;
+                    _bAZV = callaza_l_dNastavenia.Rows[0]["U_CALLAZA_AZV"].ToString() == "Y" ? true : false;
+                    _iLZV = int.Parse(callaza_l_dNastavenia.Rows[0]["U_CALLAZA_LZV"].ToString());
+                    _iLRH = int.Parse(callaza_l_dNastavenia.Rows[0]["U_CALLAZA_LRH"].ToString());
                 }
             }
+            catch
+            {
+                //Ak nenajdem nastavenie v CALLAZA_OSET, tak pouzijem defaultne hodnoty 
+                return;
+            }
+            finally
+            {
+                CALLAZA_m_ReleaseDataTable(callaza_l_dNastavenia);
+            }
+        }
 
             /// <summary>
             /// Ziska sa lokalna mena dokumentu
@@ -908,5 +914,156 @@ namespace CALLAZA.INTRASTAT
 
 
         
+        private static string CALLAZA_m_SqlLiteral(string callaza_a_sValue)
+        {
+            // Doubles single quotes so the value can go inside a quoted SQL literal; null becomes
+            // an empty string. This only makes sense where the template puts quotes around the
+            // placeholder.
+            return (callaza_a_sValue ?? "").Replace("'", "''");
+        }
+        /// <summary>
+        /// Fills the matrix with the lines of the declaration, then runs the cumulation check on
+        /// the newly loaded data.
+        /// </summary>
+        public void CALLAZA_m_RefreshMatrix(Form callaza_a_sboForm, String callaza_a_sEOHLA, String callaza_a_sMatrix)
+        {
+            String callaza_f_sSelect = "";
+
+            try
+            {
+                callaza_f_sSelect = callaza_i_sSelectPolozky.Replace("callaza_parameter1", CALLAZA_m_SqlLiteral(callaza_a_sEOHLA));
+                // The local currency is inserted without quote doubling, so it is put into the
+                // template as it is.
+                callaza_f_sSelect = callaza_f_sSelect.Replace("callaza_parameter2", CALLAZA_p_AddOn.CALLAZA_p_LocalCurrency);
+
+                CALLAZA_m_FillMatrixFromSelect(callaza_a_sboForm, callaza_a_sMatrix, callaza_f_sSelect);
+                // Runs after the fill, because the cumulation check works on the loaded lines.
+                CALLAZA_m_TestKumulaciePoloziek(callaza_a_sboForm);
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }
+
+        }
+        #region Odoslane vyrobky
+        /// <summary>
+        /// Simpler than CALLAZA_m_TestPOLU1: it checks only the commodity code, COSD and the date
+        /// for a foreign currency.
+        /// </summary>
+        public bool CALLAZA_m_TestPOLZ1(Form callaza_a_sboForm)
+        {
+            bool vystup = true;
+            string callaza_f_NMC;
+            string callaza_f_sMsg = "";
+
+            try
+            {
+                //NMC
+                callaza_f_NMC = CALLAZA_m_GetItemValue(callaza_a_sboForm, "CALLAZA_EKOD").ToString();
+                if (callaza_f_NMC == "")
+                {
+                    callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_TestPOLZ1_01");
+                    callaza_f_sMsg += callaza_i_sErrMsg;
+                }
+
+                //COSD
+                string callaza_f_CDOPR = CALLAZA_m_GetItemValue(callaza_a_sboForm, "CALLAZA_CCLST").ToString();
+                if (CALLAZA_m_EmptyItem(callaza_f_CDOPR))
+                {
+                    callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_TestPOLZ1_02");
+                    callaza_f_sMsg += callaza_i_sErrMsg;
+                }
+
+                //DATF
+                if ((CALLAZA_m_GetItemValue(callaza_a_sboForm, "CALLAZA_CCURR").ToString() != CALLAZA_p_AddOn.CALLAZA_p_LocalCurrency) && CALLAZA_m_GetItemValue(callaza_a_sboForm, "CALLAZA_EDATF").ToString() == "")
+                {
+                    callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_TestPOLZ1_03");
+                    callaza_f_sMsg += callaza_i_sErrMsg;
+                }
+
+                if (callaza_f_sMsg != "")
+                {
+                    callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_TestPOLZ1_04");
+                    callaza_f_sMsg = callaza_i_sErrMsg + callaza_f_sMsg;
+                    CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_f_sMsg, 1, "", "", "");
+                    vystup = false;
+                }
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }
+
+            return vystup;
+        }
+
+        /// <summary>
+        /// A total of zero is refused; for example, "0,00" converts to 0 and is rejected.
+        /// </summary>
+        public bool CALLAZA_m_TestPOLZ2(Form callaza_a_sboForm)
+        {
+            bool vystup = true;
+
+            try
+            {
+                CALLAZA_p_AddOn.CALLAZA_m_SetCultureInfoUS();
+                if (CALLAZA_m_ParseDecimal(CALLAZA_m_ConvertNumberSapToSql(CALLAZA_m_GetItemValue(callaza_a_sboForm, "CALLAZA_ESUMF").ToString())) == 0)
+                {
+                    callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_TestPOLZ2_01");
+                    CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", "");
+                    vystup = false;
+                }
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }
+
+            return vystup;
+        }
+
+        /// <summary>
+        /// An unknown commodity code is only a warning here; answering Yes accepts it.
+        /// </summary>
+        public bool CALLAZA_m_TestPOLZ3(Form callaza_a_sboForm, String callaza_a_sPlatnostCiselnika)
+        {
+            bool vystup = true;
+            string callaza_f_sSQL = "";
+            string callaza_f_NMC;
+
+            try
+            {
+                callaza_f_NMC = CALLAZA_m_GetItemValue(callaza_a_sboForm, "CALLAZA_EKOD").ToString();
+                
+                if (CALLAZA_p_AddOn.CALLAZA_p_CLCReq == "CZ")
+                    callaza_f_sSQL = callaza_i_sSelectExistsIOCS_CZ.Replace("callaza_parameter(U_CALLAZA_NMC)", CALLAZA_m_SqlLiteral(callaza_f_NMC));
+                else
+                    callaza_f_sSQL = callaza_i_sSelectExistsIOCS_SK.Replace("callaza_parameter(U_CALLAZA_NMC)", CALLAZA_m_SqlLiteral(callaza_f_NMC));
+
+                callaza_f_sSQL = callaza_f_sSQL.Replace("callaza_parameter(PlatnostCiselnika)", CALLAZA_m_SqlLiteral(callaza_a_sPlatnostCiselnika));
+
+                if (CALLAZA_m_GetFirstValueFromRecord(callaza_f_sSQL) == "0")
+                {
+                    callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_TestPOLZ3_01");
+                    if (CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 2, CALLAZA_p_MessageYes, CALLAZA_p_MessageNo, "") == 1)
+                    {//ano
+                        vystup = true;
+                    }
+                    else
+                    {
+                        //nie
+                        vystup = false;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }
+
+            return vystup;
+        }
+        #endregion
     }
 }

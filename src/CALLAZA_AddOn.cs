@@ -650,6 +650,12 @@ namespace CALLAZA.INTRASTAT
           case "CALLAZA_FDPOLCZ":
             CALLAZA_p_Form = new CALLAZA_FDPOLCZ(this, callaza_a_sFormName, callaza_a_ParentObject);
             break;
+          case "CALLAZA_FDHLZ":
+            CALLAZA_p_Form = new CALLAZA_FDHLZ(this, callaza_a_sFormName, callaza_a_ParentObject);
+            break;
+          case "CALLAZA_FDPOLZ":
+            CALLAZA_p_Form = new CALLAZA_FDPOLZ(this, callaza_a_sFormName, callaza_a_ParentObject);
+            break;
           case "CALLAZA_FZSJ":
             CALLAZA_p_Form = new CALLAZA_FZSJ(this, callaza_a_sFormName, callaza_a_ParentObject);
             break;

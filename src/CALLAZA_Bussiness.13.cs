@@ -15,13 +15,6 @@ namespace CALLAZA.INTRASTAT
     /// </summary>
     public class CALLAZA_Bussiness : Base.Bussiness.CALLAZA_Bussiness
     {
-        private static string CALLAZA_m_SqlLiteral(string callaza_a_sValue)
-        {
-            // Doubles single quotes so the value can go inside a quoted SQL literal; null becomes
-            // an empty string. This only makes sense where the template puts quotes around the
-            // placeholder.
-            return (callaza_a_sValue ?? "").Replace("'", "''");
-        }
 
         #region Public metody
         public int CALLAZA_m_GetPocetPoloziek(string callaza_a_sEOHLA)
@@ -81,31 +74,6 @@ namespace CALLAZA.INTRASTAT
             }
         }
 
-        /// <summary>
-        /// Fills the matrix with the lines of the declaration, then runs the cumulation check on
-        /// the newly loaded data.
-        /// </summary>
-        public void CALLAZA_m_RefreshMatrix(Form callaza_a_sboForm, String callaza_a_sEOHLA, String callaza_a_sMatrix)
-        {
-            String callaza_f_sSelect = "";
-
-            try
-            {
-                callaza_f_sSelect = callaza_i_sSelectPolozky.Replace("callaza_parameter1", CALLAZA_m_SqlLiteral(callaza_a_sEOHLA));
-                // The local currency is inserted without quote doubling, so it is put into the
-                // template as it is.
-                callaza_f_sSelect = callaza_f_sSelect.Replace("callaza_parameter2", CALLAZA_p_AddOn.CALLAZA_p_LocalCurrency);
-
-                CALLAZA_m_FillMatrixFromSelect(callaza_a_sboForm, callaza_a_sMatrix, callaza_f_sSelect);
-                // Runs after the fill, because the cumulation check works on the loaded lines.
-                CALLAZA_m_TestKumulaciePoloziek(callaza_a_sboForm);
-            }
-            catch (Exception ex)
-            {
-                throw ex;
-            }
-
-        }
 
         public void CALLAZA_m_RefreshPocetPoloziek(Form callaza_a_sboForm, string callaza_a_sEOHLA)
         {
@@ -776,125 +744,6 @@ namespace CALLAZA.INTRASTAT
         }
         #endregion
 
-        #region Odoslane vyrobky
-        /// <summary>
-        /// Simpler than CALLAZA_m_TestPOLU1: it checks only the commodity code, COSD and the date
-        /// for a foreign currency.
-        /// </summary>
-        public bool CALLAZA_m_TestPOLZ1(Form callaza_a_sboForm)
-        {
-            bool vystup = true;
-            string callaza_f_NMC;
-            string callaza_f_sMsg = "";
-
-            try
-            {
-                //NMC
-                callaza_f_NMC = CALLAZA_m_GetItemValue(callaza_a_sboForm, "CALLAZA_EKOD").ToString();
-                if (callaza_f_NMC == "")
-                {
-                    callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_TestPOLZ1_01");
-                    callaza_f_sMsg += callaza_i_sErrMsg;
-                }
-
-                //COSD
-                string callaza_f_CDOPR = CALLAZA_m_GetItemValue(callaza_a_sboForm, "CALLAZA_CCLST").ToString();
-                if (CALLAZA_m_EmptyItem(callaza_f_CDOPR))
-                {
-                    callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_TestPOLZ1_02");
-                    callaza_f_sMsg += callaza_i_sErrMsg;
-                }
-
-                //DATF
-                if ((CALLAZA_m_GetItemValue(callaza_a_sboForm, "CALLAZA_CCURR").ToString() != CALLAZA_p_AddOn.CALLAZA_p_LocalCurrency) && CALLAZA_m_GetItemValue(callaza_a_sboForm, "CALLAZA_EDATF").ToString() == "")
-                {
-                    callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_TestPOLZ1_03");
-                    callaza_f_sMsg += callaza_i_sErrMsg;
-                }
-
-                if (callaza_f_sMsg != "")
-                {
-                    callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_TestPOLZ1_04");
-                    callaza_f_sMsg = callaza_i_sErrMsg + callaza_f_sMsg;
-                    CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_f_sMsg, 1, "", "", "");
-                    vystup = false;
-                }
-            }
-            catch (Exception ex)
-            {
-                throw ex;
-            }
-
-            return vystup;
-        }
-
-        /// <summary>
-        /// A total of zero is refused; for example, "0,00" converts to 0 and is rejected.
-        /// </summary>
-        public bool CALLAZA_m_TestPOLZ2(Form callaza_a_sboForm)
-        {
-            bool vystup = true;
-
-            try
-            {
-                CALLAZA_p_AddOn.CALLAZA_m_SetCultureInfoUS();
-                if (CALLAZA_m_ParseDecimal(CALLAZA_m_ConvertNumberSapToSql(CALLAZA_m_GetItemValue(callaza_a_sboForm, "CALLAZA_ESUMF").ToString())) == 0)
-                {
-                    callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_TestPOLZ2_01");
-                    CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", "");
-                    vystup = false;
-                }
-            }
-            catch (Exception ex)
-            {
-                throw ex;
-            }
-
-            return vystup;
-        }
-
-        /// <summary>
-        /// An unknown commodity code is only a warning here; answering Yes accepts it.
-        /// </summary>
-        public bool CALLAZA_m_TestPOLZ3(Form callaza_a_sboForm, String callaza_a_sPlatnostCiselnika)
-        {
-            bool vystup = true;
-            string callaza_f_sSQL = "";
-            string callaza_f_NMC;
-
-            try
-            {
-                callaza_f_NMC = CALLAZA_m_GetItemValue(callaza_a_sboForm, "CALLAZA_EKOD").ToString();
-                
-                if (CALLAZA_p_AddOn.CALLAZA_p_CLCReq == "CZ")
-                    callaza_f_sSQL = callaza_i_sSelectExistsIOCS_CZ.Replace("callaza_parameter(U_CALLAZA_NMC)", CALLAZA_m_SqlLiteral(callaza_f_NMC));
-                else
-                    callaza_f_sSQL = callaza_i_sSelectExistsIOCS_SK.Replace("callaza_parameter(U_CALLAZA_NMC)", CALLAZA_m_SqlLiteral(callaza_f_NMC));
-
-                callaza_f_sSQL = callaza_f_sSQL.Replace("callaza_parameter(PlatnostCiselnika)", CALLAZA_m_SqlLiteral(callaza_a_sPlatnostCiselnika));
-
-                if (CALLAZA_m_GetFirstValueFromRecord(callaza_f_sSQL) == "0")
-                {
-                    callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_TestPOLZ3_01");
-                    if (CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 2, CALLAZA_p_MessageYes, CALLAZA_p_MessageNo, "") == 1)
-                    {//ano
-                        vystup = true;
-                    }
-                    else
-                    {
-                        //nie
-                        vystup = false;
-                    }
-                }
-            }
-            catch (Exception ex)
-            {
-                throw ex;
-            }
-
-            return vystup;
-        }
-        #endregion
 
         #endregion
     }

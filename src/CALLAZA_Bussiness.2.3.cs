@@ -16,7 +16,7 @@ namespace CALLAZA.INTRASTAT
     /// This is a helper layer over the base business class. Most methods switch to US culture
     /// first, so number parsing and formatting do not depend on the user's locale.
     /// </summary>
-    public class CALLAZA_Bussiness : CALLAZA.Base.Bussiness.CALLAZA_Bussiness
+    public partial class CALLAZA_Bussiness : CALLAZA.Base.Bussiness.CALLAZA_Bussiness
     {
 
         #region CALLAZA_m_DisableMatrixColumn

@@ -333,61 +333,6 @@ namespace CALLAZA.INTRASTAT
             }
         }
 
-        /// <summary>
-        /// Nacitanie hodnot doplnku INTRASTAT
-        /// </summary>
-        public void CALLAZA_m_GetAddOnSettings()
-        {
-            // The variable is declared outside the try block so that finally can release the table
-            // even when loading fails partway.
-            System.Data.DataTable callaza_l_dNastavenia = null;
-            try
-            {                
-                callaza_l_dNastavenia = CALLAZA_m_GetNastavenia();
-
-                if (callaza_l_dNastavenia.Rows.Count > 0)
-                {
-                    // An empty DPP setting is mapped to 0 instead of being parsed.
-                    if(callaza_l_dNastavenia.Rows[0]["U_CALLAZA_DPP"].ToString()!="")
-                    {
-                        callaza_i_iDPP = CALLAZA_m_ParseInt(callaza_l_dNastavenia.Rows[0]["U_CALLAZA_DPP"].ToString());
-                    }
-                    else
-                    {
-                        callaza_i_iDPP = 0;
-                    }
-                    callaza_i_sTYPD = callaza_l_dNastavenia.Rows[0]["U_CALLAZA_TYPD"].ToString();
-                    callaza_i_sANP = callaza_l_dNastavenia.Rows[0]["U_CALLAZA_ANP"].ToString();
-                    // LPP, LZV and LRH use int.Parse. An empty or non-numeric value throws, which
-                    // the silent catch below turns into an early return. Fields assigned before
-                    // the failing line keep their new values, and the rest keep their previous
-                    // values.
-                    callaza_i_iLPP = int.Parse(callaza_l_dNastavenia.Rows[0]["U_CALLAZA_LPP"].ToString());
-                    callaza_i_sKPCS = callaza_l_dNastavenia.Rows[0]["U_CALLAZA_KPCS"].ToString();
-                    
-
-                    _sDO = callaza_l_dNastavenia.Rows[0]["U_CALLAZA_DO"].ToString();
-                    _sDP = callaza_l_dNastavenia.Rows[0]["U_CALLAZA_DP"].ToString();
-                    _sDOPR = callaza_l_dNastavenia.Rows[0]["U_CALLAZA_DOPR"].ToString();
-                    // Flags are true only for the exact value "Y". Any other value, including
-                    // empty, means false.
-                    _bDRFH = callaza_l_dNastavenia.Rows[0]["U_CALLAZA_DRFH"].ToString() == "Y" ? true : false;
-                    _bORFH = callaza_l_dNastavenia.Rows[0]["U_CALLAZA_ORFH"].ToString() == "Y" ? true : false;
-                    _bAZV = callaza_l_dNastavenia.Rows[0]["U_CALLAZA_AZV"].ToString() == "Y" ? true : false;
-                    _iLZV = int.Parse(callaza_l_dNastavenia.Rows[0]["U_CALLAZA_LZV"].ToString());
-                    _iLRH = int.Parse(callaza_l_dNastavenia.Rows[0]["U_CALLAZA_LRH"].ToString());
-                }
-            }
-            catch
-            {
-                //Ak nenajdem nastavenie v CALLAZA_OSET, tak pouzijem defaultne hodnoty 
-                return;
-            }
-            finally
-            {
-                CALLAZA_m_ReleaseDataTable(callaza_l_dNastavenia);
-            }
-        }
 
         /// <summary>
         /// Tuzmeny z konkretneho dokumentu

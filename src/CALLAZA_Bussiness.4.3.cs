@@ -5,7 +5,7 @@ using System.Threading;
 
 namespace CALLAZA.INTRASTAT
 {
-    public class CALLAZA_Bussiness : CALLAZA.Base.Bussiness.CALLAZA_Bussiness
+    public partial class CALLAZA_Bussiness : CALLAZA.Base.Bussiness.CALLAZA_Bussiness
     {
         private static string CALLAZA_m_SqlValue(string callaza_a_sValue)
         {

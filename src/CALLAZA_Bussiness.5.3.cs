@@ -13,7 +13,7 @@ using DataTable = System.Data.DataTable;
 
 namespace CALLAZA.INTRASTAT
 {
-	public class CALLAZA_Bussiness : global::CALLAZA.Base.Bussiness.CALLAZA_Bussiness
+	public partial class CALLAZA_Bussiness : global::CALLAZA.Base.Bussiness.CALLAZA_Bussiness
 	{
 		/// <summary>
 		/// Runs the bulk document-line import, writes a per-line log file and reports the counts.

@@ -16,7 +16,7 @@ using CALLAZA.Base.StoredProcs;
 
 namespace CALLAZA.INTRASTAT
 {
-    public class CALLAZA_Bussiness : CALLAZA.Base.Bussiness.CALLAZA_Bussiness
+    public partial class CALLAZA_Bussiness : CALLAZA.Base.Bussiness.CALLAZA_Bussiness
     {
 
         #region Internal functions

@@ -12,7 +12,7 @@ namespace CALLAZA.INTRASTAT
     /// Descripción:
     /// Implementa la funcionalidad operativa general de la aplicación
     /// </summary>
-    public class CALLAZA_Bussiness : CALLAZA.Base.Bussiness.CALLAZA_Bussiness
+    public partial class CALLAZA_Bussiness : CALLAZA.Base.Bussiness.CALLAZA_Bussiness
     {
         #region Métodos
 
@@ -319,5 +319,94 @@ namespace CALLAZA.INTRASTAT
             }
         }
         #endregion
+        /// <summary>
+        /// Reload with an existing typed table. The columns of a_dtDataTable are reused and only
+        /// its rows are replaced, so the query must return the same column names. The partner VAT
+        /// IDs are then sorted into the three lists.
+        /// </summary>
+        public void m_RefreshGrid(Form a_sboForm, string a_sOHLA, string a_sGrid, int a_iIndex, System.Data.DataTable a_dtDataTable, DataRow[] a_drcGridParam, ref ArrayList a_alPlatneICDPH, ref ArrayList a_alNEPlatneICDPH, ref ArrayList a_alNEOvereneICDPH)
+        {
+            a_sboForm.Freeze(true);
+            try
+            {
+                Item grdGrid = a_sboForm.Items.Item(a_sGrid);
+                Grid gridGrid = ((Grid)grdGrid.Specific);
+                // The form data table named like the grid is reused, so it must already exist.
+                SAPbouiCOM.DataTable dtaData = a_sboForm.DataSources.DataTables.Item(a_sGrid);
+                grdGrid.Visible = false;
+
+                string _SQLString = callaza_i_sSelectPolozky.Replace("callaza_parameter1", a_sOHLA);
+                _SQLString = _SQLString.Replace("callaza_parameter2", CALLAZA_p_AddOn.CALLAZA_p_LocalCurrency);
+
+                CALLAZA_p_AddOn.CALLAZA_m_SetCultureInfoUS();
+
+                System.Collections.Hashtable _cltGridMapping = m_GridSettingBefore(string.Concat(CALLAZA_p_AddOn.CALLAZA_p_FormsDirectoryPath, a_sboForm.TypeEx, CALLAZA_p_AddOn.CALLAZA_p_FormDataSourceExtension),
+                                                                                   a_sboForm,
+                                                                                   a_sGrid,
+                                                                                   a_iIndex,
+                                                                                   ref _SQLString,
+                                                                                   ref a_drcGridParam);
+
+                if (_cltGridMapping.Count > 0)
+                {
+                    dtaData.ExecuteQuery(_SQLString);
+                    gridGrid.DataTable = dtaData;
+                    m_GridSettingAfter(a_sboForm, a_sGrid, a_drcGridParam);
+
+                    // Clear keeps the column schema and drops only the rows; it must run before
+                    // the copy, or the row numbers below would point at old rows.
+                    a_dtDataTable.Clear();
+
+                    for (int _RowIter = 0; _RowIter < dtaData.Rows.Count; _RowIter++)
+                    {
+                        DataRow dtrTableRow = a_dtDataTable.NewRow();
+
+                        // Values are fetched by the typed table's column names, so a column
+                        // missing from the new query result fails the whole refresh.
+                        foreach (System.Data.DataColumn dtrDataColumn in a_dtDataTable.Columns)
+                        {
+                            switch (dtrDataColumn.DataType.FullName)
+                            {
+                                case "System.Int32":
+                                    dtrTableRow[dtrDataColumn.ColumnName] = CALLAZA_m_ParseInt(dtaData.GetValue(dtrDataColumn.ColumnName, _RowIter).ToString());
+                                    break;
+                                case "System.Decimal":
+                                    dtrTableRow[dtrDataColumn.ColumnName] = CALLAZA_m_ParseDecimal(dtaData.GetValue(dtrDataColumn.ColumnName, _RowIter).ToString());
+                                    break;
+                                case "System.DateTime":
+                                    dtrTableRow[dtrDataColumn.ColumnName] = CALLAZA_m_ParseDateTime(dtaData.GetValue(dtrDataColumn.ColumnName, _RowIter).ToString());
+                                    break;
+                                default:
+                                    dtrTableRow[dtrDataColumn.ColumnName] = dtaData.GetValue(dtrDataColumn.ColumnName, _RowIter).ToString();
+                                    break;
+                            }
+                        }
+
+                        a_dtDataTable.Rows.Add(dtrTableRow);
+                    }
+
+                    for (int _RowIter = 0; _RowIter < dtaData.Rows.Count; _RowIter++)
+                    {
+                        dtaData.SetValue(0, _RowIter, _RowIter);
+                        a_dtDataTable.Rows[_RowIter][0] = _RowIter;
+                    }
+                }
+
+                gridGrid.AutoResizeColumns();
+                grdGrid.Visible = true;
+
+                // The VAT check runs only after the grid is filled and numbered, and it runs even
+                // when the mapping is empty. It reads the S_CALLAZA_IDOP column with the mapping
+                // from this refresh.
+                m_RefreshICDPH(a_sboForm, gridGrid.Item.UniqueID, ref _cltGridMapping, "S_CALLAZA_IDOP", ref a_alPlatneICDPH, ref a_alNEPlatneICDPH, ref a_alNEOvereneICDPH);
+
+            }
+            catch(Exception ex)
+            {
+                throw ex;
+            }
+            finally
+            { a_sboForm.Freeze(false); }
+        }
     }
 }

@@ -19,6 +19,97 @@ namespace CALLAZA.INTRASTAT
 {
 	public partial class CALLAZA_Bussiness : CALLAZA.Base.Bussiness.CALLAZA_Bussiness
 	{
+        // premenne CALLAZA_AddOnu
+        private CALLAZA_AddOn callaza_i_clsAddOn;
+
+        /// <summary>
+        /// This name builds the query file path (name plus SQL source extension) and selects the
+        /// language texts for messages. Renaming it breaks both lookups.
+        /// </summary>
+        private string callaza_i_sFormName = "CALLAZA_Bussiness";
+        private string callaza_i_sErrMsg = string.Empty;
+
+        // Vseobecne spravy
+        private string callaza_i_sMessageBOF = "";
+        private string callaza_i_sMessageEOF = "";
+        private string callaza_i_sMessageYes = "";
+        private string callaza_i_sMessageNo = "";
+        private string callaza_i_sMessageOK = "";
+        private string callaza_i_sMessageCancel = "";
+        private string callaza_i_sMessageContinue = "";
+        private ArrayList callaza_i_alRatesParams = new ArrayList();
+
+        private bool callaza_i_bPressedRates;
+        private ArrayList callaza_i_alBulkImportPar1 = new ArrayList();
+        private ArrayList callaza_i_alBulkImportPar2 = new ArrayList();
+        private ArrayList callaza_i_alBulkKumulPar = new ArrayList();
+        private ArrayList callaza_i_alBulkRozKumulPar = new ArrayList();
+        private ArrayList callaza_i_alBulkTestPar1 = new ArrayList();
+        private ArrayList callaza_i_alBulkTestPar2 = new ArrayList();
+        private Hashtable _htOverenieICDPHparam = new Hashtable();
+        private bool _bThreadOverenieICDPH = false;
+
+        // ProgressBar
+        private CALLAZA_ProgressBar _clsProgressBar;
+        private SAPbouiCOM.EditText _sboEPS;
+
+
+        // Sady selectov
+        private string callaza_i_sPlatnostSJaKO = "(CONVERT(VARCHAR(10),U_CALLAZA_DAS,112) <= CONVERT(VARCHAR(10),GETDATE(),112)) AND ((CONVERT(VARCHAR(10),U_CALLAZA_DAE,112) >= CONVERT(VARCHAR(10),GETDATE(),112)) OR (U_CALLAZA_DAE IS NULL))";
+        private string callaza_i_sSelectPlatnost = "";
+        private string callaza_i_sSelectONAS = "";
+        private string callaza_i_sSelectLocalCurrency = "";
+        private string callaza_i_sSelectTableDescr = "";
+        private string callaza_i_sSelectCISH = "";
+        private string callaza_i_sSelectFC = "";
+        private string callaza_i_sSelectPOCP = "";
+        private string callaza_i_sSelectPOCP_Count = "";
+        private string callaza_i_sSelectPolozky = "";
+        private string callaza_i_sSelectNuloveHlas = "";
+        private string callaza_i_sSelectPredosleHlas = "";
+        private string callaza_i_sSelectPocetKum = "";
+        private string callaza_i_sSelectCurrencyRate = "";
+        private string callaza_i_sSelectCurrencyRateCZ = "";
+        private string callaza_i_sSelectTypHlasenia = "";
+        private string callaza_i_sSelectFunkcnyKod = "";
+        private string callaza_i_sSelectCountFC = "";
+        private string callaza_i_sSelectUDTInfo = "";
+        private string callaza_i_sSelectFSInfo = "";
+        private string callaza_i_sSelectUpdateBLK = "";
+        private string callaza_i_sSelectBLK = "";
+        private string callaza_i_sSelectIOSZ1 = "";
+        private string callaza_i_sSelectIOSZ2 = "";
+        private string callaza_i_sSelectSJZjed = "";
+        private string callaza_i_sSelectMsgDisp = "";
+        private string callaza_i_sSelectMsgDispUpdate = "";
+        private string callaza_i_sSelectExistsIOMJ = "";
+        private string callaza_i_sSelectExistsIODO = "";
+        private string callaza_i_sSelectExistsIOVH = "";
+        private string callaza_i_sSelectExistsIOCS_SK = "";
+        private string callaza_i_sSelectExistsIOCS_CZ = "";
+        private string callaza_i_sSelectExistsIOCS_MJ_SK = "";
+        private string callaza_i_sSelectExistsIOCS_MJ_CZ = "";
+        private string callaza_i_sSelectHlav = "";
+        private string _sSelectUvolni = "";
+        private string _sSelectExistsIOST = "";
+        private string _sSelectLastCISH = "";
+        private string _sSelectSUMH = "";
+        private string callaza_i_sSelectAddonRecordsSKK = "";
+        private string callaza_i_sSelectAddonRecordsEUR = "";
+		static int callaza_i_iDPP = 0;
+		static string callaza_i_sTYPD = "";
+		static string callaza_i_sANP = "";
+		static int callaza_i_iLPP = 0;
+		static string callaza_i_sKPCS = "";
+  
+		static string _sDO = ""; 
+		static string _sDP = "";
+		static string _sDOPR = "";
+		static bool _bDRFH = false;
+		static bool _bORFH = false;
+		static bool _bAZV = false;
+		static int _iLZV = 0;
+		static int _iLRH = 0;
 		public bool m_IsSelectedGridLine(string a_sForm, string a_sGrid)
 		{
 			bool functionReturnValue = true;
@@ -699,4 +790,5 @@ namespace CALLAZA.INTRASTAT
 		}
 
 	} //end class
+	public delegate void callaza_InsertingEventHandler(object sender, CALLAZA_InsertingEventArgs callaza_EventArgs);
 }

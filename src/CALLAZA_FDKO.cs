@@ -519,7 +519,7 @@ namespace CALLAZA.INTRASTAT
                         cmd = cmd.Replace("callaza_parameter2", (sMENO ?? "").Replace("'", "''"));
 
                         // kontrola udaju v databazi
-                        DataTable dtRes = this.CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(cmd);
+                        System.Data.DataTable dtRes = this.CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(cmd);
 
 		                if (dtRes.Rows.Count > 0)
 		                {

@@ -12,6 +12,14 @@ namespace CALLAZA.INTRASTAT
 {
     public partial class CALLAZA_FDNAS : CALLAZA_Form
 	{
+		private CALLAZA_AddOn callaza_i_clsAddOn;
+		private CALLAZA_SAPMENU callaza_i_clsSAPMENU;
+		private string callaza_i_sFormName, callaza_i_sErrMsg, callaza_i_sUserTableName, callaza_i_sKodCiselnika;
+		private string callaza_i_sSelectNastavenia, callaza_i_sSelectNASUser, callaza_i_sSelectExistsNASUser, callaza_i_sSelectOtherNASUser;
+		private string callaza_i_sSelectVV_DO, callaza_i_sSelectVV_DP, callaza_i_sSelectVV_DD, _sSelectDocFieldNameC;
+		private Hashtable callaza_i_htResize;
+		private bool callaza_i_bResize, callaza_i_bThread;
+
 		#region ConfigureForm
         public CALLAZA_FDNAS(CALLAZA_AddOn callaza_a_clsAddOn, string callaza_a_sFormName, object callaza_a_ParentObject) : base(callaza_a_clsAddOn, callaza_a_sFormName, callaza_a_ParentObject)
 		{
@@ -623,13 +631,13 @@ namespace CALLAZA.INTRASTAT
 		/// </summary>
 		private void CALLAZA_m_InsertNAS()
 		{
-			string callaza_l_sEONAS;
+			string callaza_l_sEONAS = "";
 
 			try
 			{
 				CALLAZA_p_AdditiveValues.Clear();
 
-				CALLAZA_RecordResult callaza_l_clsRecord = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordEstablish(callaza_i_sUserTableName, out callaza_l_sEONAS);
+				CALLAZA_RecordResult callaza_l_clsRecord = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordEstablish(callaza_i_sUserTableName, ref callaza_l_sEONAS);
 				if (!callaza_l_clsRecord.CALLAZA_p_IsError)
 				{
 					CALLAZA_p_PrimaryKeyItem.CALLAZA_p_Value = callaza_l_sEONAS;
@@ -694,7 +702,7 @@ namespace CALLAZA.INTRASTAT
 			callaza_a_bOK = false;
 
 			string callaza_l_sErrMsg = "";
-			if (CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(out callaza_l_sErrMsg))
+			if (CALLAZA_p_FormDataProcess.CALLAZA_m_TestMandatoryItems(ref callaza_l_sErrMsg))
 			{
 				CALLAZA_RecordResult callaza_l_clsRecord = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordUpdate(callaza_i_sUserTableName, CALLAZA_p_PrimaryKeyItem.CALLAZA_p_Value, CALLAZA_p_ItemsChanged, null);
 				if (callaza_l_clsRecord.CALLAZA_p_IsError)

@@ -159,7 +159,7 @@ namespace CALLAZA.INTRASTAT
                 CALLAZA_GlobalVars.callaza_glo_FDPOLZ = this.CALLAZA_p_SboForm.UniqueID;
                 // Number of decimals used when rounding currency amounts. It is passed to every
                 // currency conversion and currency check.
-                CALLAZA_p_Bussiness.CALLAZA_m_GetAdminInfo("TotalsAccuracy", out this.callaza_i_sSumDec);
+                CALLAZA_p_Bussiness.CALLAZA_m_GetAdminInfo("TotalsAccuracy", ref this.callaza_i_sSumDec);
 
                 if (callaza_i_clsFDHLZ != null)
                 {
@@ -408,7 +408,7 @@ namespace CALLAZA.INTRASTAT
                                 string callaza_sMessageDemo;
                                 // Insertion only happens when the demo check passes. Otherwise the
                                 // form returns to OK mode and the demo message is shown.
-                                if (CALLAZA.Base.DEMO.CALLAZA_DEMO.CALLAZA_m_CheckDemo(this, CALLAZA_p_Bussiness, out callaza_sMessageDemo))
+                                if (CALLAZA.INTRASTAT.CALLAZA_DEMO.CALLAZA_m_CheckDemo(this, CALLAZA_p_Bussiness, out callaza_sMessageDemo))
                                 {
                                     this.CALLAZA_m_InsertPOL();
                                     // The form closes right after a successful insert. A failed
@@ -646,7 +646,7 @@ namespace CALLAZA.INTRASTAT
                     // Here the flow and the declaration number come from the database rather than
                     // from a parent form. The code reads the first row, so the query must return
                     // at least one row.
-                    DataTable callaza_dtMTX = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_i_sSelectTok.Replace("callaza_parameter", val_sIDHLA));
+                    System.Data.DataTable callaza_dtMTX = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_i_sSelectTok.Replace("callaza_parameter", val_sIDHLA));
 
                     string callaza_sToK = callaza_dtMTX.Rows[0]["U_CALLAZA_TOK"].ToString();
                     if (callaza_sToK == "A")
@@ -726,7 +726,7 @@ namespace CALLAZA.INTRASTAT
         {
             try
             {
-                DataTable dt = this.CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(this.callaza_i_sSelectInfoPol.Replace("callaza_parameter", CALLAZA_GlobalVars.callaza_FDHLZ_sEHLA1));
+                System.Data.DataTable dt = this.CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(this.callaza_i_sSelectInfoPol.Replace("callaza_parameter", CALLAZA_GlobalVars.callaza_FDHLZ_sEHLA1));
 
                 // Takes the first column of the first row, so the query must return a row.
                 this.CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_CCLST", dt.Rows[0].ItemArray.GetValue(0).ToString());
@@ -918,7 +918,7 @@ namespace CALLAZA.INTRASTAT
                 string callaza_sFieldPrimaryKey = "";
                 // Inserting takes two steps. First an empty record is created to obtain its key,
                 // then all form items are written to that key.
-                CALLAZA_RecordResult callaza_rr = this.CALLAZA_p_FormDataProcess.CALLAZA_m_RecordEstablish(this.callaza_i_sUserTableName, out callaza_sFieldPrimaryKey, null, null);
+                CALLAZA_RecordResult callaza_rr = this.CALLAZA_p_FormDataProcess.CALLAZA_m_RecordEstablish(this.callaza_i_sUserTableName, ref callaza_sFieldPrimaryKey, null, null);
 
                 if (callaza_rr.CALLAZA_p_IsError)
                 {

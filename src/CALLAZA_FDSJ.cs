@@ -580,11 +580,11 @@ namespace CALLAZA.INTRASTAT
                 string callaza_l_sSelectZastupca = callaza_i_sSelectZast.Replace("callaza_parameter", CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(CALLAZA_p_SboForm, "CALLAZA_EOSJ@").ToString());
                 if (CALLAZA_p_Bussiness.CALLAZA_m_GetFirstValueFromRecord(callaza_l_sSelectZastupca) == "Y")
                 {
-                    CALLAZA_p_Bussiness.CALLAZA_m_SetPaneLevel(CALLAZA_p_SboForm, System.Convert.ToUInt32(0));
+                    CALLAZA_p_Bussiness.CALLAZA_m_SetPaneLevel(CALLAZA_p_SboForm, 0);
                 }
                 else
                 {
-                    CALLAZA_p_Bussiness.CALLAZA_m_SetPaneLevel(CALLAZA_p_SboForm, System.Convert.ToUInt32(1));
+                    CALLAZA_p_Bussiness.CALLAZA_m_SetPaneLevel(CALLAZA_p_SboForm, 1);
                 }
 
                 ArrayList callaza_l_alItems = new ArrayList();
@@ -647,11 +647,11 @@ namespace CALLAZA.INTRASTAT
                 // The representative flag is accepted either as "Y" or as a boolean text "TRUE".
                 if (callaza_l_sZastupca == "Y" || callaza_l_sZastupca.ToUpper() == "TRUE")
                 {
-                    CALLAZA_p_Bussiness.CALLAZA_m_SetPaneLevel(CALLAZA_p_SboForm, System.Convert.ToUInt32(0));
+                    CALLAZA_p_Bussiness.CALLAZA_m_SetPaneLevel(CALLAZA_p_SboForm, 0);
                 }
                 else
                 {
-                    CALLAZA_p_Bussiness.CALLAZA_m_SetPaneLevel(CALLAZA_p_SboForm, System.Convert.ToUInt32(1));
+                    CALLAZA_p_Bussiness.CALLAZA_m_SetPaneLevel(CALLAZA_p_SboForm, 1);
                 }
                 int callaza_l_iRecord = CALLAZA_p_Bussiness.CALLAZA_m_GetDataSupplyRecordNumber(CALLAZA_p_FormDataSupply, "CALLAZA_EOSJ@", CALLAZA_GlobalVars.callaza_FDSJ_sOSJ);
                 CALLAZA_p_FormDataSupply.CALLAZA_m_RefreshItemsValues(callaza_l_iRecord);
@@ -676,12 +676,12 @@ namespace CALLAZA.INTRASTAT
                 // starts with area code "000".
                 if (CALLAZA_GlobalVars.callaza_FDSJ_sZastupca == "Y")
                 {
-                    CALLAZA_p_Bussiness.CALLAZA_m_SetPaneLevel(CALLAZA_p_SboForm, System.Convert.ToUInt32(0));
+                    CALLAZA_p_Bussiness.CALLAZA_m_SetPaneLevel(CALLAZA_p_SboForm, 0);
                     CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(CALLAZA_p_SboForm, "CALLAZA_HZAST", true);
                 }
                 else
                 {
-                    CALLAZA_p_Bussiness.CALLAZA_m_SetPaneLevel(CALLAZA_p_SboForm, System.Convert.ToUInt32(1));
+                    CALLAZA_p_Bussiness.CALLAZA_m_SetPaneLevel(CALLAZA_p_SboForm, 1);
                     CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(CALLAZA_p_SboForm, "CALLAZA_HZAST", false);
                     CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(CALLAZA_p_SboForm, "CALLAZA_ECOJ", "000");
                 }
@@ -722,7 +722,7 @@ namespace CALLAZA.INTRASTAT
                     // Inserting is done in two steps: the row is established to obtain its code,
                     // then updated with the form values. If the second step fails, the row stays
                     // established and the close handler removes it.
-                    CALLAZA_RecordResult callaza_l_resInsert = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordEstablish(callaza_i_sUserTableName, out callaza_l_sCode);
+                    CALLAZA_RecordResult callaza_l_resInsert = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordEstablish(callaza_i_sUserTableName, ref callaza_l_sCode);
                     if (!callaza_l_resInsert.CALLAZA_p_IsError)
                     {
                         // The code must be numeric; int.Parse throws on anything else and the

@@ -42,8 +42,8 @@ namespace CALLAZA.INTRASTAT
         private string callaza_i_sMes = "";
         private string _sDir = "";
         private DataSet callaza_FZGS_dsDataOut;
-        private DataTable callaza_FZGS_dtIOHLAInfo;
-        private DataTable callaza_FZGS_dtIOHLA1;
+        private System.Data.DataTable callaza_FZGS_dtIOHLAInfo;
+        private System.Data.DataTable callaza_FZGS_dtIOHLA1;
         private ArrayList _alSpravy = new ArrayList();
         private string callaza_i_sSelectList = "";
         private string callaza_i_sSelectIONAS_SJ = "";
@@ -377,7 +377,7 @@ namespace CALLAZA.INTRASTAT
         private bool CALLAZA_m_KontrolaHlaseni()
         {
             bool bResult = true;
-            DataTable dtTemp = null;
+            System.Data.DataTable dtTemp = null;
             try
             {
                 string callaza_i_sTemp;
@@ -501,7 +501,7 @@ namespace CALLAZA.INTRASTAT
                 callaza_FZGS_sIDSJ = CALLAZA_p_Bussiness.CALLAZA_m_GetFirstValueFromRecord(sTemp);
                 if (callaza_FZGS_sIDSJ != "")
                 {
-                    this.callaza_FZGS_dtIOHLAInfo = new DataTable();
+                    this.callaza_FZGS_dtIOHLAInfo = new System.Data.DataTable();
                     sTemp = _sSelectInfoHlav.Replace("callaza_parameter(U_CALLAZA_MES)", m_SqlValue(callaza_i_sMes));
                     sTemp = sTemp.Replace("callaza_parameter(U_CALLAZA_ROK)", m_SqlValue(callaza_i_sRok));
                     // The reporting-unit id comes from the database, not from user input, so it is
@@ -545,7 +545,7 @@ namespace CALLAZA.INTRASTAT
         /// </summary>
         private void CALLAZA_m_ZistiINFO()
         {
-            DataTable dtTemp = null;
+            System.Data.DataTable dtTemp = null;
             try
             {
                 // The culture is switched to US before reading version and counter values,
@@ -711,7 +711,7 @@ namespace CALLAZA.INTRASTAT
         }
         private void CALLAZA_m_NaplnHlavickuHlasenia(int callaza_a_iRow)
         {
-            DataTable dtTemp = null;
+            System.Data.DataTable dtTemp = null;
             try
             {
                 string sTemp = "";
@@ -1425,7 +1425,7 @@ namespace CALLAZA.INTRASTAT
                 callaza_FZGS_sIDSJ = CALLAZA_p_Bussiness.CALLAZA_m_GetFirstValueFromRecord(sTemp);
                 if (callaza_FZGS_sIDSJ != "")
                 {
-                    this.callaza_FZGS_dtIOHLAInfo = new DataTable();
+                    this.callaza_FZGS_dtIOHLAInfo = new System.Data.DataTable();
                     sTemp = _sSelectInfoHlav.Replace("callaza_parameter(U_CALLAZA_MES)", m_SqlValue(this.callaza_i_sMes));
                     sTemp = sTemp.Replace("callaza_parameter(U_CALLAZA_ROK)", m_SqlValue(callaza_i_sRok));
                     sTemp = sTemp.Replace("callaza_parameter(U_CALLAZA_OSJ)", callaza_FZGS_sIDSJ);
@@ -1449,7 +1449,7 @@ namespace CALLAZA.INTRASTAT
             try
             {
                 this.callaza_FZGS_dsDataOut = new DataSet();
-                DataTable dtXML = new DataTable("Item");
+                System.Data.DataTable dtXML = new System.Data.DataTable("Item");
                 dtXML.Columns.Add("line", typeof(string));
                 this.callaza_FZGS_dsDataOut.Tables.Add(dtXML);
             }

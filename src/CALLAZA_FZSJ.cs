@@ -200,7 +200,7 @@ namespace CALLAZA.INTRASTAT
                             // the SQL text.
                             string selectTypHlasenia = this.callaza_i_sSelectTypHlasenia.Replace("callaza_parameter", (sOSJ ?? "").Replace("'", "''"));
 
-                            DataTable dtbl = this.CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(selectTypHlasenia);
+                            System.Data.DataTable dtbl = this.CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(selectTypHlasenia);
                             // With no matching row, or if the query throws (caught below), the
                             // pick is accepted unchecked.
                             if (dtbl.Rows.Count > 0)

@@ -388,7 +388,7 @@ namespace CALLAZA.INTRASTAT
 
         private void CALLAZA_m_ShiftDataToFDPOL()
         {
-            DataTable dtFDPOL;
+            System.Data.DataTable dtFDPOL;
 
             SAPbouiCOM.Form oForm = null;
 

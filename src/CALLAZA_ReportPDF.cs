@@ -9,6 +9,8 @@ namespace CALLAZA.INTRASTAT;
 
 public partial class CALLAZA_ReportPDF
 {
+	private CALLAZA_Bussiness callaza_i_clsBusiness;
+
 	public enum FileType
 	{
 		pdf,

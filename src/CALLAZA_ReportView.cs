@@ -13,6 +13,8 @@ namespace CALLAZA.INTRASTAT;
 
 public partial class CALLAZA_ReportView
 {
+	private CALLAZA_AddOn callaza_i_clsAddOn;
+
 	private string callaza_i_sFormName;
 
 	private string callaza_i_sErrMsg;

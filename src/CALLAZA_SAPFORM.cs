@@ -1067,7 +1067,7 @@ namespace CALLAZA.INTRASTAT
     /// </summary>
     private void CALLAZA_m_HandleHmot(int callaza_a_iRow, string callaza_a_sNakupPredaj) //ak je neupraveny hmot
     {
-      DataTable callaza_lc_dtbTemp = null;
+      System.Data.DataTable callaza_lc_dtbTemp = null;
       try
       {
         string callaza_lc_sItemCode = CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(callaza_i_sboMatrix38, "1", callaza_a_iRow);
@@ -1578,7 +1578,7 @@ namespace CALLAZA.INTRASTAT
         }
         callaza_lc_sSQL = callaza_lc_sSQL.Replace("callaza_parameter1", callaza_a_sItemCode.Replace("'", "''"));
 
-        DataTable callaza_lc_dtbTemp = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_lc_sSQL);
+        System.Data.DataTable callaza_lc_dtbTemp = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_lc_sSQL);
 
         //Vypln udaje len ak su zaevidovane v Card
         if (callaza_lc_dtbTemp.Rows.Count > 0 && CALLAZA_m_IntrastatPolozka(callaza_lc_dtbTemp.Rows[0]))
@@ -1636,7 +1636,7 @@ namespace CALLAZA.INTRASTAT
           callaza_lc_sSQL = callaza_i_sSelectOITMvaluesP;
         }
         callaza_lc_sSQL = callaza_lc_sSQL.Replace("callaza_parameter1", callaza_a_sItemCode.Replace("'", "''"));
-        DataTable callaza_lc_dtbTemp = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_lc_sSQL);
+        System.Data.DataTable callaza_lc_dtbTemp = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_lc_sSQL);
 
         //Najskor vypln udaje zo zaevidovane v Card aj ked INTR nie je zaskrtnute
         if (callaza_lc_dtbTemp.Rows.Count > 0 && CALLAZA_m_IntrastatPolozka(callaza_lc_dtbTemp.Rows[0]))
@@ -1895,7 +1895,7 @@ namespace CALLAZA.INTRASTAT
         {
           // A two-character value is matched against KODA+KODB together. Other lengths are matched
           // against KODA only.
-          if (!CALLAZA_p_Bussiness.CALLAZA_m_JePlatnyCiselnik(callaza_i_sSelectPlatnostHodnoty, "[@CALLAZA_IODO]", callaza_lc_sValue.Length == 2 ? "U_CALLAZA_KODA+U_CALLAZA_KODB" : "U_CALLAZA_KODA", callaza_lc_sValue, callaza_lc_ValidationDate, false))
+          if (!CALLAZA_p_Bussiness.CALLAZA_m_JePlatnyCiselnik(callaza_i_sSelectPlatnostHodnoty, "[@CALLAZA_IODO]", callaza_lc_sValue.Length == 2 ? "U_CALLAZA_KODA||U_CALLAZA_KODB" : "U_CALLAZA_KODA", callaza_lc_sValue, callaza_lc_ValidationDate, false))
           {
             callaza_lc_alCLS.Add(CALLAZA_p_Bussiness.CALLAZA_m_GetTableDescr("CALLAZA_IODO"));
           }

@@ -8,6 +8,13 @@ namespace CALLAZA.INTRASTAT
 {
 	public class CALLAZA_SAPMENU : CALLAZA.Base.Menu.CALLAZA_Menu
 	{
+		private string callaza_i_sFormName, callaza_i_sErrMsg, callaza_i_sKodCiselnika;
+		private Hashtable callaza_i_htMenus;
+		private ArrayList callaza_i_alInfoNormal, callaza_i_alInfoExtended, callaza_i_alInfoUpgrade;
+		private CALLAZA.INTRASTAT.CALLAZA_AddOn callaza_i_clsAddOn;
+		private bool callaza_i_bMenuUserExtended;
+		private SAPbouiCOM.MenuItem callaza_i_sboModuleMenuItem;
+
 		#region CONSTRUCTOR & DESTRUCTOR
 
 		public CALLAZA_SAPMENU(CALLAZA.INTRASTAT.CALLAZA_AddOn callaza_a_clsAddOn, string callaza_a_sMenuName) : base (callaza_a_clsAddOn, callaza_a_sMenuName)

@@ -10,20 +10,6 @@ namespace CALLAZA.INTRASTAT
 {
 	public partial class CALLAZA_Bussiness : CALLAZA.Base.Bussiness.CALLAZA_Bussiness
 	{
-		static int callaza_i_iDPP = 0;
-		static string callaza_i_sTYPD = "";
-		static string callaza_i_sANP = "";
-		static int callaza_i_iLPP = 0;
-		static string callaza_i_sKPCS = "";
-  
-		static string _sDO = ""; 
-		static string _sDP = "";
-		static string _sDOPR = "";
-		static bool _bDRFH = false;
-		static bool _bORFH = false;
-		static bool _bAZV = false;
-		static int _iLZV = 0;
-		static int _iLRH = 0;
 
 		/// <summary>
 		/// Returns the first free numbered path for the base name, e.g. "rep" and "xml" give
@@ -250,5 +236,4 @@ namespace CALLAZA.INTRASTAT
 		}
 	}
 
-	public delegate void callaza_InsertingEventHandler(object sender, CALLAZA_InsertingEventArgs callaza_EventArgs);
 }

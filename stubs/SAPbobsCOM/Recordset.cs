@@ -51,6 +51,15 @@ namespace SAPbobsCOM
         /// </summary>
         public void DoQuery(string QueryStr)
         {
+            DoQuery(QueryStr, new object[0]);
+        }
+
+        /// <summary>
+        /// Runs the statement with the values of its parameters @p0, @p1 ... (null: NULL). Text
+        /// goes as an untyped value, so the database takes it as it would a quoted literal.
+        /// </summary>
+        public void DoQuery(string QueryStr, params object[] Parameters)
+        {
             callaza_i_rows.Clear();
             callaza_i_fields = new Fields(this, new string[0], new BoFieldTypes[0]);
             callaza_i_iPos = 0;
@@ -63,35 +72,47 @@ namespace SAPbobsCOM
                 try
                 {
                     using (var cmd = new NpgsqlCommand(sql, conn))
-                    using (NpgsqlDataReader reader = cmd.ExecuteReader())
                     {
-                        do
+                        for (int i = 0; Parameters != null && i < Parameters.Length; i++)
                         {
-                            if (reader.FieldCount == 0)
+                            object value = Parameters[i] ?? DBNull.Value;
+                            var parameter = new NpgsqlParameter("p" + i, value);
+                            if (value is string || value is DBNull)
                             {
-                                continue;
+                                parameter.NpgsqlDbType = NpgsqlTypes.NpgsqlDbType.Unknown;
                             }
-                            int n = reader.FieldCount;
-                            var names = new string[n];
-                            var types = new BoFieldTypes[n];
-                            for (int i = 0; i < n; i++)
+                            cmd.Parameters.Add(parameter);
+                        }
+                        using (NpgsqlDataReader reader = cmd.ExecuteReader())
+                        {
+                            do
                             {
-                                names[i] = reader.GetName(i);
-                                types[i] = FieldTypeOf(reader.GetDataTypeName(i));
-                            }
-                            callaza_i_rows.Clear();
-                            while (reader.Read())
-                            {
-                                var row = new object[n];
+                                if (reader.FieldCount == 0)
+                                {
+                                    continue;
+                                }
+                                int n = reader.FieldCount;
+                                var names = new string[n];
+                                var types = new BoFieldTypes[n];
                                 for (int i = 0; i < n; i++)
                                 {
-                                    row[i] = ReadValue(reader, i, types[i]);
+                                    names[i] = reader.GetName(i);
+                                    types[i] = FieldTypeOf(reader.GetDataTypeName(i));
                                 }
-                                callaza_i_rows.Add(row);
+                                callaza_i_rows.Clear();
+                                while (reader.Read())
+                                {
+                                    var row = new object[n];
+                                    for (int i = 0; i < n; i++)
+                                    {
+                                        row[i] = ReadValue(reader, i, types[i]);
+                                    }
+                                    callaza_i_rows.Add(row);
+                                }
+                                callaza_i_fields = new Fields(this, names, types);
                             }
-                            callaza_i_fields = new Fields(this, names, types);
+                            while (reader.NextResult());
                         }
-                        while (reader.NextResult());
                     }
                 }
                 catch (Exception ex)

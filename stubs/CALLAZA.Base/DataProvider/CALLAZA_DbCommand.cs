@@ -1,8 +1,7 @@
 // Stand-in for the base framework's data provider (CALLAZA.Base.DataProvider): runs the base's own
 // SQL through the DI stand-in (SAPbobsCOM.Recordset) and turns recordsets into System.Data tables.
-// New SQL written by the base takes its values as parameters (@p0, @p1 ...). The DI Recordset takes
-// only a query text, so CALLAZA_m_Bind is the single place where the values are put into the text
-// as typed, escaped literals; when the DI stand-in offers parameters, only this class changes.
+// New SQL written by the base takes its values as parameters (@p0, @p1 ...), which the DI stand-in's
+// Recordset.DoQuery(text, values) hands to the database as parameters.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -30,94 +29,6 @@ namespace CALLAZA.Base.DataProvider
         private static readonly Regex callaza_i_rxIdentifier = new Regex("^@?[A-Za-z_][A-Za-z0-9_]*$");
 
         #region Parameters
-
-        /// <summary>
-        /// Puts the values into the placeholders @p0, @p1 ... of the statement. Placeholders
-        /// inside quoted literals or quoted names are left alone.
-        /// </summary>
-        public static string CALLAZA_m_Bind(string callaza_a_sSql, params object[] callaza_a_aValues)
-        {
-            if (callaza_a_aValues == null || callaza_a_aValues.Length == 0)
-            {
-                return callaza_a_sSql;
-            }
-
-            StringBuilder callaza_l_sb = new StringBuilder(callaza_a_sSql.Length + 32);
-            int i = 0;
-            while (i < callaza_a_sSql.Length)
-            {
-                char c = callaza_a_sSql[i];
-                if (c == '\'' || c == '"')
-                {
-                    // copy a quoted literal or a quoted name as it is
-                    int j = i + 1;
-                    while (j < callaza_a_sSql.Length)
-                    {
-                        if (callaza_a_sSql[j] == c)
-                        {
-                            if (j + 1 < callaza_a_sSql.Length && callaza_a_sSql[j + 1] == c) { j += 2; continue; }
-                            break;
-                        }
-                        j++;
-                    }
-                    int callaza_l_iEnd = Math.Min(j, callaza_a_sSql.Length - 1);
-                    callaza_l_sb.Append(callaza_a_sSql, i, callaza_l_iEnd - i + 1);
-                    i = callaza_l_iEnd + 1;
-                    continue;
-                }
-                if (c == '@' && i + 2 < callaza_a_sSql.Length && callaza_a_sSql[i + 1] == 'p' && char.IsDigit(callaza_a_sSql[i + 2]))
-                {
-                    int j = i + 2;
-                    while (j < callaza_a_sSql.Length && char.IsDigit(callaza_a_sSql[j])) j++;
-                    int callaza_l_iIndex = int.Parse(callaza_a_sSql.Substring(i + 2, j - i - 2), CultureInfo.InvariantCulture);
-                    if (callaza_l_iIndex >= callaza_a_aValues.Length)
-                    {
-                        throw new ArgumentException("CALLAZA_DbCommand: no value for parameter @p" + callaza_l_iIndex);
-                    }
-                    callaza_l_sb.Append(CALLAZA_m_Literal(callaza_a_aValues[callaza_l_iIndex]));
-                    i = j;
-                    continue;
-                }
-                callaza_l_sb.Append(c);
-                i++;
-            }
-            return callaza_l_sb.ToString();
-        }
-
-        /// <summary>
-        /// SQL literal of a value: text quoted with its quotes doubled, numbers in invariant form,
-        /// dates as 'yyyy-MM-dd', null as NULL.
-        /// </summary>
-        public static string CALLAZA_m_Literal(object callaza_a_oValue)
-        {
-            if (callaza_a_oValue == null || callaza_a_oValue is DBNull || callaza_a_oValue is CALLAZA_DbNull)
-            {
-                return "NULL";
-            }
-            switch (callaza_a_oValue)
-            {
-                case string s:
-                    return "'" + s.Replace("'", "''") + "'";
-                case bool b:
-                    return b ? "'Y'" : "'N'";
-                case DateTime d:
-                    return d.TimeOfDay == TimeSpan.Zero
-                        ? "'" + d.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + "'"
-                        : "'" + d.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "'";
-                case int _:
-                case long _:
-                case short _:
-                case byte _:
-                case decimal _:
-                    return Convert.ToString(callaza_a_oValue, CultureInfo.InvariantCulture);
-                case double db:
-                    return db.ToString("R", CultureInfo.InvariantCulture);
-                case float f:
-                    return f.ToString("R", CultureInfo.InvariantCulture);
-                default:
-                    return "'" + callaza_a_oValue.ToString().Replace("'", "''") + "'";
-            }
-        }
 
         /// <summary>
         /// Checks that a name can stand in a statement (letters, digits, underscore, a leading
@@ -171,7 +82,13 @@ namespace CALLAZA.Base.DataProvider
                 throw new InvalidOperationException("CALLAZA_DbCommand: no DI company");
             }
             SAPbobsCOM.Recordset callaza_l_rs = (SAPbobsCOM.Recordset)callaza_a_sboCompany.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
-            callaza_l_rs.DoQuery(CALLAZA_m_Bind(callaza_a_sSql, callaza_a_aValues));
+            object[] callaza_l_aValues = callaza_a_aValues ?? new object[0];
+            for (int i = 0; i < callaza_l_aValues.Length; i++)
+            {
+                if (callaza_l_aValues[i] is CALLAZA_DbNull) callaza_l_aValues[i] = null;
+                else if (callaza_l_aValues[i] is bool b) callaza_l_aValues[i] = b ? "Y" : "N";
+            }
+            callaza_l_rs.DoQuery(callaza_a_sSql, callaza_l_aValues);
             return callaza_l_rs;
         }
 

@@ -1,53 +1,90 @@
-// Test helper: a fresh company database on the test PostgreSQL (tests/run.sh exports its address),
-// the UI and DI stand-ins, the main add-on replacement and the INTRASTAT segment loaded from the
-// folders beside the test assembly, as the host starts them.
+// Test helper: starts the program as the host starts it (stubs/Host: the ERP client plus the main
+// add-on) on a fresh company database of the test PostgreSQL (tests/run.sh exports its address in
+// INTRASTAT_DB_HOST/PORT/USER), with the INTRASTAT segment loaded from the folders beside the host's
+// assembly (the test output). Execute runs a host command and returns what the client showed.
 using System;
 using System.IO;
 using CALLAZA.Base.MainAddOn;
+using CALLAZA.Host;
+
+// The segment keeps its state in statics (global variables, message language): one test at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 namespace CALLAZA.INTRASTAT.Tests
 {
     public sealed class TestSession : IDisposable
     {
-        public SAPbouiCOM.Application Application { get; private set; }
-        public SAPbobsCOM.Company Company { get; private set; }
-        public CALLAZA_MainAddOn MainAddOn { get; private set; }
-        public CALLAZA_AddOn Segment { get; private set; }
+        public CALLAZA_Host Host { get; private set; }
+        public SAPbouiCOM.Application Application => Host.Application;
+        public SAPbobsCOM.Company Company => Host.Company;
+        public CALLAZA_MainAddOn MainAddOn => Host.MainAddOn;
+        public CALLAZA_AddOn Segment => Host.Segment;
+        /// <summary>Everything the client showed, start included.</summary>
         public StringWriter Output { get; } = new StringWriter();
+        /// <summary>What the client showed while starting.</summary>
+        public string StartOutput { get; private set; }
 
+        /// <summary>The settings of a session: the test server from the environment, a new database.</summary>
+        public static CALLAZA_HostSettings Settings(string homeCountry = "SK", string language = "EN")
+        {
+            var settings = new CALLAZA_HostSettings();
+            settings.CALLAZA_m_ApplyEnvironment();
+            settings.DbName = "intrastat_" + Guid.NewGuid().ToString("N");
+            settings.Country = homeCountry;
+            settings.Language = language;
+            settings.User = "manager";
+            // The segment's folders lie beside the host's assembly (copied into the test output); the
+            // runner's base directory is its own folder under -noappdomain.
+            settings.RootDirectory = Path.GetDirectoryName(typeof(CALLAZA_Host).Assembly.Location);
+            return settings;
+        }
+
+        /// <summary>A second DI connection to a database of the test server (to look at what a job wrote).</summary>
         public static SAPbobsCOM.Company Connect(string database)
         {
+            var settings = Settings();
             var company = new SAPbobsCOM.Company
             {
-                Server = Environment.GetEnvironmentVariable("INTRASTAT_DB_HOST") ?? "127.0.0.1",
-                Port = int.Parse(Environment.GetEnvironmentVariable("INTRASTAT_DB_PORT") ?? "5432"),
-                DbUserName = Environment.GetEnvironmentVariable("INTRASTAT_DB_USER") ?? "postgres",
-                DbPassword = "",
+                Server = settings.DbHost,
+                Port = settings.DbPort,
+                DbUserName = settings.DbUser,
+                DbPassword = settings.DbPassword,
                 CompanyDB = database,
-                UserName = "manager",
+                UserName = settings.User,
             };
             if (company.Connect() != 0) throw new InvalidOperationException(company.GetLastErrorDescription());
             return company;
         }
 
-        public static TestSession Start(string homeCountry = "SK")
+        public static TestSession Start(string homeCountry = "SK", string language = "EN")
         {
-            string database = "intrastat_" + Guid.NewGuid().ToString("N");
-            var admin = Connect("postgres");
-            ((SAPbobsCOM.Recordset)admin.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset)).DoQuery("CREATE DATABASE " + database);
-            admin.Disconnect();
+            return Start(Settings(homeCountry, language));
+        }
+
+        /// <summary>Starts on the database the settings name (a second start on the same company).</summary>
+        public static TestSession Start(CALLAZA_HostSettings settings)
+        {
             var session = new TestSession();
-            session.Company = Connect(database);
-            session.Application = new SAPbouiCOM.Application { Output = session.Output };
-            session.MainAddOn = new CALLAZA_MainAddOn(session.Application, session.Company, homeCountry, homeCountry == "CZ" ? "CZK" : "EUR", "EN");
-            session.Segment = (CALLAZA_AddOn)session.MainAddOn.CALLAZA_m_LoadSegment(AppDomain.CurrentDomain.BaseDirectory);
+            session.Host = new CALLAZA_Host(session.Output);
+            try
+            {
+                session.StartOutput = session.Host.Start(settings);
+                if (session.Host.Segment == null) throw new InvalidOperationException("The segment did not load:\n" + session.StartOutput, session.Host.LastError);
+            }
+            catch
+            {
+                session.Dispose();
+                throw;
+            }
             return session;
         }
 
+        /// <summary>Runs a host command (menus, menu UID, forms, open, show, set ...); returns what the client showed.</summary>
+        public string Execute(string commandLine) => Host.Execute(commandLine);
+
         public void Dispose()
         {
-            MainAddOn?.CALLAZA_m_Close();
-            Company?.Disconnect();
+            Host?.Stop();
         }
     }
 }

@@ -196,6 +196,10 @@ namespace SAPbouiCOM
                     case LinkedButton lb:
                         lb.Follow();
                         break;
+                    case Button _ when UniqueID == "1" && form.Mode == BoFormMode.fm_UPDATE_MODE:
+                        // the client's update: the form is back in OK mode
+                        form.Mode = BoFormMode.fm_OK_MODE;
+                        break;
                 }
                 return true;
             });

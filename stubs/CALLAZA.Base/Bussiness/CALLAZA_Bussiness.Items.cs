@@ -165,9 +165,18 @@ namespace CALLAZA.Base.Bussiness
             callaza_a_sboForm.Items.Item(callaza_a_sItemUID).Enabled = false;
         }
 
-        public void CALLAZA_m_EnableItem(SAPbouiCOM.Form callaza_a_sboForm, string callaza_a_sItemUID, bool callaza_a_bEnable)
+        /// <summary>
+        /// Enables the item; with callaza_a_bClicked it is also clicked (callers pass false to
+        /// enable only).
+        /// </summary>
+        public void CALLAZA_m_EnableItem(SAPbouiCOM.Form callaza_a_sboForm, string callaza_a_sItemUID, bool callaza_a_bClicked)
         {
-            callaza_a_sboForm.Items.Item(callaza_a_sItemUID).Enabled = callaza_a_bEnable;
+            SAPbouiCOM.Item callaza_l_sboItem = callaza_a_sboForm.Items.Item(callaza_a_sItemUID);
+            callaza_l_sboItem.Enabled = true;
+            if (callaza_a_bClicked)
+            {
+                callaza_l_sboItem.Click();
+            }
         }
 
         public void CALLAZA_m_VisibleItem(SAPbouiCOM.Form callaza_a_sboForm, string callaza_a_sItemUID)

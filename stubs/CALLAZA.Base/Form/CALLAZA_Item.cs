@@ -3,7 +3,7 @@
 //
 // Values: CALLAZA_p_ValueConverted is the stored value (edit: the value, dates "yyyyMMdd"; combo:
 // the selected value; check box / option button: its ValOn or ValOff; static text / button: the
-// caption). CALLAZA_p_Value is the value as the user sees it (dates in the client's date format),
+// caption, which setting a value leaves alone). CALLAZA_p_Value is the value as the user sees it (dates in the client's date format),
 // otherwise the same. An item without a control (the form's primary key holder when the form file
 // has no "@" item) keeps its value in memory.
 // Changed: CALLAZA_p_ValueChanged is true when it was set (the forms set it from VALIDATE and
@@ -137,12 +137,7 @@ namespace CALLAZA.Base.Form
                     case OptionBtn o:
                         o.Selected = callaza_l_sValue == o.ValOn;
                         break;
-                    case StaticText st:
-                        st.Caption = callaza_l_sValue;
-                        break;
-                    case Button b:
-                        b.Caption = callaza_l_sValue;
-                        break;
+                    // static texts and buttons hold no value: their captions stay
                 }
             }
         }

@@ -318,22 +318,22 @@ namespace CALLAZA.INTRASTAT
 
                 if (loc_clsColumns != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_clsColumns);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(loc_clsColumns)) System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_clsColumns);
                     loc_clsColumns = null;
                 }
                 if (loc_clsMatrix != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_clsMatrix);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(loc_clsMatrix)) System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_clsMatrix);
                     loc_clsMatrix = null;
                 }
                 if (loc_clsUserDataSource != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_clsUserDataSource);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(loc_clsUserDataSource)) System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_clsUserDataSource);
                     loc_clsUserDataSource = null;
                 }
                 if (loc_clsUserDataSourceCollection != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_clsUserDataSourceCollection);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(loc_clsUserDataSourceCollection)) System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_clsUserDataSourceCollection);
                     loc_clsUserDataSourceCollection = null;
                 }
                 loc_clsColumnCollection = null;
@@ -1123,10 +1123,12 @@ namespace CALLAZA.INTRASTAT
                     CALLAZA_GlobalVars.callaza_glo_sCisloHlasenia = callaza_a_sEOHLA;
                     CALLAZA_GlobalVars.callaza_glo_TypHlasenia = loc_sTyp;
                     CALLAZA_GlobalVars.callaza_FZHLA_sZdroj = true;
-                    // Type "1" opens the FDHLU form, and every other non-empty type opens the CZ
-                    // form.
+                    // Type "1" opens the FDHLU form, "2" the FDHLZ form, and every other non-empty
+                    // type opens the CZ form.
                     if(loc_sTyp=="1")
                         CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FDHLU", callaza_a_clsParent, true);
+                    else if(loc_sTyp=="2")
+                        CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FDHLZ", callaza_a_clsParent, true);
                     else
                         CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FDHLCZ", callaza_a_clsParent, true);
                 }

@@ -288,12 +288,12 @@ namespace CALLAZA.INTRASTAT
                 // taken as of today.
                 CALLAZA_p_Items["CALLAZA_EDDO"].CALLAZA_p_ValueConverted = callaza_l_sCurrentDate;
 
-                // The working table names are built from the current user's reference and wrapped
-                // in square brackets so they can be pasted straight into the SQL as identifiers.
+                // The working table names are built from the current user's reference and pasted
+                // straight into the SQL as identifiers.
                 // They must be set before any query below, because every query template has its
                 // callaza_parameter2 or callaza_parameter3 replaced by these names.
-                callaza_i_sPlatne = "[CALLAZA_" + CALLAZA_p_Bussiness.CALLAZA_m_GetUserRef() + "]";
-                callaza_i_sNeplatne = "[CALLAZA_" + CALLAZA_p_Bussiness.CALLAZA_m_GetUserRef() + "]";
+                callaza_i_sPlatne = "CALLAZA_" + CALLAZA_p_Bussiness.CALLAZA_m_GetUserRef();
+                callaza_i_sNeplatne = "CALLAZA_" + CALLAZA_p_Bussiness.CALLAZA_m_GetUserRef();
 
                 //tabulka s platnými kódy
                 string callaza_l_sSql = callaza_i_sSelectPlatne.Replace("callaza_parameter1", callaza_l_sCurrentDate);

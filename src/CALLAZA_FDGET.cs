@@ -13,7 +13,7 @@ using CALLAZA.DataBase;
 namespace CALLAZA.INTRASTAT
 {
     /// <summary>
-    /// Option dialog opened by CALLAZA_FDHLU or CALLAZA_FDHLCZ. It hands its result back through
+    /// Option dialog opened by CALLAZA_FDHLU, CALLAZA_FDHLCZ or CALLAZA_FDHLZ. It hands its result back through
     /// the parent's ParamGET table: "value" holds "1", "2" or "3" on a choice and an empty string
     /// on cancellation, with SelectedGET or CanceledGET set to match.
     /// </summary>
@@ -24,6 +24,7 @@ namespace CALLAZA.INTRASTAT
         private Hashtable _htParam;
         private CALLAZA_FDHLU callaza_i_clsFDHLU;
         private CALLAZA_FDHLCZ callaza_i_clsFDHLCZ;
+        private CALLAZA_FDHLZ callaza_i_clsFDHLZ;
         private string callaza_i_sErrMsg = string.Empty;
         #endregion
         #region "CONSTRUCTOR"
@@ -47,6 +48,10 @@ namespace CALLAZA.INTRASTAT
                     case "CALLAZA.INTRASTAT.CALLAZA_FDHLCZ":
                         callaza_i_clsFDHLCZ = (CALLAZA_FDHLCZ)this.CALLAZA_p_ParentObject;
                         _htParam = callaza_i_clsFDHLCZ.CALLAZA_p_ParamGET;
+                        break;
+                    case "CALLAZA.INTRASTAT.CALLAZA_FDHLZ":
+                        callaza_i_clsFDHLZ = (CALLAZA_FDHLZ)this.CALLAZA_p_ParentObject;
+                        _htParam = callaza_i_clsFDHLZ.CALLAZA_p_ParamGET;
                         break;
                     default:
                         break;
@@ -139,6 +144,13 @@ namespace CALLAZA.INTRASTAT
                                     this.CALLAZA_p_SboForm.Close();
                                 }
                             }
+                            else if (callaza_i_clsFDHLZ != null && callaza_i_clsFDHLZ.CALLAZA_p_ActivatedGET)
+                            {
+                                callaza_i_clsFDHLZ.CALLAZA_p_ActivatedGET = false;
+                                callaza_i_clsFDHLZ.CALLAZA_p_SelectedGET = true;
+                                callaza_i_clsFDHLZ.CALLAZA_p_ParamGET["value"] = this.CALLAZA_p_Items[callaza_l_sOptionUID + "2"].CALLAZA_p_SboOptionButton.Selected ? "2" : this.CALLAZA_p_Items[callaza_l_sOptionUID + "3"].CALLAZA_p_SboOptionButton.Selected ? "3" : "1";
+                                this.CALLAZA_p_SboForm.Close();
+                            }
                         }
                         break;
                 }
@@ -156,6 +168,12 @@ namespace CALLAZA.INTRASTAT
                     callaza_i_clsFDHLCZ.CALLAZA_p_ActivatedGET = false;
                     callaza_i_clsFDHLCZ.CALLAZA_p_CanceledGET = true;
                     callaza_i_clsFDHLCZ.CALLAZA_p_ParamGET["value"] = "";
+                }
+                else if (callaza_i_clsFDHLZ != null)
+                {
+                    callaza_i_clsFDHLZ.CALLAZA_p_ActivatedGET = false;
+                    callaza_i_clsFDHLZ.CALLAZA_p_CanceledGET = true;
+                    callaza_i_clsFDHLZ.CALLAZA_p_ParamGET["value"] = "";
                 }
             }
             // The base handler runs even after the form has been closed above.
@@ -187,6 +205,12 @@ namespace CALLAZA.INTRASTAT
                         callaza_i_clsFDHLCZ.CALLAZA_p_CanceledGET = true;
                         callaza_i_clsFDHLCZ.CALLAZA_p_ParamGET["value"] = "";
                     }
+                }
+                else if (callaza_i_clsFDHLZ != null && callaza_i_clsFDHLZ.CALLAZA_p_ActivatedGET)
+                {
+                    callaza_i_clsFDHLZ.CALLAZA_p_ActivatedGET = false;
+                    callaza_i_clsFDHLZ.CALLAZA_p_CanceledGET = true;
+                    callaza_i_clsFDHLZ.CALLAZA_p_ParamGET["value"] = "";
                 }
             }
             catch

@@ -24,6 +24,7 @@ namespace CALLAZA.INTRASTAT
         private bool callaza_i_bResize;
         private CALLAZA_FDPOLU callaza_i_clsFDPOLU;
         private CALLAZA_FDPOLCZ callaza_i_clsFDPOLCZ;
+        private CALLAZA_FDPOLZ callaza_i_clsFDPOLZ;
 
         #endregion Member variables
 
@@ -78,6 +79,10 @@ namespace CALLAZA.INTRASTAT
 
                     case "CALLAZA.INTRASTAT.CALLAZA_FDPOLCZ":
                         this.callaza_i_clsFDPOLCZ = (CALLAZA_FDPOLCZ)this.CALLAZA_p_ParentObject;
+                        break;
+
+                    case "CALLAZA.INTRASTAT.CALLAZA_FDPOLZ":
+                        this.callaza_i_clsFDPOLZ = (CALLAZA_FDPOLZ)this.CALLAZA_p_ParentObject;
                         break;
                 }
             }
@@ -604,8 +609,8 @@ namespace CALLAZA.INTRASTAT
         {
             try
             {
-                // The type code depends on which parent line form opened this form: "1" for one,
-                // "Y" for the other. With neither parent the combo stays unchanged.
+                // The type code depends on which parent line form opened this form: "1", "Y" or
+                // "2". With none of them as parent the combo stays unchanged.
                 if ((this.callaza_i_clsFDPOLU != null))
                 {
                         CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_CTYP", "1");
@@ -615,6 +620,10 @@ namespace CALLAZA.INTRASTAT
                 {
                         CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_CTYP", "Y");
 
+                }
+                else if (this.callaza_i_clsFDPOLZ != null)
+                {
+                        CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_CTYP", "2");
                 }
             }
             catch (Exception ex)

@@ -310,7 +310,7 @@ namespace CALLAZA.INTRASTAT
             try
             {
 
-                // The three type options and the three flow options are each checked in turn, and
+                // The four type options and the three flow options are each checked in turn, and
                 // a later match overrides an earlier one. The "V" option in each group adds no
                 // condition, so every type or flow is shown. If no option in a group is on, that
                 // group's filter stays as it was on the previous search.
@@ -323,6 +323,8 @@ namespace CALLAZA.INTRASTAT
                 {
                     callaza_FZVZPloc_OTYP = " AND U_CALLAZA_TYP='2'";
                 }
+
+                if ((bool)CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_OTYPY")) { callaza_FZVZPloc_OTYP = " AND U_CALLAZA_TYP='Y'"; }
 
                 if ((bool)CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_OTYPV"))
                 {

@@ -16,12 +16,16 @@
 //   menus                          the menu tree (uid, "+" popup / "-" entry, caption)
 //   menu UID                       the user chooses a menu
 //   forms                          the open forms, oldest first: uid type "title"
-//   open FORMTYPE                  the client opens one of its own forms (133 ...): empty for now
+//   open FORMTYPE                  the client opens one of its own forms: a document 133 ..., 150,
+//                                  134, 866, 425 (form files in ErpForms, see CALLAZA_ErpClient.cs)
 //   show FORM                      the form's items and values
 //   set FORM ITEM VALUE            types a value into an item (edit, combo, check box)
 //   cell FORM MATRIX COL ROW VALUE types a value into a matrix/grid cell
 //   select FORM COMBO VALUE        selects a combo value (by value or description)
-//   press FORM ITEM                presses a button, check box, folder, linked button
+//   press FORM ITEM                presses a button, check box, folder, linked button; on an edit
+//                                  item: its value picker (the list of its formatted search)
+//   press FORM MATRIX COL ROW      presses the link arrow of a matrix cell (the value picker of an
+//                                  edit cell)
 //   click FORM MATRIX COL ROW      clicks a cell (selects its row)
 //   dblclick FORM MATRIX COL ROW   double-clicks a cell
 //   close FORM                     closes a form
@@ -52,6 +56,8 @@ namespace CALLAZA.Host
         private static readonly Regex callaza_i_rxMarker = new Regex("COMMENT ON TABLE \"OADM\" IS '([^']*)'", RegexOptions.CultureInvariant);
 
         private readonly CALLAZA_HostWriter callaza_i_writer;
+        /// <summary>The client's own forms and its work on them (CALLAZA_ErpClient.cs).</summary>
+        private CALLAZA_ErpClient callaza_i_clsErp;
 
         /// <param name="callaza_a_twOutput">Where the client's screen goes as it comes (null: only kept and returned).</param>
         public CALLAZA_Host(TextWriter callaza_a_twOutput = null)
@@ -95,6 +101,7 @@ namespace CALLAZA.Host
                 CALLAZA_m_ConnectCompany();
                 CALLAZA_m_EnsureErpTables();
                 CALLAZA_m_ReadAdmin();
+                CALLAZA_m_EnsureUser();
 
                 Application = new SAPbouiCOM.Application
                 {
@@ -103,6 +110,8 @@ namespace CALLAZA.Host
                     QueryRunner = CALLAZA_m_Query,
                     MenuAction = CALLAZA_m_ClientMenu,
                 };
+                callaza_i_clsErp = new CALLAZA_ErpClient(Application, Company, callaza_i_writer, LocalCurrency);
+                Application.ClientWork = callaza_i_clsErp.CALLAZA_m_Work;
 
                 MainAddOn = new CALLAZA_MainAddOn(Application, Company, Settings.Country, LocalCurrency, Settings.Language);
                 MainAddOn.CALLAZA_p_PathDialog = CALLAZA_m_PathDialog;
@@ -254,6 +263,13 @@ namespace CALLAZA.Host
             if (LocalCurrency == "") LocalCurrency = Settings.CALLAZA_p_HomeCurrency;
         }
 
+        /// <summary>The user who logs on is a user of the company (table "OUSR").</summary>
+        private void CALLAZA_m_EnsureUser()
+        {
+            if (string.IsNullOrEmpty(Company.UserName)) return;
+            CALLAZA_m_Recordset().DoQuery("INSERT INTO \"OUSR\" (\"USER_CODE\", \"U_NAME\") VALUES (@p0, @p0) ON CONFLICT DO NOTHING", Company.UserName);
+        }
+
         private SAPbobsCOM.Recordset CALLAZA_m_Recordset()
         {
             return (SAPbobsCOM.Recordset)Company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
@@ -321,15 +337,24 @@ namespace CALLAZA.Host
         private void CALLAZA_m_ClientMenu(string callaza_a_sMenuUID)
         {
             if (Application.Menus.Exists(callaza_a_sMenuUID)) return;
+            if (callaza_i_clsErp.CALLAZA_m_Menu(callaza_a_sMenuUID)) return;
             string callaza_l_sName = CALLAZA_ErpForms.CALLAZA_m_MenuName(callaza_a_sMenuUID);
             callaza_i_writer.WriteLine("Client: menu " + callaza_a_sMenuUID + (callaza_l_sName == "" ? "" : " (" + callaza_l_sName + ")") + " opened.");
         }
 
-        /// <summary>The main add-on's file and folder dialogs: there is no one to answer them here, so they are cancelled.</summary>
+        /// <summary>The main add-on's file and folder dialogs: the user's answer is the path of the setting
+        /// dialog.path (INTRASTAT_DIALOG_PATH; a relative path is taken from the current folder); without
+        /// it the dialog is cancelled.</summary>
         private string CALLAZA_m_PathDialog(string callaza_a_sKind, string callaza_a_sTitle, string callaza_a_sStart, string callaza_a_sExtension)
         {
-            callaza_i_writer.WriteLine("Client: " + callaza_a_sKind + " dialog \"" + callaza_a_sTitle + "\" cancelled.");
-            return "";
+            if (string.IsNullOrEmpty(Settings.DialogPath))
+            {
+                callaza_i_writer.WriteLine("Client: " + callaza_a_sKind + " dialog \"" + callaza_a_sTitle + "\" cancelled.");
+                return "";
+            }
+            string callaza_l_sPath = Path.GetFullPath(Settings.DialogPath);
+            callaza_i_writer.WriteLine("Client: " + callaza_a_sKind + " dialog \"" + callaza_a_sTitle + "\" answered with " + callaza_l_sPath + ".");
+            return callaza_l_sPath;
         }
 
         #endregion
@@ -481,8 +506,22 @@ namespace CALLAZA.Host
                 {
                     string callaza_l_sForm = CALLAZA_m_Next(ref callaza_l_sRest, "FORM");
                     string callaza_l_sItem = CALLAZA_m_Next(ref callaza_l_sRest, "ITEM");
-                    CALLAZA_m_NoMore(callaza_l_sRest);
-                    CALLAZA_m_Action(() => Application.UserPress(callaza_l_sForm, callaza_l_sItem));
+                    if (callaza_l_sRest.Trim() != "")
+                    {
+                        // press FORM MATRIX COL ROW: the link arrow of a matrix cell
+                        string callaza_l_sCol = CALLAZA_m_Next(ref callaza_l_sRest, "COL");
+                        int callaza_l_iRow = CALLAZA_m_Int(CALLAZA_m_Next(ref callaza_l_sRest, "ROW"), "ROW");
+                        CALLAZA_m_NoMore(callaza_l_sRest);
+                        // (or the value picker of an edit cell)
+                        CALLAZA_m_Action(() => CALLAZA_m_IsLinkColumn(callaza_l_sForm, callaza_l_sItem, callaza_l_sCol)
+                            ? Application.UserLinkCell(callaza_l_sForm, callaza_l_sItem, callaza_l_sCol, callaza_l_iRow)
+                            : Application.UserPicker(callaza_l_sForm, callaza_l_sItem, callaza_l_sCol, callaza_l_iRow));
+                        return;
+                    }
+                    // an edit item: its value picker
+                    CALLAZA_m_Action(() => CALLAZA_m_IsEdit(callaza_l_sForm, callaza_l_sItem)
+                        ? Application.UserPicker(callaza_l_sForm, callaza_l_sItem)
+                        : Application.UserPress(callaza_l_sForm, callaza_l_sItem));
                     return;
                 }
                 case "click":
@@ -513,12 +552,23 @@ namespace CALLAZA.Host
             }
         }
 
-        /// <summary>The client opens one of its own forms: an empty form of that type, then its load and data-load events.</summary>
+        /// <summary>The client opens one of its own forms (from its form file of ErpForms, see CALLAZA_ErpClient.cs).</summary>
         private bool CALLAZA_m_OpenErpForm(string callaza_a_sType)
         {
-            Form callaza_l_form = Application.Forms.AddEmpty(callaza_a_sType, null, CALLAZA_ErpForms.CALLAZA_m_Title(callaza_a_sType));
-            if (!callaza_l_form.IsOpen) return true;
-            return Application.RaiseFormData(callaza_l_form, BoEventTypes.et_FORM_DATA_LOAD, "", CALLAZA_ErpForms.CALLAZA_m_ObjectType(callaza_a_sType));
+            return callaza_i_clsErp.CALLAZA_m_Open(callaza_a_sType);
+        }
+
+        private bool CALLAZA_m_IsLinkColumn(string callaza_a_sForm, string callaza_a_sItem, string callaza_a_sCol)
+        {
+            Form callaza_l_f = Application.ResolveForm(callaza_a_sForm);
+            return callaza_l_f.Items.Exists(callaza_a_sItem) && callaza_l_f.Items.Item(callaza_a_sItem).Specific is Matrix callaza_l_m
+                && callaza_l_m.Columns.Exists(callaza_a_sCol) && callaza_l_m.Columns.Item(callaza_a_sCol).Type == BoFormItemTypes.it_LINKED_BUTTON;
+        }
+
+        private bool CALLAZA_m_IsEdit(string callaza_a_sForm, string callaza_a_sItem)
+        {
+            Form callaza_l_f = Application.ResolveForm(callaza_a_sForm);
+            return callaza_l_f.Items.Exists(callaza_a_sItem) && callaza_l_f.Items.Item(callaza_a_sItem).Specific is EditText;
         }
 
         /// <summary>Runs a user's action and shows the forms it opened and closed, and whether the add-on cancelled it.</summary>

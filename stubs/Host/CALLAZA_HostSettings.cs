@@ -10,6 +10,8 @@
 //   language     INTRASTAT_LANGUAGE     client and message language: SK, CZ or EN
 //   user         INTRASTAT_USER         the ERP user (the add-on's user settings are keyed by it)
 //   company      INTRASTAT_COMPANY      company name written into a new database (default db.name)
+//   dialog.path  INTRASTAT_DIALOG_PATH  the path the user gives in the add-on's file/folder dialogs
+//                                       (unset: the dialogs are cancelled)
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -32,6 +34,7 @@ namespace CALLAZA.Host
             { "language", "INTRASTAT_LANGUAGE" },
             { "user", "INTRASTAT_USER" },
             { "company", "INTRASTAT_COMPANY" },
+            { "dialog.path", "INTRASTAT_DIALOG_PATH" },
         };
 
         public string DbHost { get; set; } = "127.0.0.1";
@@ -47,6 +50,8 @@ namespace CALLAZA.Host
         public string User { get; set; } = "manager";
         /// <summary>Name of the company in a new database; "" takes the database name.</summary>
         public string CompanyName { get; set; } = "";
+        /// <summary>The path the user gives in a file or folder dialog of the add-on; "" cancels the dialogs.</summary>
+        public string DialogPath { get; set; } = "";
         /// <summary>Folder holding the segment's assembly and data folders; "" takes the folder of the host's assembly.</summary>
         public string RootDirectory { get; set; } = "";
 
@@ -108,6 +113,7 @@ namespace CALLAZA.Host
                 case "language": Language = callaza_l_s.ToUpperInvariant(); break;
                 case "user": User = callaza_l_s; break;
                 case "company": CompanyName = callaza_l_s; break;
+                case "dialog.path": DialogPath = callaza_l_s; break;
                 default:
                     throw new FormatException(callaza_a_sWhere + ": unknown key \"" + callaza_a_sKey + "\".");
             }

@@ -19,6 +19,9 @@
 // comment. When the company has the user-field table "CUFD", AddUserField also records the field
 // there ("TableID" = table name, "AliasID" = field without U_), which is what the add-on reads
 // to test a field; that table's other columns must then be nullable or have defaults.
+// Likewise, when the company has the user-table table "OUTB", AddUserTable records the table there
+// ("TableName" = name without @, "Descr", and the type and menu of the client's form of the table:
+// "FormType" = "UDT_" + TableName, "MenuUID" = "UDTM_" + TableName).
 // Each method works in one transaction; a failure is thrown as a COMException.
 using System;
 using Npgsql;
@@ -50,6 +53,19 @@ namespace SAPbobsCOM
                 {
                     ExecFormatted(tx, "SELECT format('COMMENT ON TABLE %I IS %L', @t, @d)",
                         new NpgsqlParameter("t", table), new NpgsqlParameter("d", description));
+                }
+                if (TableExists("OUTB", tx))
+                {
+                    string plain = table.Substring(1);
+                    using (var cmd = new NpgsqlCommand(
+                        "INSERT INTO \"OUTB\" (\"TableName\", \"Descr\", \"FormType\", \"MenuUID\") VALUES (@n, @d, @f, @m) ON CONFLICT DO NOTHING", callaza_i_conn, tx))
+                    {
+                        cmd.Parameters.AddWithValue("n", plain);
+                        cmd.Parameters.AddWithValue("d", description ?? "");
+                        cmd.Parameters.AddWithValue("f", "UDT_" + plain);
+                        cmd.Parameters.AddWithValue("m", "UDTM_" + plain);
+                        cmd.ExecuteNonQuery();
+                    }
                 }
             });
         }

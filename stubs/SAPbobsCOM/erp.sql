@@ -76,4 +76,129 @@ CREATE TABLE IF NOT EXISTS "RPC1" ("DocEntry" integer NOT NULL, "LineNum" intege
 CREATE TABLE IF NOT EXISTS "ORPD" ("DocEntry" integer NOT NULL PRIMARY KEY); -- goods returns
 CREATE TABLE IF NOT EXISTS "RPD1" ("DocEntry" integer NOT NULL, "LineNum" integer NOT NULL, PRIMARY KEY ("DocEntry", "LineNum"));
 
-COMMENT ON TABLE "OADM" IS 'ERP tables 1';
+-- Exchange rates (the client's rates table, form 866): one rate per currency and day, in units of the
+-- local currency (OADM "MainCurncy") for one unit of the currency (direct quotation).
+--   RateDate  day of the rate
+--   Currency  currency code
+--   Rate      the rate
+CREATE TABLE IF NOT EXISTS "ORTT" (
+    "RateDate" date          NOT NULL,
+    "Currency" varchar(3)    NOT NULL,
+    "Rate"     numeric(19,6) NOT NULL,
+    PRIMARY KEY ("RateDate", "Currency")
+);
+
+-- Users of the company (the host adds the user who logs on).
+--   USER_CODE  the user's code (the DI company's UserName)
+--   U_NAME     the user's name
+CREATE TABLE IF NOT EXISTS "OUSR" (
+    "USER_CODE" varchar(25)  NOT NULL PRIMARY KEY,
+    "U_NAME"    varchar(155) NOT NULL DEFAULT ''
+);
+
+-- Business partners, items and the marketing documents with their lines: the columns that the
+-- client's own forms (stubs/Host/ErpForms) show and save and that the add-on's hook on them
+-- (CALLAZA_SAPFORM, selects 2-5) reads.
+--   OCRD  CardName name; CardType C customer, S supplier
+--   OITM  ItemName name; ItemType I item, F fixed asset (L labour, T travel); InvntItem Y stock item;
+--         TreeType N none, S sales BOM (P production, A assembly, T template); NumInBuy / NumInSale
+--         inventory units in one purchase / sales unit; BuyUnitMsr / SalUnitMsr those units' names;
+--         BWeight1 / SWeight1 weight of one purchase / sales unit in the weight unit BWght1Unit /
+--         SWght1Unit (OWGT "UnitCode"); CodeBars bar code
+--   headers  DocNum number; CardCode, CardName partner; DocDate posting date, DocDueDate due date,
+--            TaxDate document date, VatDate tax date; DocStatus O open, C closed
+--   lines    ItemCode, Dscription item and its text; SubCatNum partner's catalogue number; CodeBars
+--            bar code; Quantity quantity in the line's unit unitMsr, which holds NumPerMsr inventory
+--            units; LineStatus O open, C closed
+ALTER TABLE "OCRD" ADD COLUMN IF NOT EXISTS "CardName" varchar(100) NOT NULL DEFAULT '';
+ALTER TABLE "OCRD" ADD COLUMN IF NOT EXISTS "CardType" char(1)      NOT NULL DEFAULT 'C';
+ALTER TABLE "OITM" ADD COLUMN IF NOT EXISTS "ItemName"   varchar(100)  NOT NULL DEFAULT '';
+ALTER TABLE "OITM" ADD COLUMN IF NOT EXISTS "ItemType"   char(1)       NOT NULL DEFAULT 'I';
+ALTER TABLE "OITM" ADD COLUMN IF NOT EXISTS "InvntItem"  char(1)       NOT NULL DEFAULT 'Y';
+ALTER TABLE "OITM" ADD COLUMN IF NOT EXISTS "TreeType"   char(1)       NOT NULL DEFAULT 'N';
+ALTER TABLE "OITM" ADD COLUMN IF NOT EXISTS "NumInBuy"   numeric(19,6) NOT NULL DEFAULT 1;
+ALTER TABLE "OITM" ADD COLUMN IF NOT EXISTS "NumInSale"  numeric(19,6) NOT NULL DEFAULT 1;
+ALTER TABLE "OITM" ADD COLUMN IF NOT EXISTS "BuyUnitMsr" varchar(100)  NOT NULL DEFAULT '';
+ALTER TABLE "OITM" ADD COLUMN IF NOT EXISTS "SalUnitMsr" varchar(100)  NOT NULL DEFAULT '';
+ALTER TABLE "OITM" ADD COLUMN IF NOT EXISTS "BWeight1"   numeric(19,6) NOT NULL DEFAULT 0;
+ALTER TABLE "OITM" ADD COLUMN IF NOT EXISTS "BWght1Unit" integer;
+ALTER TABLE "OITM" ADD COLUMN IF NOT EXISTS "SWeight1"   numeric(19,6) NOT NULL DEFAULT 0;
+ALTER TABLE "OITM" ADD COLUMN IF NOT EXISTS "SWght1Unit" integer;
+ALTER TABLE "OITM" ADD COLUMN IF NOT EXISTS "CodeBars"   varchar(254)  NOT NULL DEFAULT '';
+DO $$
+DECLARE t text;
+BEGIN
+    FOREACH t IN ARRAY ARRAY['OINV', 'ORDR', 'ODLN', 'OPCH', 'OPOR', 'OPDN', 'OQUT', 'ORIN', 'ORDN', 'ORPC', 'ORPD'] LOOP
+        EXECUTE format('ALTER TABLE %I ADD COLUMN IF NOT EXISTS "DocNum" integer', t);
+        EXECUTE format('ALTER TABLE %I ADD COLUMN IF NOT EXISTS "CardCode" varchar(15) NOT NULL DEFAULT %L', t, '');
+        EXECUTE format('ALTER TABLE %I ADD COLUMN IF NOT EXISTS "CardName" varchar(100) NOT NULL DEFAULT %L', t, '');
+        EXECUTE format('ALTER TABLE %I ADD COLUMN IF NOT EXISTS "DocDate" date', t);
+        EXECUTE format('ALTER TABLE %I ADD COLUMN IF NOT EXISTS "DocDueDate" date', t);
+        EXECUTE format('ALTER TABLE %I ADD COLUMN IF NOT EXISTS "TaxDate" date', t);
+        EXECUTE format('ALTER TABLE %I ADD COLUMN IF NOT EXISTS "VatDate" date', t);
+        EXECUTE format('ALTER TABLE %I ADD COLUMN IF NOT EXISTS "DocStatus" char(1) NOT NULL DEFAULT %L', t, 'O');
+    END LOOP;
+    FOREACH t IN ARRAY ARRAY['INV1', 'RDR1', 'DLN1', 'PCH1', 'POR1', 'PDN1', 'QUT1', 'RIN1', 'RDN1', 'RPC1', 'RPD1'] LOOP
+        EXECUTE format('ALTER TABLE %I ADD COLUMN IF NOT EXISTS "ItemCode" varchar(50) NOT NULL DEFAULT %L', t, '');
+        EXECUTE format('ALTER TABLE %I ADD COLUMN IF NOT EXISTS "Dscription" varchar(100) NOT NULL DEFAULT %L', t, '');
+        EXECUTE format('ALTER TABLE %I ADD COLUMN IF NOT EXISTS "SubCatNum" varchar(50) NOT NULL DEFAULT %L', t, '');
+        EXECUTE format('ALTER TABLE %I ADD COLUMN IF NOT EXISTS "CodeBars" varchar(254) NOT NULL DEFAULT %L', t, '');
+        EXECUTE format('ALTER TABLE %I ADD COLUMN IF NOT EXISTS "Quantity" numeric(19,6) NOT NULL DEFAULT 0', t);
+        EXECUTE format('ALTER TABLE %I ADD COLUMN IF NOT EXISTS "unitMsr" varchar(100) NOT NULL DEFAULT %L', t, '');
+        EXECUTE format('ALTER TABLE %I ADD COLUMN IF NOT EXISTS "NumPerMsr" numeric(19,6) NOT NULL DEFAULT 1', t);
+        EXECUTE format('ALTER TABLE %I ADD COLUMN IF NOT EXISTS "LineStatus" char(1) NOT NULL DEFAULT %L', t, 'O');
+    END LOOP;
+END $$;
+
+-- Weight units (SAPFORM select 9: kg = weight x "UnitWeight" / 1000000), with the units a new
+-- company has.
+--   UnitCode    the unit's number (OITM "BWght1Unit" / "SWght1Unit")
+--   UnitName    its name
+--   UnitWeight  its weight in milligrams
+CREATE TABLE IF NOT EXISTS "OWGT" (
+    "UnitCode"   integer       NOT NULL PRIMARY KEY,
+    "UnitName"   varchar(20)   NOT NULL DEFAULT '',
+    "UnitWeight" numeric(19,6) NOT NULL DEFAULT 0
+);
+INSERT INTO "OWGT" ("UnitCode", "UnitName", "UnitWeight")
+VALUES (1, 'mg', 1), (2, 'g', 1000), (3, 'kg', 1000000), (4, 't', 1000000000)
+ON CONFLICT DO NOTHING;
+
+-- Formatted searches: a user's query (OUQR) put on a field of one of the client's forms (CSHS); the
+-- client's value picker of that field lists the query's rows (stubs/Host/ErpForms/Picker.srf).
+--   OUQR  IntrnalKey the query's number; QName its name; QString its SQL
+--   CSHS  FormID form type; ItemID item; ColID column ("-1" for an item that is no matrix);
+--         QueryId the query (OUQR "IntrnalKey")
+CREATE TABLE IF NOT EXISTS "OUQR" (
+    "IntrnalKey" integer      NOT NULL PRIMARY KEY,
+    "QName"      varchar(100) NOT NULL DEFAULT '',
+    "QString"    text         NOT NULL DEFAULT ''
+);
+CREATE TABLE IF NOT EXISTS "CSHS" (
+    "FormID"  varchar(20) NOT NULL,
+    "ItemID"  varchar(50) NOT NULL,
+    "ColID"   varchar(50) NOT NULL DEFAULT '-1',
+    "QueryId" integer     NOT NULL,
+    PRIMARY KEY ("FormID", "ItemID", "ColID")
+);
+
+-- User tables: one row per user table of the company (the DI stand-in's AddUserTable records each
+-- table it creates, as the client does; the add-on finds the client's form of a table here).
+--   TableName  the table's name without its @ ("CALLAZA_IOCS")
+--   Descr      its description
+--   FormType   the type of the client's form of the table ("UDT_" + TableName)
+--   MenuUID    the client's menu that opens that form ("UDTM_" + TableName)
+-- A company whose user tables were made before this table existed gets their rows here.
+CREATE TABLE IF NOT EXISTS "OUTB" (
+    "TableName" varchar(50)  NOT NULL PRIMARY KEY,
+    "Descr"     varchar(254) NOT NULL DEFAULT '',
+    "FormType"  varchar(50)  NOT NULL DEFAULT '',
+    "MenuUID"   varchar(50)  NOT NULL DEFAULT ''
+);
+INSERT INTO "OUTB" ("TableName", "Descr", "FormType", "MenuUID")
+SELECT substr(c.relname, 2), COALESCE(obj_description(c.oid, 'pg_class'), ''), 'UDT_' || substr(c.relname, 2), 'UDTM_' || substr(c.relname, 2)
+  FROM pg_class c JOIN pg_namespace n ON n.oid = c.relnamespace
+ WHERE n.nspname = current_schema() AND c.relkind = 'r' AND c.relname LIKE '@%'
+ON CONFLICT DO NOTHING;
+
+COMMENT ON TABLE "OADM" IS 'ERP tables 4';

@@ -49,6 +49,13 @@ namespace SAPbouiCOM
             onChange?.Invoke();
         }
 
+        /// <summary>A combo bound to a DB field with valid values takes them when it has none of its own.</summary>
+        internal void CopyFieldValues(ValidValues values)
+        {
+            if (!DataBound || TableName == "" || values.Count > 0) return;
+            foreach (var kv in DBSource.FieldValues(Alias)) values.Add(kv.Key, kv.Value);
+        }
+
         internal UserDataSource UserSource =>
             DataBound && TableName == "" ? form.DataSources.UserDataSources.Item(Alias) : null;
 
@@ -203,6 +210,9 @@ namespace SAPbouiCOM
                     int i = Convert.ToInt32(Index, CultureInfo.InvariantCulture);
                     return i >= 0 && i < list.Count ? list[i] : null;
                 case BoSearchKey.psk_ByDescription:
+                    // a number (not a text) with psk_ByDescription is the position: the add-on
+                    // presets the month combo of the rates form with its 0-based position so
+                    if (Index is int p) return p >= 0 && p < list.Count ? list[p] : null;
                     string d = Convert.ToString(Index, CultureInfo.InvariantCulture);
                     return list.Find(x => x.Description == d);
                 default:

@@ -129,6 +129,16 @@ namespace SAPbouiCOM
 
         public bool Exists(string tableName) => list.Exists(x => string.Equals(x.TableName, tableName, StringComparison.OrdinalIgnoreCase));
 
+        /// <summary>Plumbing: adds another form's DB data source itself (the client's side form of
+        /// user-defined fields shows the same record as its main form).</summary>
+        public DBDataSource AddShared(DBDataSource source)
+        {
+            if (source == null) throw new ArgumentNullException(nameof(source));
+            list.RemoveAll(x => string.Equals(x.TableName, source.TableName, StringComparison.OrdinalIgnoreCase));
+            list.Add(source);
+            return source;
+        }
+
         public IEnumerator GetEnumerator() => list.ToArray().GetEnumerator();
     }
 
@@ -159,6 +169,25 @@ namespace SAPbouiCOM
         }
 
         internal bool IsDateField(string name) => dateFields.Contains(name);
+
+        private readonly Dictionary<string, List<KeyValuePair<string, string>>> fieldValues = new Dictionary<string, List<KeyValuePair<string, string>>>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>Plumbing: a valid value of a field (value, description); a combo box or combo
+        /// column bound to the field takes the field's valid values, as the client shows a field
+        /// that has valid values.</summary>
+        public void DefineFieldValue(string name, string value, string description)
+        {
+            DefineField(name);
+            List<KeyValuePair<string, string>> list;
+            if (!fieldValues.TryGetValue(name, out list)) fieldValues[name] = list = new List<KeyValuePair<string, string>>();
+            if (!list.Exists(kv => kv.Key == (value ?? ""))) list.Add(new KeyValuePair<string, string>(value ?? "", description ?? ""));
+        }
+
+        internal IList<KeyValuePair<string, string>> FieldValues(string name)
+        {
+            List<KeyValuePair<string, string>> list;
+            return fieldValues.TryGetValue(name ?? "", out list) ? list : new List<KeyValuePair<string, string>>();
+        }
 
         private string FieldName(object index)
         {

@@ -8,7 +8,10 @@
 //     <userdatasource uid="UD_X" type="text|longtext|date|int|shortnumber|sum|price|quantity|rate|measure|percent"
 //                     size="254" value=""/>                         (uid required; type default text)
 //     <dbdatasource tablename="@CALLAZA_IOHLA"/>                    (rows come from code or Query;
-//       <field name="U_X" type="date"/> ...                           fields may be declared)
+//       <field name="U_X" type="date"/> ...                           fields may be declared,
+//         <validvalue value="" description=""/> ...                   with their valid values (also
+//         <validvalues>SELECT ...</validvalues>                       queried, as below), which
+//       </field>                                                      combos bound to them show)
 //     <datatable uid="DT_0"/>                                       (columns from ExecuteQuery, or declared:)
 //       <column uid="C" type="text|int|float|date" size="254"/>
 //   </datasources>
@@ -28,6 +31,10 @@
 //           value=""                 initial value of an unbound edit/combo
 //           datatable="DT_0">        grid: the data table it shows
 //       <validvalue value="" description=""/> ...                  (combo boxes)
+//       <validvalues>SELECT value, description ...</validvalues>   (combo boxes and matrix columns: the
+//                                    rows of a select, run through Application.QueryRunner when the form
+//                                    is built, as the client fills a combo from the field's linked table;
+//                                    column 0 = value, column 1 = description; a repeated value is skipped)
 //       <column uid="" type="edit|combo|check|link|extedit" title="" width="" editable="1|0"
 //               visible="1|0" databind="TABLE.ALIAS|UD_X" displaydesc="1|0" rightjustified="1|0"
 //               affectsformmode="1|0" valon="" valoff="" linkedobject="" description="">
@@ -84,7 +91,15 @@ namespace SAPbouiCOM
                             var d = form.DataSources.DBDataSources.Add(Required(e, "tablename"));
                             foreach (XmlNode f in e.ChildNodes)
                                 if (f is XmlElement fe && fe.Name == "field")
+                                {
                                     d.DefineField(Required(fe, "name"), Attr(fe, "type") == "date");
+                                    var fv = new ValidValues();
+                                    foreach (XmlNode v in fe.ChildNodes)
+                                        if (v is XmlElement ve && ve.Name == "validvalue")
+                                            fv.Add(Attr(ve, "value"), ve.HasAttribute("description") ? Attr(ve, "description") : Attr(ve, "value"));
+                                    AddQueriedValues(app, fv, fe);
+                                    foreach (ValidValue v in fv) d.DefineFieldValue(fe.GetAttribute("name"), v.Value, v.Description);
+                                }
                             break;
                         case "datatable":
                             var t = form.DataSources.DataTables.Add(Required(e, "uid"));
@@ -165,6 +180,7 @@ namespace SAPbouiCOM
                     foreach (XmlNode v in e.ChildNodes)
                         if (v is XmlElement ve && ve.Name == "validvalue")
                             cb.ValidValues.Add(Attr(ve, "value"), ve.HasAttribute("description") ? Attr(ve, "description") : Attr(ve, "value"));
+                    AddQueriedValues(form.Application, cb.ValidValues, e);
                     if (bind != "") Bind(cb.DataBind, bind);
                     else if (e.HasAttribute("value")) item.SetRaw(Attr(e, "value"));
                     break;
@@ -228,8 +244,27 @@ namespace SAPbouiCOM
             foreach (XmlNode v in e.ChildNodes)
                 if (v is XmlElement ve && ve.Name == "validvalue")
                     c.ValidValues.Add(Attr(ve, "value"), ve.HasAttribute("description") ? Attr(ve, "description") : Attr(ve, "value"));
+            AddQueriedValues(m.Form.Application, c.ValidValues, e);
             string bind = Attr(e, "databind");
             if (bind != "") Bind(c.DataBind, bind);
+        }
+
+        /// <summary>Adds the rows of each &lt;validvalues&gt; select of the element as valid values.</summary>
+        private static void AddQueriedValues(Application app, ValidValues values, XmlElement e)
+        {
+            foreach (XmlNode n in e.ChildNodes)
+            {
+                if (!(n is XmlElement ve) || ve.Name != "validvalues") continue;
+                using (var t = app.RunQuery(ve.InnerText))
+                {
+                    foreach (System.Data.DataRow r in t.Rows)
+                    {
+                        string v = Convert.ToString(r[0], CultureInfo.InvariantCulture);
+                        if (values.Find(v, BoSearchKey.psk_ByValue) != null) continue;
+                        values.Add(v, t.Columns.Count > 1 ? Convert.ToString(r[1], CultureInfo.InvariantCulture) : v);
+                    }
+                }
+            }
         }
 
         private static void Bind(DataBind b, string spec)

@@ -69,7 +69,15 @@ namespace SAPbouiCOM
         /// given one, else the file's uid attribute, else a new one.</summary>
         public Form AddFromXml(string xml, string uniqueId = null)
         {
+            return AddFromXml(xml, uniqueId, null);
+        }
+
+        /// <summary>Plumbing: as AddFromXml, with the client's own set-up of the built form (its
+        /// data, rows) run before the form is added and its load event raised.</summary>
+        public Form AddFromXml(string xml, string uniqueId, Action<Form> prepare)
+        {
             var form = FormLoader.Build(app, xml, uniqueId);
+            prepare?.Invoke(form);
             AddForm(form);
             return form;
         }
@@ -205,7 +213,7 @@ namespace SAPbouiCOM
         public void Resize(int lWidth, int lHeight) { Width += lWidth; Height += lHeight; ClientWidth += lWidth; ClientHeight += lHeight; }
 
         /// <summary>Closes the form: raises et_FORM_CLOSE (before, which may cancel; after),
-        /// removes it from Forms and raises et_FORM_UNLOAD.</summary>
+        /// removes it from Forms and raises et_FORM_UNLOAD; the form then on top gets et_FORM_ACTIVATE.</summary>
         public void Close()
         {
             CloseForm();
@@ -225,6 +233,8 @@ namespace SAPbouiCOM
                 IsOpen = false;
                 app.Forms.Remove(this);
                 RaiseAfter(BoEventTypes.et_FORM_UNLOAD, "", "", -1);
+                // the form underneath (e.g. the parent of a modal form) gets the focus
+                if (app.Forms.Count > 0) app.Forms.ActiveForm.RaiseAfter(BoEventTypes.et_FORM_ACTIVATE, "", "", -1);
                 return true;
             }
             finally

@@ -17,7 +17,7 @@ namespace SAPbouiCOM
             this.form = form;
             UniqueID = uid;
             Type = type;
-            Bind = new DataBind(form, null);
+            Bind = new DataBind(form, () => { if (Specific is ComboBox) Bind.CopyFieldValues(ItemValidValues); });
             Width = 80;
             Height = 14;
         }
@@ -170,7 +170,8 @@ namespace SAPbouiCOM
             Type == BoFormItemTypes.it_BUTTON || Type == BoFormItemTypes.it_CHECK_BOX || Type == BoFormItemTypes.it_OPTION_BUTTON
             || Type == BoFormItemTypes.it_FOLDER || Type == BoFormItemTypes.it_LINKED_BUTTON || Type == BoFormItemTypes.it_BUTTON_COMBO;
 
-        /// <summary>Presses the item: et_ITEM_PRESSED before; then the client's own work (a
+        /// <summary>Presses the item: et_ITEM_PRESSED before; then the client's own work
+        /// (Application.ClientWork, e.g. its forms' button "1"; then a
         /// check box toggles, an option button is chosen, a folder is selected and switches the
         /// pane, a linked button opens its object through Application.LinkedObjectOpener);
         /// then et_ITEM_PRESSED after.</summary>
@@ -180,6 +181,7 @@ namespace SAPbouiCOM
             bool changed = Type == BoFormItemTypes.it_CHECK_BOX || Type == BoFormItemTypes.it_OPTION_BUTTON;
             return app.RaisePair(form, BoEventTypes.et_ITEM_PRESSED, UniqueID, "", -1, changed, () =>
             {
+                if (!app.DoClientWork(ClientWorkKind.Press, form, UniqueID, "", -1)) return false;
                 switch (Specific)
                 {
                     case CheckBox ch:

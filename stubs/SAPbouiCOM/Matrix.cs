@@ -276,7 +276,7 @@ namespace SAPbouiCOM
             this.matrix = matrix;
             UniqueID = uid;
             Type = type;
-            Bind = new DataBind(matrix.Form, null);
+            Bind = new DataBind(matrix.Form, () => { if (Type == BoFormItemTypes.it_COMBO_BOX) Bind.CopyFieldValues(ValidValues); });
             TitleObject = new ColumnTitle(this);
             Cells = new Cells(this);
             ExtendedObject = type == BoFormItemTypes.it_LINKED_BUTTON ? new LinkedButton(matrix.Item) : null;

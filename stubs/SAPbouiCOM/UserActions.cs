@@ -10,6 +10,20 @@ using System.Globalization;
 
 namespace SAPbouiCOM
 {
+    /// <summary>Plumbing: the kinds of the client's own work that a user's action asks for
+    /// (Application.ClientWork): Value — a value typed into an item or cell or chosen in a combo
+    /// changed (the client fills in what follows from it); Press — an item was pressed (button "1"
+    /// adds or updates the form's record); Picker — the value picker of an item or cell was
+    /// pressed (the client opens it); DoubleClick — a matrix cell was double-clicked (a list of
+    /// the client's chooses the row).</summary>
+    public enum ClientWorkKind
+    {
+        Value,
+        Press,
+        Picker,
+        DoubleClick,
+    }
+
     public partial class Application
     {
         /// <summary>Opens a linked object (object type, key) for a linked button or a link
@@ -20,6 +34,35 @@ namespace SAPbouiCOM
         {
             if (LinkedObjectOpener != null) LinkedObjectOpener(objectType ?? "", key ?? "");
             else Write("Link: object " + objectType + " key " + key);
+        }
+
+        /// <summary>Plumbing: the client's own work for a user's action on a form, run between the
+        /// before and the after event (see ClientWorkKind); arguments: kind, form, item, column
+        /// ("" for an item), row (-1 for an item). False: the work failed (the after event gets
+        /// Action_Success false). Null: the client does nothing more than the stand-in does.</summary>
+        public Func<ClientWorkKind, Form, string, string, int, bool> ClientWork { get; set; }
+
+        internal bool DoClientWork(ClientWorkKind kind, Form f, string itemUid, string colUid, int row)
+        {
+            return ClientWork == null || ClientWork(kind, f, itemUid ?? "", colUid ?? "", row);
+        }
+
+        /// <summary>Presses the value picker of an edit item or of a matrix cell (row 1-based):
+        /// et_PICKER_CLICKED before/after, the client opens the picker between them.</summary>
+        public bool UserPicker(string form, string itemUid, string colUid = "", int row = -1)
+        {
+            var f = ResolveForm(form);
+            f.Select();
+            var item = UserEditableItem(f, itemUid);
+            if (item.Specific is Matrix m)
+            {
+                var col = MatrixColumn(m, colUid);
+                if (!col.Editable) throw new InvalidOperationException("Column " + colUid + " is not editable.");
+                if (row < 1 || row > m.RowCount) throw new ArgumentException("Matrix " + itemUid + " has no row " + row + " (" + m.RowCount + " rows).");
+            }
+            else if (!(item.Specific is EditText)) throw new InvalidOperationException("Item " + itemUid + " has no value picker.");
+            return RaisePair(f, BoEventTypes.et_PICKER_CLICKED, itemUid, colUid ?? "", row, false,
+                () => DoClientWork(ClientWorkKind.Picker, f, itemUid, colUid, row));
         }
 
         /// <summary>The open form with this unique id, else the newest of this type.</summary>
@@ -78,7 +121,8 @@ namespace SAPbouiCOM
                     ed.String = value ?? "";
                     bool changed = ed.Value != old;
                     if (changed) f.MarkChanged(item.AffectsFormMode);
-                    bool ok = RaisePair(f, BoEventTypes.et_VALIDATE, itemUid, "", -1, changed, null);
+                    bool ok = RaisePair(f, BoEventTypes.et_VALIDATE, itemUid, "", -1, changed,
+                        () => !changed || DoClientWork(ClientWorkKind.Value, f, itemUid, "", -1));
                     if (f.IsOpen) RaiseAfterOnly(f, BoEventTypes.et_LOST_FOCUS, itemUid, "", -1, changed);
                     return ok;
                 default:
@@ -101,7 +145,7 @@ namespace SAPbouiCOM
             {
                 item.SetRaw(vv.Value);
                 if (changed) f.MarkChanged(item.AffectsFormMode);
-                return true;
+                return !changed || DoClientWork(ClientWorkKind.Value, f, itemUid, "", -1);
             });
         }
 
@@ -129,7 +173,7 @@ namespace SAPbouiCOM
                     {
                         m.SetCell(colUid, row, vv.Value);
                         if (cchanged) f.MarkChanged(item.AffectsFormMode && col.AffectsFormMode);
-                        return true;
+                        return !cchanged || DoClientWork(ClientWorkKind.Value, f, itemUid, colUid, row);
                     });
                 case CheckBox ch:
                     bool want = IsTrue(value, ch.ValOn);
@@ -146,7 +190,8 @@ namespace SAPbouiCOM
                     ed.String = value ?? "";
                     bool changed = ed.Value != old;
                     if (changed) f.MarkChanged(item.AffectsFormMode && col.AffectsFormMode);
-                    bool ok = RaisePair(f, BoEventTypes.et_VALIDATE, itemUid, colUid, row, changed, null);
+                    bool ok = RaisePair(f, BoEventTypes.et_VALIDATE, itemUid, colUid, row, changed,
+                        () => !changed || DoClientWork(ClientWorkKind.Value, f, itemUid, colUid, row));
                     if (f.IsOpen) RaiseAfterOnly(f, BoEventTypes.et_LOST_FOCUS, itemUid, colUid, row, changed);
                     return ok;
             }
@@ -256,7 +301,8 @@ namespace SAPbouiCOM
             switch (type)
             {
                 case BoCellClickType.ct_Double:
-                    return RaisePair(f, BoEventTypes.et_DOUBLE_CLICK, m.Item.UniqueID, colUid ?? "", row, false, null);
+                    return RaisePair(f, BoEventTypes.et_DOUBLE_CLICK, m.Item.UniqueID, colUid ?? "", row, false,
+                        () => DoClientWork(ClientWorkKind.DoubleClick, f, m.Item.UniqueID, colUid, row));
                 case BoCellClickType.ct_Linked:
                     var col = MatrixColumn(m, colUid);
                     return RaisePair(f, BoEventTypes.et_MATRIX_LINK_PRESSED, m.Item.UniqueID, colUid, row, false, () =>

@@ -821,6 +821,7 @@ namespace CALLAZA.INTRASTAT
 
 					bool callaza_l_bOk = true;
 					string callaza_l_sEOVZ ;
+					string callaza_l_sEONAS = CALLAZA_p_PrimaryKeyItem.CALLAZA_p_Value;
 					for (int i = 0; i < callaza_l_dtTable.Rows.Count; i++)
 					{
 						callaza_l_sEOVZ = callaza_l_dtTable.Rows[i][0].ToString();
@@ -832,6 +833,7 @@ namespace CALLAZA.INTRASTAT
 							CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_l_clsRecord.CALLAZA_p_ErrorCode + callaza_l_clsRecord.CALLAZA_p_ErrorMsg, 1);
 						}
 					}
+					CALLAZA_p_PrimaryKeyItem.CALLAZA_p_Value = callaza_l_sEONAS;
 
 					if (callaza_l_bOk)
 					{

@@ -2201,7 +2201,7 @@ namespace CALLAZA.INTRASTAT
         if (callaza_lc_sboForm != null)
         {
           // Releases this COM wrapper at once instead of waiting for the garbage collector.
-          Marshal.ReleaseComObject(callaza_lc_sboForm);
+          if (Marshal.IsComObject(callaza_lc_sboForm)) Marshal.ReleaseComObject(callaza_lc_sboForm);
           callaza_lc_sboForm = null;
         }
       }
@@ -2343,7 +2343,7 @@ namespace CALLAZA.INTRASTAT
       {
         if (callaza_lc_sboMat != null)
         {
-          Marshal.ReleaseComObject(callaza_lc_sboMat);
+          if (Marshal.IsComObject(callaza_lc_sboMat)) Marshal.ReleaseComObject(callaza_lc_sboMat);
           callaza_lc_sboMat = null;
         }
       }

@@ -24,10 +24,12 @@ namespace CALLAZA.INTRASTAT.Tests
         /// <summary>A date as the user types it (the client's date format dd.MM.yy).</summary>
         private static string Typed(DateTime date) => date.ToString("dd.MM.yy");
 
-        /// <summary>Adds a reporting unit (Y: a representative) on the open CALLAZA_FDSJ in add mode.</summary>
+        /// <summary>Adds a reporting unit (Y: a representative) on the open CALLAZA_FDSJ in add mode. The
+        /// kind is set first: a new record takes the kind last chosen in a pick list.</summary>
         private static string AddUnit(TestSession s, string name, string dic, string representative = "N")
         {
             s.Execute("set CALLAZA_FDSJ CALLAZA_HZAST " + representative);
+            if (representative == "N") s.Execute("set CALLAZA_FDSJ CALLAZA_ECOJ 000");
             s.Execute("set CALLAZA_FDSJ CALLAZA_ENAZ " + name);
             s.Execute("set CALLAZA_FDSJ CALLAZA_EDIC " + dic);
             return s.Execute("press CALLAZA_FDSJ 1");
@@ -81,6 +83,7 @@ namespace CALLAZA.INTRASTAT.Tests
             using (var s = TestSession.Start())
             {
                 s.Execute("menu CALLAZA_IS_SJ");
+                s.Execute("set CALLAZA_FDSJ CALLAZA_HZAST N");
                 s.Execute("set CALLAZA_FDSJ CALLAZA_ECOJ ");
                 Assert.Contains("MessageBox: Fill in the required fields:\r\nName\r\nIdentification code (DIČ)\r\nOrganisation unit code",
                     s.Execute("press CALLAZA_FDSJ 1"));
@@ -146,6 +149,66 @@ namespace CALLAZA.INTRASTAT.Tests
                 Assert.Contains("The record was deleted from the database.", s.Execute("press CALLAZA_FDSJ 5"));
                 Assert.Equal("00000001", Value(s, "SELECT string_agg(Code, ',') FROM \"@CALLAZA_IOSJ\""));
                 Assert.Contains("CALLAZA_ENAZ [edit] = \"Example Ltd\"", s.Execute("show CALLAZA_FDSJ"));
+            }
+        }
+
+        [Fact]
+        public void PickListsOpenedFromTheUserSettingsReturnTheChosenRowAndAddNewOnes()
+        {
+            using (var s = TestSession.Start())
+            {
+                s.Execute("menu CALLAZA_IS_SJ");
+                AddUnit(s, "Example Ltd", "2020123456");
+                s.Execute("menu 1282");
+                AddUnit(s, "Agent s.r.o.", "2020999999", "Y");
+                s.Execute("close CALLAZA_FDSJ");
+                s.Execute("menu CALLAZA_IS_KO");
+                AddContact(s, "Jana", "Nováková");
+                s.Execute("close CALLAZA_FDKO");
+                s.Execute("menu CALLAZA_IS_NastaveniaUser");
+
+                // reporting units only; a new one from the list comes into it
+                s.Execute("press CALLAZA_FDNAS CALLAZA_BSJ");
+                string list = s.Execute("show CALLAZA_FZSJ");
+                Assert.Contains("CALLAZA_OZ [option_button] ( ) \"Representatives\" disabled", list);
+                Assert.DoesNotContain("Agent", list);
+                Assert.Contains("Form opened: CALLAZA_FDSJ", s.Execute("press CALLAZA_FZSJ 3"));
+                Assert.Contains("Form closed: CALLAZA_FDSJ", AddUnit(s, "Branch Ltd", "2020555555"));
+                list = s.Execute("show CALLAZA_FZSJ");
+                Assert.Contains("1 | 1 | 3 | Branch Ltd | 2020555555 | 000 |", list);
+                Assert.Contains("2 | 2 | 1 | Example Ltd | 2020123456 | 000 |", list);
+                Assert.Contains("Form closed: CALLAZA_FZSJ", s.Execute("dblclick CALLAZA_FZSJ CALLAZA_MSJ C_NAZ 2"));
+
+                // representatives, after an empty row that takes the representative off the settings
+                s.Execute("press CALLAZA_FDNAS CALLAZA_BZ");
+                list = s.Execute("show CALLAZA_FZSJ");
+                Assert.Contains("1 | 1 |  |  |  |  |  | ", list);
+                Assert.Contains("2 | 2 | 2 | Agent s.r.o. |", list);
+                s.Execute("dblclick CALLAZA_FZSJ CALLAZA_MSJ C_NAZ 2");
+
+                // contact persons; a new one from the list comes into it
+                s.Execute("press CALLAZA_FDNAS CALLAZA_BKO");
+                s.Execute("press CALLAZA_FZKO 3");
+                Assert.Contains("Form closed: CALLAZA_FDKO", AddContact(s, "Peter", "Adam"));
+                Assert.Contains("1 | 1 | 2 | Peter Adam |", s.Execute("show CALLAZA_FZKO"));
+                Assert.Contains("Form closed: CALLAZA_FZKO", s.Execute("dblclick CALLAZA_FZKO CALLAZA_MKO C_NAME 1"));
+
+                string settings = s.Execute("show CALLAZA_FDNAS");
+                Assert.Contains("CALLAZA_ESJ [edit] = \"Example Ltd\"", settings);
+                Assert.Contains("CALLAZA_EOSJ [edit] = \"1\"", settings);
+                Assert.Contains("CALLAZA_EZ [edit] = \"Agent s.r.o.\"", settings);
+                Assert.Contains("CALLAZA_EOZ [edit] = \"2\"", settings);
+                Assert.Contains("CALLAZA_EKO [edit] = \"Peter Adam\"", settings);
+                Assert.Contains("CALLAZA_EOKO [edit] = \"2\"", settings);
+
+                // the unit's detail from the settings: a new name goes back into them
+                s.Execute("press CALLAZA_FDNAS CALLAZA_NOSJ");
+                Assert.Contains("CALLAZA_ENAZ [edit] = \"Example Ltd\"", s.Execute("show CALLAZA_FDSJ"));
+                s.Execute("set CALLAZA_FDSJ CALLAZA_ENAZ Example Trading Ltd");
+                s.Execute("press CALLAZA_FDSJ 1");
+                s.Execute("close CALLAZA_FDSJ");
+                Assert.Contains("CALLAZA_ESJ [edit] = \"Example Trading Ltd\"", s.Execute("show CALLAZA_FDNAS"));
+                s.Execute("close CALLAZA_FDNAS");
             }
         }
 

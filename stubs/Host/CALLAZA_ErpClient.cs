@@ -291,13 +291,16 @@ namespace CALLAZA.Host
                 if (callaza_l_dt.Rows.Count > 0) callaza_l_sDescr = Convert.ToString(callaza_l_dt.Rows[0][0], CultureInfo.InvariantCulture);
             }
             var callaza_l_sb = new StringBuilder();
+            // the user fields, in their order, titled with their descriptions (the columns' comments)
             System.Data.DataTable callaza_l_dtFields = CALLAZA_m_Query(
-                "SELECT f.\"AliasID\" FROM \"CUFD\" f JOIN information_schema.columns c ON c.table_schema = current_schema() AND c.table_name = f.\"TableID\""
+                "SELECT f.\"AliasID\", COALESCE(col_description(to_regclass(quote_ident(f.\"TableID\")), c.ordinal_position), '') FROM \"CUFD\" f"
+                + " JOIN information_schema.columns c ON c.table_schema = current_schema() AND c.table_name = f.\"TableID\""
                 + " AND lower(c.column_name) = lower('U_' || f.\"AliasID\") WHERE f.\"TableID\" = @p0 ORDER BY c.ordinal_position", callaza_l_sTable);
             foreach (System.Data.DataRow r in callaza_l_dtFields.Rows)
             {
                 string callaza_l_sField = CALLAZA_m_Xml("U_" + Convert.ToString(r[0], CultureInfo.InvariantCulture));
-                callaza_l_sb.Append("      <column uid=\"").Append(callaza_l_sField).Append("\" title=\"").Append(callaza_l_sField)
+                string callaza_l_sTitle = CALLAZA_m_Xml(Convert.ToString(r[1], CultureInfo.InvariantCulture));
+                callaza_l_sb.Append("      <column uid=\"").Append(callaza_l_sField).Append("\" title=\"").Append(callaza_l_sTitle == "" ? callaza_l_sField : callaza_l_sTitle)
                     .Append("\" databind=\"").Append(CALLAZA_m_Xml(callaza_l_sTable)).Append('.').Append(callaza_l_sField).Append("\"/>\n");
             }
             string callaza_l_sXml = CALLAZA_m_FormFile("UserTable.srf")

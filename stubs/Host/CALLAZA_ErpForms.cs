@@ -1,7 +1,8 @@
 // Stands in for the ERP client plus the main add-on (the start): the client's own forms and menus
 // that the host knows by number, with the business-object type of each form (the type that its
-// form-data events carry) and the titles it shows. The forms' items come with a later issue; the
-// `open` command creates the form empty.
+// form-data events carry) and the titles it shows. Their items and the client's work on them are in
+// CALLAZA_ErpClient.cs and the form files of ErpForms; a type known here without a form file opens
+// empty.
 using System.Collections.Generic;
 
 namespace CALLAZA.Host

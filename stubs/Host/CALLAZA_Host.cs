@@ -576,7 +576,9 @@ namespace CALLAZA.Host
         {
             var callaza_l_before = new List<Form>();
             foreach (Form callaza_l_f in Application.Forms) callaza_l_before.Add(callaza_l_f);
+            int callaza_l_iThreads = CALLAZA_m_ThreadCount();
             bool callaza_l_bOK = callaza_a_action();
+            CALLAZA_m_AwaitThreads(callaza_l_iThreads);
             var callaza_l_after = new List<Form>();
             foreach (Form callaza_l_f in Application.Forms) callaza_l_after.Add(callaza_l_f);
             foreach (Form callaza_l_f in callaza_l_before)
@@ -586,6 +588,34 @@ namespace CALLAZA.Host
                 if (!callaza_l_before.Contains(callaza_l_f))
                     callaza_i_writer.WriteLine("Form opened: " + callaza_l_f.UniqueID + " " + callaza_l_f.TypeEx + " \"" + callaza_l_f.Title + "\"");
             if (!callaza_l_bOK) callaza_i_writer.WriteLine("Cancelled by the add-on.");
+        }
+
+        /// <summary>The number of threads of the process (/proc/self/task); -1 where that is unknown.</summary>
+        private static int CALLAZA_m_ThreadCount()
+        {
+            try
+            {
+                return Directory.GetDirectories("/proc/self/task").Length;
+            }
+            catch
+            {
+                return -1;
+            }
+        }
+
+        /// <summary>
+        /// Waits (2 s at most) until the threads that a user's action started have ended: the add-on runs
+        /// its file and folder dialogs (and prints, stored procedures) on threads of their own, and what
+        /// they show and change belongs to the action.
+        /// </summary>
+        private static void CALLAZA_m_AwaitThreads(int callaza_a_iBefore)
+        {
+            if (callaza_a_iBefore < 0) return;
+            var callaza_l_sw = System.Diagnostics.Stopwatch.StartNew();
+            while (CALLAZA_m_ThreadCount() > callaza_a_iBefore && callaza_l_sw.ElapsedMilliseconds < 2000)
+            {
+                System.Threading.Thread.Sleep(5);
+            }
         }
 
         /// <summary>The next word of the rest of the line (the rest loses it and the blanks after it).</summary>

@@ -201,4 +201,10 @@ SELECT substr(c.relname, 2), COALESCE(obj_description(c.oid, 'pg_class'), ''), '
  WHERE n.nspname = current_schema() AND c.relkind = 'r' AND c.relname LIKE '@%'
 ON CONFLICT DO NOTHING;
 
-COMMENT ON TABLE "OADM" IS 'ERP tables 4';
+-- User fields (CUFD): also the field's description and its length (the company settings offer the
+-- document header's user fields long enough to hold a VAT number); NULL for the fields that the DI
+-- stand-in records.
+ALTER TABLE "CUFD" ADD COLUMN IF NOT EXISTS "Descr" varchar(254);
+ALTER TABLE "CUFD" ADD COLUMN IF NOT EXISTS "EditSize" integer;
+
+COMMENT ON TABLE "OADM" IS 'ERP tables 5';

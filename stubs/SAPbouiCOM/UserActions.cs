@@ -89,13 +89,16 @@ namespace SAPbouiCOM
         }
 
         /// <summary>Presses an item (button, check box, option button, folder, linked button):
-        /// et_ITEM_PRESSED before/after; a check box toggles, a folder is selected and sets the
-        /// pane, a linked button opens its object.</summary>
+        /// the user's click on it (et_CLICK before/after; nothing more when an add-on cancels it or
+        /// closes the form), then et_ITEM_PRESSED before/after; a check box toggles, a folder is
+        /// selected and sets the pane, a linked button opens its object.</summary>
         public bool UserPress(string form, string itemUid)
         {
             var f = ResolveForm(form);
             f.Select();
             var item = UserEditableItem(f, itemUid);
+            if (!RaisePair(f, BoEventTypes.et_CLICK, itemUid, "", -1, false, null)) return false;
+            if (!f.IsOpen) return true;
             return item.Press(true);
         }
 
@@ -223,8 +226,8 @@ namespace SAPbouiCOM
             return ok;
         }
 
-        /// <summary>Clicks an item, or a matrix/grid cell (et_CLICK before/after; a cell click
-        /// selects its row).</summary>
+        /// <summary>Clicks an item, or a matrix/grid cell (et_CLICK before/after; a matrix cell click
+        /// selects its row, then et_ITEM_PRESSED before/after).</summary>
         public bool UserClick(string form, string itemUid, string colUid = "", int row = -1)
         {
             var f = ResolveForm(form);
@@ -312,11 +315,14 @@ namespace SAPbouiCOM
                         return true;
                     });
                 default:
-                    return RaisePair(f, BoEventTypes.et_CLICK, m.Item.UniqueID, colUid ?? "", row, false, () =>
+                    if (!RaisePair(f, BoEventTypes.et_CLICK, m.Item.UniqueID, colUid ?? "", row, false, () =>
                     {
                         if (row >= 1 && m.SelectionMode != BoMatrixSelect.ms_None) m.SelectRow(row, true, false);
                         return true;
-                    });
+                    })) return false;
+                    // as in the client, a click in a matrix also presses it (et_ITEM_PRESSED with the cell's row)
+                    if (!f.IsOpen) return true;
+                    return RaisePair(f, BoEventTypes.et_ITEM_PRESSED, m.Item.UniqueID, colUid ?? "", row, false, null);
             }
         }
 

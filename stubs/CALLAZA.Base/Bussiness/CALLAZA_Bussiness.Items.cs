@@ -111,9 +111,43 @@ namespace CALLAZA.Base.Bussiness
             }
         }
 
+        /// <summary>
+        /// Sets the value of an item of the form with this unique id (a pick list or a detail form
+        /// writing into the form that opened it). As in the client, a value set so into an edit box
+        /// changes the form: when the value differs, a form in OK mode goes to update mode (an item
+        /// that affects the form mode) and et_VALIDATE is raised for the item (before and after,
+        /// ItemChanged), which marks it changed for the form's next record update.
+        /// </summary>
         public void CALLAZA_m_SetItemValue(string callaza_a_sFormUID, string callaza_a_sItemUID, string callaza_a_sValue)
         {
-            CALLAZA_m_SetItemValue(CALLAZA_m_Form(callaza_a_sFormUID), callaza_a_sItemUID, callaza_a_sValue);
+            SAPbouiCOM.Form callaza_l_sboForm = CALLAZA_m_Form(callaza_a_sFormUID);
+            SAPbouiCOM.Item callaza_l_sboItem = callaza_l_sboForm.Items.Item(callaza_a_sItemUID);
+            EditText callaza_l_sboEdit = callaza_l_sboItem.Specific as EditText;
+            string callaza_l_sOld = callaza_l_sboEdit == null ? null : callaza_l_sboEdit.Value;
+            CALLAZA_m_SetItemValue(callaza_l_sboForm, callaza_a_sItemUID, callaza_a_sValue);
+            if (callaza_l_sboEdit == null || callaza_l_sboEdit.Value == callaza_l_sOld || !callaza_l_sboForm.IsOpen)
+            {
+                return;
+            }
+            if (callaza_l_sboItem.AffectsFormMode && callaza_l_sboForm.Mode == BoFormMode.fm_OK_MODE)
+            {
+                callaza_l_sboForm.Mode = BoFormMode.fm_UPDATE_MODE;
+            }
+            foreach (bool callaza_l_bBefore in new bool[] { true, false })
+            {
+                CALLAZA_p_SboApplication.RaiseItemEvent(new ItemEvent
+                {
+                    FormUID = callaza_l_sboForm.UniqueID,
+                    FormTypeEx = callaza_l_sboForm.TypeEx,
+                    FormType = callaza_l_sboForm.Type,
+                    FormTypeCount = callaza_l_sboForm.TypeCount,
+                    ItemUID = callaza_a_sItemUID,
+                    EventType = BoEventTypes.et_VALIDATE,
+                    BeforeAction = callaza_l_bBefore,
+                    ItemChanged = true,
+                    FormMode = (int)callaza_l_sboForm.Mode,
+                });
+            }
         }
 
         /// <summary>
@@ -157,7 +191,12 @@ namespace CALLAZA.Base.Bussiness
 
         public void CALLAZA_m_SetItemValue(string callaza_a_sFormUID, string callaza_a_sItemUID, object callaza_a_oValue)
         {
-            CALLAZA_m_SetItemValue(CALLAZA_m_Form(callaza_a_sFormUID), callaza_a_sItemUID, callaza_a_oValue);
+            if (callaza_a_oValue is bool)
+            {
+                CALLAZA_m_SetItemValue(callaza_a_sFormUID, callaza_a_sItemUID, (bool)callaza_a_oValue);
+                return;
+            }
+            CALLAZA_m_SetItemValue(callaza_a_sFormUID, callaza_a_sItemUID, CALLAZA_DbCommand.CALLAZA_m_ValueToString(callaza_a_oValue));
         }
 
         public void CALLAZA_m_DisableItem(SAPbouiCOM.Form callaza_a_sboForm, string callaza_a_sItemUID)

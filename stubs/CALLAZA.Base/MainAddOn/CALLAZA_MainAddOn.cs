@@ -13,7 +13,8 @@
 // writes the row (ad, sp, ob, tdb, cl, clc from the segment, akt 'Y') into the version table
 // "@CALLAZA_SEGM88" (CALLAZA_Bussiness.CALLAZA_m_WriteVersionTable88) and constructs the segment
 // again, which is then active (menus, event hooks). A row with akt 'N' of the same version (a
-// segment switched off) is left alone.
+// segment switched off) is left alone. A row without the code-list version that the segment now
+// requires (written before it required one) counts as older.
 // Language: CALLAZA_m_ChangeLanguage(lng) sets the client's language and raises its language
 // event, which the active segments answer.
 using System;
@@ -311,7 +312,14 @@ namespace CALLAZA.Base.MainAddOn
                 return true;
             }
             string callaza_l_sStored = callaza_l_ht.ContainsKey("ad") && callaza_l_ht["ad"] != null ? callaza_l_ht["ad"].ToString() : "";
-            return CALLAZA_m_CompareVersions(callaza_l_sStored, callaza_a_clsSegment.CALLAZA_p_AddOnVersion) < 0;
+            if (CALLAZA_m_CompareVersions(callaza_l_sStored, callaza_a_clsSegment.CALLAZA_p_AddOnVersion) < 0)
+            {
+                return true;
+            }
+            // a row written before the segment required a code-list version is older too (unless switched off)
+            string callaza_l_sCL = callaza_l_ht.ContainsKey("cl") && callaza_l_ht["cl"] != null ? callaza_l_ht["cl"].ToString() : "";
+            string callaza_l_sAkt = callaza_l_ht.ContainsKey("akt") && callaza_l_ht["akt"] != null ? callaza_l_ht["akt"].ToString() : "";
+            return callaza_l_sCL == "" && callaza_a_clsSegment.CALLAZA_p_CompanyCLVersionReq != "" && callaza_l_sAkt != "N";
         }
 
         /// <summary>Compares dotted versions number by number ("8.10" &gt; "8.9"); "" is the oldest.</summary>

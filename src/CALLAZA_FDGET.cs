@@ -13,9 +13,9 @@ using CALLAZA.DataBase;
 namespace CALLAZA.INTRASTAT
 {
     /// <summary>
-    /// Option dialog opened by CALLAZA_FDHLU, CALLAZA_FDHLCZ or CALLAZA_FDHLZ. It hands its result back through
-    /// the parent's ParamGET table: "value" holds "1", "2" or "3" on a choice and an empty string
-    /// on cancellation, with SelectedGET or CanceledGET set to match.
+    /// Option dialog opened by CALLAZA_FDHLU, CALLAZA_FDHLCZ or CALLAZA_FDHLZ. It hands its result
+    /// back through the parent's ParamGET table: "value" holds "1", "2" or "3" on a choice and an
+    /// empty string on cancellation, with SelectedGET or CanceledGET set to match.
     /// </summary>
     public class CALLAZA_FDGET : CALLAZA_Form
     {

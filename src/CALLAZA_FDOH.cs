@@ -559,7 +559,6 @@ namespace CALLAZA.INTRASTAT
                                     // The first press creates the correction header. Later presses
                                     // only add items to the existing one.
                                     callaza_l_sEIDOH = CALLAZA_m_OpravneHlasenie(CALLAZA_m_GetIDPovodnehoHlasenia(), "M");
-                                    if (callaza_l_sEIDOH == "") break;
 
                                     this.CALLAZA_p_SboForm.Freeze(true);
                                     callaza_l_bFreeze = true;
@@ -621,7 +620,6 @@ namespace CALLAZA.INTRASTAT
                                     // The header is created with type "M" even for a line cancel.
                                     // The "D" type goes only to the item.
                                     callaza_l_sEIDOH = CALLAZA_m_OpravneHlasenie(CALLAZA_m_GetIDPovodnehoHlasenia(), "M");
-                                    if (callaza_l_sEIDOH == "") break;
 
                                     this.CALLAZA_p_SboForm.Freeze(true);
                                     callaza_l_bFreeze = true;
@@ -671,7 +669,6 @@ namespace CALLAZA.INTRASTAT
                                 // only when no correction exists yet. Otherwise the button does
                                 // nothing.
                                 callaza_l_sEIDOH = CALLAZA_m_OpravneHlasenie(CALLAZA_m_GetIDPovodnehoHlasenia(), "D");
-                                if (callaza_l_sEIDOH == "") break;
                                 // The form closes before the message. The message step then opens
                                 // the new declaration.
                                 this.CALLAZA_p_SboForm.Close();

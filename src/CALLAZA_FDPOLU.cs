@@ -976,7 +976,7 @@ namespace CALLAZA.INTRASTAT
         CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(base.CALLAZA_p_SboForm, "CALLAZA_EDOA" , callaza_l_oData.Rows[0].ItemArray.GetValue(5).ToString());
         CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(base.CALLAZA_p_SboForm, "CALLAZA_EDOB" , callaza_l_oData.Rows[0].ItemArray.GetValue(6).ToString());
 
-        CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(base.CALLAZA_p_SboForm, "CALLAZA_CTD", callaza_l_oData.Rows[0].ItemArray.GetValue(1).ToString());
+        CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(base.CALLAZA_p_SboForm, "CALLAZA_CTD", callaza_l_oData.Rows[0].ItemArray.GetValue(8).ToString());
 
         CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(base.CALLAZA_p_SboForm, "CALLAZA_EIDOP", callaza_l_oData.Rows[0].ItemArray.GetValue(7).ToString());
       }

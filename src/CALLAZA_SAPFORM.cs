@@ -278,12 +278,12 @@ namespace CALLAZA.INTRASTAT
           }
           else if (CALLAZA_p_AddOn.p_PickerParamDOC["Init"].ToString() == "IS_KOD_DOC")
           {
-            CALLAZA_p_AddOn.p_PickerParamPOL["Init"] = "";
+            CALLAZA_p_AddOn.p_PickerParamDOC["Init"] = "";
             m_HandleFormPickerSet("IS_KOD_DOC", ref pVal);
           }
           else if (CALLAZA_p_AddOn.p_PickerParamMAT["Init"].ToString() == "IS_KOD_MAT")
           {
-            CALLAZA_p_AddOn.p_PickerParamPOL["Init"] = "";
+            CALLAZA_p_AddOn.p_PickerParamMAT["Init"] = "";
             m_HandleFormPickerSet("IS_KOD_MAT", ref pVal);
           }
         }

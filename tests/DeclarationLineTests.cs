@@ -27,8 +27,8 @@ namespace CALLAZA.INTRASTAT.Tests
         /// <summary>Reporting unit 1 (filing declarations of the type), the user settings of manager,
         /// declaration 1 (type 1 full, 2 simplified, Y Czech; flow; period; no lines, function code N)
         /// and the code lists: countries DE, CN; commodity codes 84713000 (valid) and 85171300 (valid
-        /// until 2013); nature of transaction 1/1; delivery terms EXW; transport 3; statistical sign AB
-        /// of 84713000.</summary>
+        /// until 2013); nature of transaction 1/1; delivery terms EXW; transport 3; region 01; trade
+        /// type ST; statistical sign AB of 84713000.</summary>
         private static void Seed(TestSession s, string type, string flow, string month, int year, string currency)
         {
             Run(s, "INSERT INTO \"@CALLAZA_IOSJ\" (Code, Name, U_CALLAZA_OSJ, U_CALLAZA_NAZ, U_CALLAZA_DIC, U_CALLAZA_ODOS, U_CALLAZA_PRIJ, U_CALLAZA_ZAST, U_CALLAZA_DAS)"
@@ -44,6 +44,8 @@ namespace CALLAZA.INTRASTAT.Tests
             Run(s, "INSERT INTO \"@CALLAZA_IODO\" (Code, Name, U_CALLAZA_KODA, U_CALLAZA_KODB, U_CALLAZA_NAZ, U_CALLAZA_DAS) VALUES ('00000001', '00000001', '1', '1', 'Purchase', DATE '2010-01-01')");
             Run(s, "INSERT INTO \"@CALLAZA_IODP\" (Code, Name, U_CALLAZA_KOD, U_CALLAZA_NAZ, U_CALLAZA_DAS) VALUES ('00000001', '00000001', 'EXW', 'Ex works', DATE '2010-01-01')");
             Run(s, "INSERT INTO \"@CALLAZA_IODD\" (Code, Name, U_CALLAZA_KOD, U_CALLAZA_NAZ, U_CALLAZA_DAS) VALUES ('00000001', '00000001', '3', 'Road', DATE '2010-01-01')");
+            Run(s, "INSERT INTO \"@CALLAZA_IORG\" (Code, Name, U_CALLAZA_KOD, U_CALLAZA_NAZ, U_CALLAZA_DAS) VALUES ('00000001', '00000001', '01', 'Bratislava', DATE '2010-01-01')");
+            Run(s, "INSERT INTO \"@CALLAZA_IOTD\" (Code, Name, U_CALLAZA_KOD, U_CALLAZA_NAZ, U_CALLAZA_DAS) VALUES ('00000001', '00000001', 'ST', 'Standard', DATE '2010-01-01')");
             Run(s, "INSERT INTO \"@CALLAZA_IOSZ\" (Code, Name, U_CALLAZA_KN, U_CALLAZA_SZ, U_CALLAZA_NAZ, U_CALLAZA_DAS) VALUES ('00000001', '00000001', '84713000', 'AB', 'Sign', DATE '2010-01-01')");
         }
 
@@ -193,11 +195,15 @@ namespace CALLAZA.INTRASTAT.Tests
             {
                 Seed(s, "1", "A", "03", 2024, "EUR");
                 for (int n = 1; n <= 20; n++) Line(s, n);
+                Run(s, "UPDATE \"@CALLAZA_IHLA1\" SET U_CALLAZA_REG = '01', U_CALLAZA_TD = 'ST' WHERE Code = '00000001'");
                 Open(s);
                 s.Execute("click CALLAZA_FDHLU CALLAZA_GHLU Line 0");
                 s.Execute("press CALLAZA_FDHLU 5");
                 // the new line takes over the codes of the line chosen in the declaration
-                Assert.Contains("CALLAZA_CDP [combo_box] = \"EXW\"", s.Execute("show CALLAZA_FDPOLU"));
+                string form = s.Execute("show CALLAZA_FDPOLU");
+                Assert.Contains("CALLAZA_CREG [combo_box] = \"01\"", form);
+                Assert.Contains("CALLAZA_CTD [combo_box] = \"ST\"", form);
+                Assert.Contains("CALLAZA_EDOA [edit] = \"1\" disabled", form);
                 s.Execute("set CALLAZA_FDPOLU CALLAZA_EKOD 84713000");
                 s.Execute("set CALLAZA_FDPOLU CALLAZA_EDATF 16.03.2024");
                 s.Execute("set CALLAZA_FDPOLU CALLAZA_ESUMF 100");

@@ -26,14 +26,6 @@ namespace CALLAZA.INTRASTAT.Tests
 
         private static string NewFolder() => Path.Combine(Path.GetTempPath(), "intrastat-" + Guid.NewGuid().ToString("N"));
 
-        /// <summary>The company settings row. Nothing in the segment creates it (in production it comes
-        /// with the add-on's installation), so the tests seed it; LPP, LZV and LRH numbers, as the
-        /// add-on's settings load needs them.</summary>
-        private static void SettingsRow(TestSession s)
-        {
-            Query(s, "INSERT INTO \"@CALLAZA_INAS\" (Code, Name, U_CALLAZA_ONAS, U_CALLAZA_LPP, U_CALLAZA_LZV, U_CALLAZA_LRH) VALUES ('00000001', '00000001', 1, 0, 0, 0)");
-        }
-
         /// <summary>A reporting unit (1), a representative (2) and a contact person (1), valid since 2020.</summary>
         private static void UnitsAndContact(TestSession s)
         {
@@ -48,7 +40,6 @@ namespace CALLAZA.INTRASTAT.Tests
         {
             using (var s = TestSession.Start())
             {
-                SettingsRow(s);
                 Query(s, "INSERT INTO \"@CALLAZA_IODO\" (Code, Name, U_CALLAZA_KODA, U_CALLAZA_KODB, U_CALLAZA_NAZ, U_CALLAZA_DAS) VALUES ('1', '1', '1', '1', 'Outright purchase or sale', DATE '2020-01-01')");
                 Query(s, "INSERT INTO \"@CALLAZA_IODP\" (Code, Name, U_CALLAZA_KOD, U_CALLAZA_NAZ, U_CALLAZA_DAS) VALUES ('1', '1', 'DAP', 'Delivered at place', DATE '2020-01-01')");
                 Query(s, "INSERT INTO \"@CALLAZA_IODD\" (Code, Name, U_CALLAZA_KOD, U_CALLAZA_NAZ, U_CALLAZA_DAS) VALUES ('1', '1', '3', 'Road', DATE '2020-01-01')");
@@ -90,7 +81,6 @@ namespace CALLAZA.INTRASTAT.Tests
         {
             using (var s = TestSession.Start("CZ"))
             {
-                SettingsRow(s);
                 s.Execute("menu CALLAZA_IS_NastaveniaS");
                 string form = s.Execute("show CALLAZA_FDNAS");
                 Assert.Contains("CALLAZA_HIDOZ [check_box] [ ] \"Setting IDOZ\" hidden", form);

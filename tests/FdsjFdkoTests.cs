@@ -186,7 +186,10 @@ namespace CALLAZA.INTRASTAT.Tests
                 Assert.Contains("2 | 2 | 2 | Agent s.r.o. |", list);
                 s.Execute("dblclick CALLAZA_FZSJ CALLAZA_MSJ C_NAZ 2");
 
-                // contact persons; a new one from the list comes into it
+                // contact persons: Cancel leaves the settings as they are; a new one from the list comes into it
+                s.Execute("press CALLAZA_FDNAS CALLAZA_BKO");
+                Assert.Contains("Form closed: CALLAZA_FZKO", s.Execute("press CALLAZA_FZKO 2"));
+                Assert.Contains("CALLAZA_EKO [edit] = \"\"", s.Execute("show CALLAZA_FDNAS"));
                 s.Execute("press CALLAZA_FDNAS CALLAZA_BKO");
                 s.Execute("press CALLAZA_FZKO 3");
                 Assert.Contains("Form closed: CALLAZA_FDKO", AddContact(s, "Peter", "Adam"));

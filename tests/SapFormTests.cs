@@ -59,8 +59,7 @@ namespace CALLAZA.INTRASTAT.Tests
             using (var first = TestSession.Start(settings))
             {
                 AddTestData(first.Company);
-                Query(first.Company, "INSERT INTO \"@CALLAZA_INAS\" (Code, Name, U_CALLAZA_TYPD, U_CALLAZA_DO, U_CALLAZA_DP, U_CALLAZA_DOPR, U_CALLAZA_KPCS,"
-                    + " U_CALLAZA_LPP, U_CALLAZA_LZV, U_CALLAZA_LRH) VALUES ('1', '1', @p0, '11', 'DAP', '3', 'Y', 0, 0, 0)", dateType);
+                Query(first.Company, "UPDATE \"@CALLAZA_INAS\" SET U_CALLAZA_TYPD = @p0, U_CALLAZA_DO = '11', U_CALLAZA_DP = 'DAP', U_CALLAZA_DOPR = '3', U_CALLAZA_KPCS = 'Y'", dateType);
             }
             return TestSession.Start(settings);
         }

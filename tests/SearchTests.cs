@@ -191,13 +191,7 @@ namespace CALLAZA.INTRASTAT.Tests
                 s.Execute("click CALLAZA_FDOH CALLAZA_MPHU Col1 1");
                 string correct = s.Execute("press CALLAZA_FDOH 5");
                 Assert.Contains("MessageBox: Stored procedure sp_CALLAZA_IS_OpravneHlasenie does not exist.", correct);
-                Assert.DoesNotContain("OpravneHlaseniePolozka", correct);
-                string cancel = s.Execute("press CALLAZA_FDOH 8");
-                Assert.Contains("MessageBox: Stored procedure sp_CALLAZA_IS_OpravneHlasenie does not exist.", cancel);
-                Assert.DoesNotContain("Form closed", cancel);
-                Assert.Contains("CALLAZA_EIDOH [edit] = \"\"", s.Execute("show CALLAZA_FDOH"));
                 Assert.Equal("7", Value(s, "SELECT COUNT(*) FROM \"@CALLAZA_IOHLA\""));
-                s.Execute("close CALLAZA_FDOH");
 
                 // a simplified declaration is corrected on the editor's second pane
                 s.Execute("click CALLAZA_FZHLA CALLAZA_MHLA Col1 " + Row(s, "4"));

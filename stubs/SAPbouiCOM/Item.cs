@@ -202,6 +202,10 @@ namespace SAPbouiCOM
                         // the client's update: the form is back in OK mode
                         form.Mode = BoFormMode.fm_OK_MODE;
                         break;
+                    case Button _ when UniqueID == "2":
+                        // the client's Cancel button closes the form
+                        form.Close();
+                        break;
                 }
                 return true;
             });

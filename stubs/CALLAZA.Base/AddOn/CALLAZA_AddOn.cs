@@ -16,7 +16,8 @@
 // object and the record menus (1281/1282/1288-1291) to the active segment form, the application's
 // language change to CALLAZA_m_LanguageChangedSegment.
 // Company structure: CALLAZA_m_TestCompany reads the DataSet of Resources/CALLAZA_Company.xml
-// (format at the method) and creates the missing user tables and fields through the DI stand-in.
+// (format at the method) and creates the missing user tables and fields (and the rows it lists)
+// through the DI stand-in.
 // Licence: CALLAZA_m_VerifyLicences always refuses, so the segment runs in demo mode.
 using System;
 using System.Collections;
@@ -440,6 +441,8 @@ namespace CALLAZA.Base.AddOn
         ///     &lt;field table="@CALLAZA_IOHLA" name="CALLAZA_OHLA" description="Number"
         ///            type="alpha|memo|numeric|date|float" size="20"/&gt;              (user field, name without "U_";
         ///                                                                              table: "@"+user table or a client table, e.g. OCRD)
+        ///     &lt;row table="CALLAZA_INAS" Code="00000001" U_CALLAZA_LPP="0"/&gt;       (a row the segment needs, inserted
+        ///                                                                              when its table has no row)
         ///   &lt;/company&gt;
         /// Type: alpha = text of size characters (default 50), memo = long text, numeric = integer,
         /// date = date, float = decimal number. Tables are created before fields.

@@ -74,6 +74,42 @@ namespace CALLAZA.Base.AddOn
                 }
             }
 
+            // <row table="CALLAZA_X" Code="…" U_CALLAZA_F="…"/>: a row the segment needs (its settings
+            // row), inserted when the table has no row yet
+            if (callaza_l_bOK && callaza_a_dsCompany.Tables.Contains("row"))
+            {
+                foreach (DataRow callaza_l_dr in callaza_a_dsCompany.Tables["row"].Rows)
+                {
+                    string callaza_l_sTable = CALLAZA.Base.DataProvider.CALLAZA_DbCommand.CALLAZA_m_QuoteName(
+                        CALLAZA.Base.DataProvider.CALLAZA_DbCommand.CALLAZA_m_UserTableName(CALLAZA_m_Text(callaza_l_dr, "table")));
+                    try
+                    {
+                        if (CALLAZA.Base.DataProvider.CALLAZA_DbCommand.CALLAZA_m_Execute(callaza_a_sboCompany, "SELECT COUNT(*) FROM " + callaza_l_sTable)
+                            .Fields.Item(0).Value.ToString() != "0")
+                        {
+                            continue;
+                        }
+                        var callaza_l_lstColumns = new System.Collections.Generic.List<string>();
+                        var callaza_l_lstValues = new System.Collections.Generic.List<object>();
+                        foreach (DataColumn callaza_l_dc in callaza_l_dr.Table.Columns)
+                        {
+                            if (callaza_l_dc.ColumnName == "table" || callaza_l_dr.IsNull(callaza_l_dc)) continue;
+                            callaza_l_lstColumns.Add(CALLAZA.Base.DataProvider.CALLAZA_DbCommand.CALLAZA_m_ColumnName(callaza_l_dc.ColumnName));
+                            callaza_l_lstValues.Add(callaza_l_dr[callaza_l_dc].ToString());
+                        }
+                        string callaza_l_sParameters = "";
+                        for (int i = 0; i < callaza_l_lstValues.Count; i++) callaza_l_sParameters += (i > 0 ? ", " : "") + "@p" + i.ToString(CultureInfo.InvariantCulture);
+                        CALLAZA.Base.DataProvider.CALLAZA_DbCommand.CALLAZA_m_Execute(callaza_a_sboCompany, "INSERT INTO " + callaza_l_sTable
+                            + " (" + string.Join(", ", callaza_l_lstColumns) + ") VALUES (" + callaza_l_sParameters + ")", callaza_l_lstValues.ToArray());
+                    }
+                    catch (Exception ex)
+                    {
+                        callaza_l_bOK = false;
+                        CALLAZA_m_Report(callaza_a_sboApplication, "Row of " + callaza_l_sTable + ": " + ex.Message);
+                    }
+                }
+            }
+
             if (callaza_l_iTables + callaza_l_iFields > 0 && callaza_a_sboApplication != null)
             {
                 callaza_a_sboApplication.StatusBar.SetText("Company structure: " + callaza_l_iTables.ToString(CultureInfo.InvariantCulture) + " user tables and "

@@ -482,27 +482,27 @@ namespace CALLAZA.INTRASTAT
                 #region Memory Release from COM objects
                 if (loc_clsMatrix != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_clsMatrix);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(loc_clsMatrix)) System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_clsMatrix);
                     loc_clsMatrix = null;
                 }
                 if (loc_clsUserDataSource != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_clsUserDataSource);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(loc_clsUserDataSource)) System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_clsUserDataSource);
                     loc_clsUserDataSource = null;
                 }
                 if (loc_clsUserDataSourceCollection != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_clsUserDataSourceCollection);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(loc_clsUserDataSourceCollection)) System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_clsUserDataSourceCollection);
                     loc_clsUserDataSourceCollection = null;
                 }
                 if (loc_clsFields != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_clsFields);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(loc_clsFields)) System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_clsFields);
                     loc_clsFields = null;
                 }
                 if (loc_clsRecordSet != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_clsRecordSet);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(loc_clsRecordSet)) System.Runtime.InteropServices.Marshal.ReleaseComObject(loc_clsRecordSet);
                     loc_clsRecordSet = null;
                 }
 

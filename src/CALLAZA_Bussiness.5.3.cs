@@ -651,7 +651,7 @@ namespace CALLAZA.INTRASTAT
 				{
 					// The recordset is a COM object and is released here on both the success and
 					// the error path.
-					System.Runtime.InteropServices.Marshal.ReleaseComObject(rs);
+					if (System.Runtime.InteropServices.Marshal.IsComObject(rs)) System.Runtime.InteropServices.Marshal.ReleaseComObject(rs);
 					rs = null;
 				}
 			}

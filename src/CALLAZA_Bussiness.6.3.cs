@@ -107,9 +107,9 @@ namespace CALLAZA.INTRASTAT
                 {
                     foreach (SAPbobsCOM.Field tmpField in odfx_lcl_Fields)
                     {
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(tmpField);
+                        if (System.Runtime.InteropServices.Marshal.IsComObject(tmpField)) System.Runtime.InteropServices.Marshal.ReleaseComObject(tmpField);
                     }
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(odfx_lcl_Fields);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(odfx_lcl_Fields)) System.Runtime.InteropServices.Marshal.ReleaseComObject(odfx_lcl_Fields);
                     odfx_lcl_Fields = null;
                 }
 

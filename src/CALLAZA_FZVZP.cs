@@ -324,7 +324,10 @@ namespace CALLAZA.INTRASTAT
                     callaza_FZVZPloc_OTYP = " AND U_CALLAZA_TYP='2'";
                 }
 
-                if ((bool)CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_OTYPY")) { callaza_FZVZPloc_OTYP = " AND U_CALLAZA_TYP='Y'"; }
+                if ((bool)CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_OTYPY"))
+                {
+                    callaza_FZVZPloc_OTYP = " AND U_CALLAZA_TYP='Y'";
+                }
 
                 if ((bool)CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_OTYPV"))
                 {

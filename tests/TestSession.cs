@@ -64,6 +64,12 @@ namespace CALLAZA.INTRASTAT.Tests
         /// <summary>Starts on the database the settings name (a second start on the same company).</summary>
         public static TestSession Start(CALLAZA_HostSettings settings)
         {
+            // Each start of the program is a new process: the segment's statics begin from their
+            // initial values again.
+            foreach (var type in typeof(CALLAZA_AddOn).Assembly.GetTypes())
+            {
+                if (type.TypeInitializer != null && !type.ContainsGenericParameters) type.TypeInitializer.Invoke(null, null);
+            }
             var session = new TestSession();
             session.Host = new CALLAZA_Host(session.Output);
             try

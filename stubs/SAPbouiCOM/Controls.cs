@@ -248,11 +248,20 @@ namespace SAPbouiCOM
         /// <summary>The stored value.</summary>
         public string Value => slot.Get();
 
-        /// <summary>Selects a valid value (by value, description or index).</summary>
+        /// <summary>Selects a valid value (by value, description or index). As in the client, a
+        /// selection from code that changes the value of an item's combo box (not a matrix
+        /// cell's) on an open form raises et_COMBO_SELECT before and after it (ItemChanged),
+        /// unless the form's SilentValues is set.</summary>
         public void Select(object Index, BoSearchKey SearchKey = BoSearchKey.psk_ByValue)
         {
             var v = ValidValues.Find(Index, SearchKey);
             if (v == null) throw new ArgumentException("ComboBox - Value not found: " + Index + " (item " + item.UniqueID + ")");
+            var f = item.Form;
+            if (slot is ItemSlot && f.IsOpen && !f.SilentValues && slot.Get() != v.Value)
+            {
+                f.Application.RaisePair(f, BoEventTypes.et_COMBO_SELECT, item.UniqueID, "", -1, true, () => { slot.Set(v.Value); return true; });
+                return;
+            }
             slot.Set(v.Value);
         }
 

@@ -47,6 +47,11 @@ namespace CALLAZA.INTRASTAT
 		/// Formulario padre CALLAZA_FDHLCZ
 		/// </summary>
 		private CALLAZA_FDHLCZ callaza_i_clsFDHLCZ;
+
+		/// <summary>
+		/// Formulario padre CALLAZA_FDHLZ
+		/// </summary>
+		private CALLAZA_FDHLZ callaza_i_clsFDHLZ;
 		#endregion
 		
 		#region VARIABLES
@@ -95,7 +100,7 @@ namespace CALLAZA.INTRASTAT
 			if(CALLAZA_p_ParentObject != null)
 			{
 				// The parent is matched on its full type name. A parent of any other type leaves
-				// all four parent fields null, and the form then loads no data.
+				// all five parent fields null, and the form then loads no data.
 				switch(CALLAZA_p_ParentObject.GetType().FullName)
 				{
 					case ("CALLAZA.INTRASTAT.CALLAZA_FZGS"):
@@ -109,6 +114,9 @@ namespace CALLAZA.INTRASTAT
                         break;
                     case ("CALLAZA.INTRASTAT.CALLAZA_FDHLCZ"):
                         callaza_i_clsFDHLCZ = (CALLAZA_FDHLCZ)CALLAZA_p_ParentObject;
+                        break;
+                    case ("CALLAZA.INTRASTAT.CALLAZA_FDHLZ"):
+                        callaza_i_clsFDHLZ = (CALLAZA_FDHLZ)CALLAZA_p_ParentObject;
                         break;
                 }
 			}
@@ -316,6 +324,8 @@ namespace CALLAZA.INTRASTAT
                     condiciones = callaza_i_sSelectSPR.Replace("callaza_parameter", callaza_i_clsFDHLU.CALLAZA_p_IdOSPR);
                 else if (callaza_i_clsFDHLCZ != null)
                     condiciones = callaza_i_sSelectSPR.Replace("callaza_parameter", callaza_i_clsFDHLCZ.CALLAZA_p_IdOSPR);
+                else if (callaza_i_clsFDHLZ != null)
+                    condiciones = callaza_i_sSelectSPR.Replace("callaza_parameter", callaza_i_clsFDHLZ.CALLAZA_p_IdOSPR);
 
                 // Stays empty when no known parent opened the form, and then the data supply is
                 // neither queried nor positioned.

@@ -1462,113 +1462,94 @@ namespace CALLAZA.INTRASTAT
         {
             try
             {
-                // A declaration without items becomes one negative row. Its column layout must
-                // match the item rows of the same year, so the empty columns are added or left out
-                // by year.
-                int iYear = int.Parse(this.callaza_FZGS_dtIOHLAInfo.Rows[callaza_a_iRowIOHLA]["U_CALLAZA_ROK"].ToString());
-                string sS = ";";
-                string s;
-                string sTOK = this.callaza_FZGS_dtIOHLAInfo.Rows[callaza_a_iRowIOHLA]["U_CALLAZA_TOK"].ToString();
-                if (iYear <= 2021)
+                int iRok = int.Parse(callaza_FZGS_dtIOHLAInfo.Rows[callaza_a_iRowIOHLA]["U_CALLAZA_ROK"].ToString());
+                string sOddelovac = ";"; //v obchode je ; ale nekedy zacinajo pouzivat aj |
+                string sx;
+
+                string sTOK = callaza_FZGS_dtIOHLAInfo.Rows[callaza_a_iRowIOHLA]["U_CALLAZA_TOK"].ToString();
+                // Up to 2021, flow codes are numeric: A becomes "1" and anything else becomes
+                // "2". From 2022 on the letter is kept.
+                if (iRok <= 2021)
                 {
                     if (sTOK == "A")
                     {
                         sTOK = "1";
-                    }else{
+                    }
+                    else
+                    {
                         sTOK = "2";
                     }
                 }
 
-                string sRow = "";
-                // Mesiac
-                s = this.callaza_FZGS_dtIOHLAInfo.Rows[callaza_a_iRowIOHLA]["U_CALLAZA_MES"].ToString();
-                sRow += s + sS;
-                // Rok
-                s = this.callaza_FZGS_dtIOHLAInfo.Rows[callaza_a_iRowIOHLA]["U_CALLAZA_ROK"].ToString();
-                sRow += s + sS;
-                // PSI
-                s = this.callaza_FZGS_dtIOHLAInfo.Rows[callaza_a_iRowIOHLA]["PartyID"].ToString();
-                if(s.Length > 10)
+                string sRetazec = "";
+
+                sx = callaza_FZGS_dtIOHLAInfo.Rows[callaza_a_iRowIOHLA]["U_CALLAZA_MES"].ToString(); //period
+                sRetazec += sx + sOddelovac;
+                sx = callaza_FZGS_dtIOHLAInfo.Rows[callaza_a_iRowIOHLA]["U_CALLAZA_ROK"].ToString(); //year
+                sRetazec += sx + sOddelovac;
+                sx = callaza_FZGS_dtIOHLAInfo.Rows[callaza_a_iRowIOHLA]["PartyID"].ToString(); //ICO bez SK/CZ
+                // Ids longer than 10 characters lose their 2-letter country prefix, e.g.
+                // "SK1234567890" gives "1234567890".
+                if (sx.Length > 10)
                 {
-                    s = s.Substring(2);
+                    sx = sx.Substring(2); //prve dva znaky su SK/CZ
                 }
-                sRow += s + sS;
-                // Smer toku SK
-                s = sTOK;
-                sRow += s + sS;
-                // Pre rok 2022 a neskor Schodzok
-                if (iYear > 2021)
+                sRetazec += sx + sOddelovac;
+                sx = sTOK;  //TOKCode
+                sRetazec += sx + sOddelovac;
+                // The column set depends on the year. From 2022 there is an extra column after
+                // the flow, up to 2021 there is an extra column before the last field. Both
+                // keep the line the same width as the item lines of that year.
+                if (iRok > 2021)
                 {
-                    s = "";
-                    sRow += s + sS;
+                    sx = "";  //LCC
+                    sRetazec += sx + sOddelovac;
                 }
-                // Empty
-                s = "";
-                sRow += s + sS;
-                // UC
-                s = "";
-                sRow += s + sS;
-                // IC 1
-                s = "";
-                sRow += s + sS;
-                // TIN
-                s = "";
-                sRow += s + sS;
-                // IC 2
-                s = "";
-                sRow += s + sS;
-                // KPOJ
-                s = "";
-                sRow += s + sS;
-                // KPRE
-                s = "";
-                sRow += s + sS;
-                // KP
-                s = "NN";
-                sRow += s + sS;
-                // KOP
-                s = "";
-                sRow += s + sS;
-                // KS
-                s = "";
-                sRow += s + sS;
-                // DD
-                s = "";
-                sRow += s + sS;
-                // DPRI
-                s = "";
-                sRow += s + sS;
-                // DOP
-                s = "";
-                sRow += s + sS;
-                // SZ
-                s = "";
-                sRow += s + sS;
-                // RJ
-                s = "";
-                sRow += s + sS;
-                // Pre rok 2021 a skor SysID
-                if (iYear <= 2021)
+                sx = "";  //MSCode
+                sRetazec += sx + sOddelovac;
+                sx = "";  //intrPriv
+                sRetazec += sx + sOddelovac;
+                sx = ""; //POCode
+                sRetazec += sx + sOddelovac;
+                sx = ""; //regionCode
+                sRetazec += sx + sOddelovac;
+                sx = ""; //transMode
+                sRetazec += sx + sOddelovac;
+                sx = ""; //TerCode
+                sRetazec += sx + sOddelovac;
+                sx = "NN"; //NOTCode
+                sRetazec += sx + sOddelovac;
+                sx = ""; //CN8
+                sRetazec += sx + sOddelovac;
+                sx = "";  //weightrate
+                sRetazec += sx + sOddelovac;
+                sx = ""; //supUnitCode
+                sRetazec += sx + sOddelovac;
+                sx = "";  //netMass
+                sRetazec += sx + sOddelovac;
+                sx = ""; //supUnitqTy
+                sRetazec += sx + sOddelovac;
+                sx = ""; //invoicedAmount
+                sRetazec += sx + sOddelovac;
+                if (iRok <= 2021)
                 {
-                    s = "";
-                    sRow += s + sS;
+                    sx = "";  //SP
+                    sRetazec += sx + sOddelovac;
                 }
-                // Last 
-                s = "NEGATIVNÍ";
-                sRow += s + sS;
-                // END
-                s = "*";
-                sRow += s;
-                #region Pridanie riadku do DataSetu
-                DataRow drTemp;
-                drTemp = this.callaza_FZGS_dsDataOut.Tables["Item"].NewRow();
-                drTemp["line"] = sRow;
-                this.callaza_FZGS_dsDataOut.Tables["Item"].Rows.Add(drTemp);
-                #endregion
+                sx = "NEGATIVNÍ";
+                sRetazec += sx + sOddelovac;
+                sx = "*";  //koniec
+                sRetazec = sRetazec + sx;
+
+
+                DataRow drRow;
+                drRow = callaza_FZGS_dsDataOut.Tables["Item"].NewRow();
+                drRow["line"] = sRetazec;
+                callaza_FZGS_dsDataOut.Tables["Item"].Rows.Add(drRow);
             }
-            catch (Exception exc)
+            catch (Exception ex)
             {
-                throw (exc);
+                throw ex;
             }
         }
         private void CALLAZA_m_NaplnPolozkuHlaseniaCSV(int callaza_a_iRow, int callaza_a_iRowIOHLA)

@@ -9,7 +9,7 @@ namespace CALLAZA.INTRASTAT
     /// <summary>
     /// Form for reviewing and editing the lines of one declaration held in matrix CALLAZA_MKUM.
     /// Lines are saved to CALLAZA_IHLA2 and the header totals to CALLAZA_IHLA1. The form opens from
-    /// either a CALLAZA_FDPOLU or a CALLAZA_FDPOLCZ parent and refreshes that parent when it
+    /// a CALLAZA_FDPOLU, CALLAZA_FDPOLZ or CALLAZA_FDPOLCZ parent and refreshes that parent when it
     /// closes.
     /// </summary>
     public class CALLAZA_FZKUM : CALLAZA_Form
@@ -48,6 +48,9 @@ namespace CALLAZA.INTRASTAT
         //parent form FDPOLCZ
         private CALLAZA_FDPOLCZ callaza_i_clsFDPOLCZ;
 
+        //parent form FDPOLZ
+        private CALLAZA_FDPOLZ callaza_i_clsFDPOLZ;
+
         /// <summary>
         /// Set only when the report type is "Y". It chooses the CZ rate lookup instead of the daily
         /// rate, both when a cell is validated and when rows are tested before saving.
@@ -76,8 +79,8 @@ namespace CALLAZA.INTRASTAT
         }
 
         /// <summary>
-        /// Matches the parent by its full type name, so renaming or moving either parent class
-        /// leaves both references null. The form then loads with an empty id and refreshes no
+        /// Matches the parent by its full type name, so renaming or moving a parent class
+        /// leaves its reference null. The form then loads with an empty id and refreshes no
         /// parent on close. A parent of any other type is ignored in the same way.
         /// </summary>
         private void CALLAZA_m_SettingParentForms()
@@ -92,6 +95,10 @@ namespace CALLAZA.INTRASTAT
 
                     case "CALLAZA.INTRASTAT.CALLAZA_FDPOLCZ":
                         callaza_i_clsFDPOLCZ = (CALLAZA_FDPOLCZ)CALLAZA_p_ParentObject;
+                        break;
+
+                    case "CALLAZA.INTRASTAT.CALLAZA_FDPOLZ":
+                        callaza_i_clsFDPOLZ = (CALLAZA_FDPOLZ)CALLAZA_p_ParentObject;
                         break;
                 }
             }
@@ -262,6 +269,10 @@ namespace CALLAZA.INTRASTAT
             {
                 callaza_i_clsFDPOLCZ.CALLAZA_m_RefreshFromChildForm();
             }
+            else if (callaza_i_clsFDPOLZ != null)
+            {
+                callaza_i_clsFDPOLZ.CALLAZA_m_RefreshFromChildForm();
+            }
 
             base.CALLAZA_m_FORM_CLOSE_BeforeActionFALSE(ref pVal, out BubbleEvent);
         }
@@ -288,6 +299,10 @@ namespace CALLAZA.INTRASTAT
                 else if (callaza_i_clsFDPOLCZ != null)
                 {
                     callaza_i_sIdPOL = callaza_i_clsFDPOLCZ.CALLAZA_p_IdPOLCZ;
+                }
+                else if (callaza_i_clsFDPOLZ != null)
+                {
+                    callaza_i_sIdPOL = callaza_i_clsFDPOLZ.CALLAZA_p_IdPOLZ;
                 }
 
                 CALLAZA_m_RefreshFDPOL(true);

@@ -25,6 +25,7 @@ namespace CALLAZA.INTRASTAT
 
         private CALLAZA_FDHLCZ _clsFDHLCZ;
         private CALLAZA_FDHLU _clsFDHLU;
+        private CALLAZA_FDHLZ _clsFDHLZ;
 
         private string callaza_i_sErrMsg = string.Empty;
 
@@ -33,7 +34,7 @@ namespace CALLAZA.INTRASTAT
         {
             this.callaza_i_clsAddOn = callaza_a_clsAddOn;
 
-            // Only the two known parent types supply parameters; any other parent leaves
+            // Only the three known parent types supply parameters; any other parent leaves
             // _htParent_FZPOB null, and the load step then fails and shows its message box.
             if (callaza_a_ParentObject != null)
             {
@@ -49,6 +50,10 @@ namespace CALLAZA.INTRASTAT
                     case "CALLAZA.INTRASTAT.CALLAZA_FDHLU":
                         this._clsFDHLU = (CALLAZA_FDHLU)this.CALLAZA_p_ParentObject;
                         this._htParent_FZPOB = this._clsFDHLU.CALLAZA_p_FParamsFZPOB;
+                        break;
+                    case "CALLAZA.INTRASTAT.CALLAZA_FDHLZ":
+                        this._clsFDHLZ = (CALLAZA_FDHLZ)this.CALLAZA_p_ParentObject;
+                        this._htParent_FZPOB = this._clsFDHLZ.CALLAZA_p_FParamsFZPOB;
                         break;
                 }
             }
@@ -96,6 +101,10 @@ namespace CALLAZA.INTRASTAT
                         {
                             this._clsFDHLU.CALLAZA_p_ActiveFZPOB = true;
                         }
+                        else if (this._clsFDHLZ != null)
+                        {
+                            this._clsFDHLZ.CALLAZA_p_ActiveFZPOB = true;
+                        }
                         this.CALLAZA_p_SboForm.Close();
                         break;
                     case "CALLAZA_B2":
@@ -106,6 +115,10 @@ namespace CALLAZA.INTRASTAT
                         else if (this._clsFDHLU != null)
                         {
                             this._clsFDHLU.CALLAZA_p_ActiveFZPOB = false;
+                        }
+                        else if (this._clsFDHLZ != null)
+                        {
+                            this._clsFDHLZ.CALLAZA_p_ActiveFZPOB = false;
                         }
                         this.CALLAZA_p_SboForm.Close();
                         break;

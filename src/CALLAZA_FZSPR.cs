@@ -130,18 +130,18 @@ namespace CALLAZA.INTRASTAT
                     CALLAZA_GlobalVars.callaza_glo_sConditions = CALLAZA_GlobalVars.callaza_glo_sConditions + " AND U_CALLAZA_CISS='" + sCiss.Replace("'", "''") + "'";
                 }
                 sDOd = this.CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_EDAOD").ToString();
-                // Dates are compared as CONVERT style 112 text (yyyyMMdd), so the converted value
-                // must be in that form; for example, 20230115 sorts correctly as text.
+                // Dates are compared as yyyyMMdd text, so the converted value must be in that
+                // form; for example, 20230115 sorts correctly as text.
                 sDOd = this.callaza_i_clsAddOn.CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSapToSql(sDOd, false, this.callaza_i_clsAddOn.CALLAZA_p_SboCompany);
                 if (sDOd != "")
                 {
-                    CALLAZA_GlobalVars.callaza_glo_sConditions = CALLAZA_GlobalVars.callaza_glo_sConditions + " AND CONVERT(VARCHAR,U_CALLAZA_DATE,112)>='" + sDOd + "'";
+                    CALLAZA_GlobalVars.callaza_glo_sConditions = CALLAZA_GlobalVars.callaza_glo_sConditions + " AND TO_VARCHAR(U_CALLAZA_DATE,'YYYYMMDD')>='" + sDOd + "'";
                 }
                 sDDo = this.CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_EDADO").ToString();
                 sDDo = this.callaza_i_clsAddOn.CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSapToSql(sDDo, false, this.callaza_i_clsAddOn.CALLAZA_p_SboCompany);
                 if (sDDo != "")
                 {
-                    CALLAZA_GlobalVars.callaza_glo_sConditions = CALLAZA_GlobalVars.callaza_glo_sConditions + " AND CONVERT(VARCHAR,U_CALLAZA_DATE,112)<='" + sDDo + "'";
+                    CALLAZA_GlobalVars.callaza_glo_sConditions = CALLAZA_GlobalVars.callaza_glo_sConditions + " AND TO_VARCHAR(U_CALLAZA_DATE,'YYYYMMDD')<='" + sDDo + "'";
                 }
 
                 // Reloading applies the conditions just built, then clears them.

@@ -64,11 +64,14 @@ namespace CALLAZA.INTRASTAT.Tests
             s.Segment.CALLAZA_p_Bussiness.CALLAZA_m_OpenFDHL(id.ToString(), null);
         }
 
+        /// <summary>The period a new declaration opens with: the previous month ("MM|yyyy").</summary>
+        private static string DefaultPeriod() => DateTime.Today.AddMonths(-1).ToString("MM|yyyy");
+
         private const string Header = "SELECT U_CALLAZA_CISH || '|' || U_CALLAZA_TOK || '|' || U_CALLAZA_MES || '|' || U_CALLAZA_ROK || '|' || U_CALLAZA_ZJED || '|' || U_CALLAZA_FC"
             + " || '|' || U_CALLAZA_STAV || '|' || U_CALLAZA_OSJ || '|' || U_CALLAZA_OKO || '|' || U_CALLAZA_BLK || '|' || U_CALLAZA_USER || '|' || U_CALLAZA_LC FROM \"@CALLAZA_IOHLA\"";
 
-        // Job 1: a new declaration from the menu, in the form of the unit's setting, saved as a nil declaration
-        // and as a regular one.
+        // Job 1: a new declaration from the menu, in the form of the unit's setting, with the previous month
+        // and its number worked out on opening, saved as a nil declaration and as a regular one.
         [Fact]
         public void NewDispatchDeclarationOpensTheFullFormAndSavesItsHeaderWithItsNumber()
         {
@@ -84,24 +87,24 @@ namespace CALLAZA.INTRASTAT.Tests
                 Assert.Contains("CALLAZA_EOSJ [edit] = \"1\"", form);
                 Assert.Contains("CALLAZA_EOKO [edit] = \"1\"", form);
                 Assert.Contains("CALLAZA_EUSER [edit] = \"manager\"", form);
-
-                s.Execute("select CALLAZA_FDHLU CALLAZA_CMES 03");
-                s.Execute("select CALLAZA_FDHLU CALLAZA_CROK 2024");
-                s.Execute("select CALLAZA_FDHLU CALLAZA_CFC N");
-                Assert.DoesNotContain("MessageBox", s.Execute("press CALLAZA_FDHLU 1"));
-                Assert.Equal("1|D|03|2024|1|N|R|1|1|N|manager|EUR", Value(s, Header + " WHERE Code = '00000001'"));
-                form = s.Execute("show CALLAZA_FDHLU");
-                Assert.Contains("mode=OK", form);
-                Assert.Contains("CALLAZA_EOHLA@ [edit] = \"1\"", form);
                 Assert.Contains("CALLAZA_ECISH [edit] = \"1\"", form);
-                s.Execute("close CALLAZA_FDHLU");
 
                 // a regular declaration is saved when its items are first opened
-                s.Execute("menu CALLAZA_IS_Odoslanie");
-                s.Execute("select CALLAZA_FDHLU CALLAZA_CMES 04");
-                s.Execute("select CALLAZA_FDHLU CALLAZA_CROK 2024");
                 s.Execute("press CALLAZA_FDHLU 5");
-                Assert.Equal("1|D|04|2024|1|O|R|1|1|N|manager|EUR", Value(s, Header + " WHERE Code = '00000002'"));
+                Assert.Equal("1|D|" + DefaultPeriod() + "|1|O|R|1|1|N|manager|EUR", Value(s, Header + " WHERE Code = '00000001'"));
+                s.Execute("close CALLAZA_FDPOLU");
+                s.Execute("close CALLAZA_FDHLU");
+
+                // the next declaration of the period gets the next number
+                s.Execute("menu CALLAZA_IS_Odoslanie");
+                Assert.Contains("CALLAZA_ECISH [edit] = \"2\"", s.Execute("show CALLAZA_FDHLU"));
+                s.Execute("select CALLAZA_FDHLU CALLAZA_CFC N");
+                Assert.DoesNotContain("MessageBox", s.Execute("press CALLAZA_FDHLU 1"));
+                Assert.Equal("2|D|" + DefaultPeriod() + "|1|N|R|1|1|N|manager|EUR", Value(s, Header + " WHERE Code = '00000002'"));
+                form = s.Execute("show CALLAZA_FDHLU");
+                Assert.Contains("mode=OK", form);
+                Assert.Contains("CALLAZA_EOHLA@ [edit] = \"2\"", form);
+                Assert.Contains("CALLAZA_ECISH [edit] = \"2\"", form);
             }
         }
 
@@ -152,11 +155,9 @@ namespace CALLAZA.INTRASTAT.Tests
                 Unit(s, 1, "N", "Y");
                 Settings(s, 1);
                 Assert.Contains("Form opened: CALLAZA_FDHLCZ_1 CALLAZA_FDHLCZ", s.Execute("menu CALLAZA_IS_Prijatie"));
-                s.Execute("select CALLAZA_FDHLCZ CALLAZA_CMES 05");
-                s.Execute("select CALLAZA_FDHLCZ CALLAZA_CROK 2024");
                 s.Execute("select CALLAZA_FDHLCZ CALLAZA_CFC N");
                 s.Execute("press CALLAZA_FDHLCZ 1");
-                Assert.Equal("1|A|05|2024|Y|N|R|1|1|N|manager|CZK", Value(s, Header));
+                Assert.Equal("1|A|" + DefaultPeriod() + "|Y|N|R|1|1|N|manager|CZK", Value(s, Header));
             }
         }
 

@@ -228,6 +228,11 @@ namespace CrystalDecisions.CrystalReports.Engine
                     pdf.AddLine("Row " + number, PdfLineStyle.Bold, 1);
                     foreach (DataColumn column in data.Columns)
                     {
+                        // the keys a data set makes for its nested relations are no report fields
+                        if (column.ColumnMapping == MappingType.Hidden)
+                        {
+                            continue;
+                        }
                         pdf.AddLine(column.ColumnName + ": " + ParameterValueText(row[column]), PdfLineStyle.Body, 2);
                     }
                 }

@@ -34,7 +34,8 @@
 //   quit                           ends the session
 // Output lines: the UI stand-in's "Status (Type): text" and "MessageBox: text [1:Ok] -> n"; the
 // host's "Form opened: uid type \"title\"", "Form closed: uid type", "Client: ..." (the client's
-// own work), "Cancelled by the add-on." and "error: ..." (an invalid command; the loop goes on).
+// own work), "Cancelled by the add-on." and "error: ..." (an invalid command; the loop goes on);
+// "Report viewer \"NAME\":" and the viewer's lines (a report window of the add-on, read and closed).
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -115,9 +116,13 @@ namespace CALLAZA.Host
 
                 MainAddOn = new CALLAZA_MainAddOn(Application, Company, Settings.Country, LocalCurrency, Settings.Language);
                 MainAddOn.CALLAZA_p_PathDialog = CALLAZA_m_PathDialog;
+                CrystalDecisions.Windows.Forms.CrystalReportViewer.Displayed += CALLAZA_m_ReportDisplayed;
                 string callaza_l_sRoot = string.IsNullOrEmpty(Settings.RootDirectory)
                     ? Path.GetDirectoryName(typeof(CALLAZA_Host).Assembly.Location)
                     : Settings.RootDirectory;
+                // The VAT-number check stand-in answers from the register file of the settings.
+                CALLAZA.Base.VatService.CALLAZA_VatService.CALLAZA_p_RegisterPath = Path.GetFullPath(string.IsNullOrEmpty(Settings.VatRegister)
+                    ? Path.Combine(Path.GetDirectoryName(typeof(CALLAZA_Host).Assembly.Location), "vat-register.txt") : Settings.VatRegister);
                 try
                 {
                     Segment = (CALLAZA.INTRASTAT.CALLAZA_AddOn)MainAddOn.CALLAZA_m_LoadSegment(callaza_l_sRoot);
@@ -151,6 +156,7 @@ namespace CALLAZA.Host
             }
             finally
             {
+                CrystalDecisions.Windows.Forms.CrystalReportViewer.Displayed -= CALLAZA_m_ReportDisplayed;
                 MainAddOn = null;
                 Company?.Disconnect();
                 callaza_i_writer.Flush();
@@ -340,6 +346,20 @@ namespace CALLAZA.Host
             if (callaza_i_clsErp.CALLAZA_m_Menu(callaza_a_sMenuUID)) return;
             string callaza_l_sName = CALLAZA_ErpForms.CALLAZA_m_MenuName(callaza_a_sMenuUID);
             callaza_i_writer.WriteLine("Client: menu " + callaza_a_sMenuUID + (callaza_l_sName == "" ? "" : " (" + callaza_l_sName + ")") + " opened.");
+        }
+
+        /// <summary>A report viewer window of the add-on shows its report: the user reads it ("Report viewer
+        /// "NAME":" and the viewer's text, indented) and closes the window, so that the print returns.</summary>
+        private void CALLAZA_m_ReportDisplayed(object callaza_a_oSender, EventArgs callaza_a_e)
+        {
+            var callaza_l_viewer = callaza_a_oSender as CrystalDecisions.Windows.Forms.CrystalReportViewer;
+            if (callaza_l_viewer == null) return;
+            System.Windows.Forms.Form callaza_l_window = callaza_l_viewer.FindForm();
+            var callaza_l_sb = new StringBuilder("Report viewer \"" + (callaza_l_window == null ? callaza_l_viewer.Name : callaza_l_window.Text) + "\":" + callaza_i_writer.NewLine);
+            foreach (string callaza_l_sLine in callaza_l_viewer.ReportText.Replace("\r\n", "\n").TrimEnd('\n').Split('\n'))
+                callaza_l_sb.Append("  ").Append(callaza_l_sLine).Append(callaza_i_writer.NewLine);
+            callaza_i_writer.Write(callaza_l_sb.ToString());
+            callaza_l_window?.Close();
         }
 
         /// <summary>The main add-on's file and folder dialogs: the user's answer is the path of the setting

@@ -12,6 +12,8 @@
 //   company      INTRASTAT_COMPANY      company name written into a new database (default db.name)
 //   dialog.path  INTRASTAT_DIALOG_PATH  the path the user gives in the add-on's file/folder dialogs
 //                                       (unset: the dialogs are cancelled)
+//   vat.register INTRASTAT_VAT_REGISTER the register file the VAT-number check stand-in answers from
+//                                       (unset: vat-register.txt beside the host's assembly)
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -35,6 +37,7 @@ namespace CALLAZA.Host
             { "user", "INTRASTAT_USER" },
             { "company", "INTRASTAT_COMPANY" },
             { "dialog.path", "INTRASTAT_DIALOG_PATH" },
+            { "vat.register", "INTRASTAT_VAT_REGISTER" },
         };
 
         public string DbHost { get; set; } = "127.0.0.1";
@@ -52,6 +55,8 @@ namespace CALLAZA.Host
         public string CompanyName { get; set; } = "";
         /// <summary>The path the user gives in a file or folder dialog of the add-on; "" cancels the dialogs.</summary>
         public string DialogPath { get; set; } = "";
+        /// <summary>The register file of the VAT-number check; "" takes vat-register.txt beside the host's assembly.</summary>
+        public string VatRegister { get; set; } = "";
         /// <summary>Folder holding the segment's assembly and data folders; "" takes the folder of the host's assembly.</summary>
         public string RootDirectory { get; set; } = "";
 
@@ -114,6 +119,7 @@ namespace CALLAZA.Host
                 case "user": User = callaza_l_s; break;
                 case "company": CompanyName = callaza_l_s; break;
                 case "dialog.path": DialogPath = callaza_l_s; break;
+                case "vat.register": VatRegister = callaza_l_s; break;
                 default:
                     throw new FormatException(callaza_a_sWhere + ": unknown key \"" + callaza_a_sKey + "\".");
             }

@@ -207,4 +207,24 @@ ON CONFLICT DO NOTHING;
 ALTER TABLE "CUFD" ADD COLUMN IF NOT EXISTS "Descr" varchar(254);
 ALTER TABLE "CUFD" ADD COLUMN IF NOT EXISTS "EditSize" integer;
 
-COMMENT ON TABLE "OADM" IS 'ERP tables 5';
+-- Branches (the company works with them when "OADM"."EnableBranches" = 'Y'; the declarations' branch
+-- filter CALLAZA_FZPOB lists the branches of the user):
+--   OBPL  BPLId the branch, BPLName its name, BPLFrName its foreign name, TaxIdNum its tax ID, Street,
+--         City, Disabled 'Y' for a branch no longer used
+--   USR6  UserCode the user (OUSR "USER_CODE") who works for the branch BPLId
+CREATE TABLE IF NOT EXISTS "OBPL" (
+    "BPLId"     integer      NOT NULL PRIMARY KEY,
+    "BPLName"   varchar(100) NOT NULL DEFAULT '',
+    "BPLFrName" varchar(100) NOT NULL DEFAULT '',
+    "TaxIdNum"  varchar(32)  NOT NULL DEFAULT '',
+    "Street"    varchar(100) NOT NULL DEFAULT '',
+    "City"      varchar(100) NOT NULL DEFAULT '',
+    "Disabled"  char(1)      NOT NULL DEFAULT 'N'
+);
+CREATE TABLE IF NOT EXISTS "USR6" (
+    "UserCode" varchar(25) NOT NULL,
+    "BPLId"    integer     NOT NULL,
+    PRIMARY KEY ("UserCode", "BPLId")
+);
+
+COMMENT ON TABLE "OADM" IS 'ERP tables 6';

@@ -133,11 +133,26 @@ namespace SAPbouiCOM
         public DataBind DataBind { get; }
         public Item Item => item;
 
-        /// <summary>The stored value (dates as yyyyMMdd).</summary>
+        /// <summary>The stored value (dates as yyyyMMdd). As in the client, a value set from code
+        /// that changes an item's edit box (not a matrix cell's) on an open form raises et_VALIDATE
+        /// before and after (ItemChanged), unless the form's SilentValues is set.</summary>
         public string Value
         {
             get { return slot.Get(); }
-            set { slot.Set(slot.IsDate ? DateText.ToCanonical(value, item.Form.Application.DateFormat) : value ?? ""); }
+            set
+            {
+                var f = item.Form;
+                string old = slot.Get();
+                SetQuietly(value);
+                if (slot is ItemSlot && f.IsOpen && !f.SilentValues && slot.Get() != old)
+                    f.Application.RaisePair(f, BoEventTypes.et_VALIDATE, item.UniqueID, "", -1, true, null);
+            }
+        }
+
+        /// <summary>Sets the value without events (a user's typing raises its own).</summary>
+        internal void SetQuietly(string value)
+        {
+            slot.Set(slot.IsDate ? DateText.ToCanonical(value, item.Form.Application.DateFormat) : value ?? "");
         }
 
         /// <summary>The value as shown (dates in Application.DateFormat).</summary>

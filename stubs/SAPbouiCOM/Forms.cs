@@ -176,8 +176,8 @@ namespace SAPbouiCOM
         public Items Items { get; }
         public DataSources DataSources { get; }
         public bool IsOpen { get; internal set; }
-        /// <summary>Plumbing: while set, values written from code (ComboBox.Select) raise no item
-        /// events; the base writes a stored record into the items so.</summary>
+        /// <summary>Plumbing: while set, values written from code (ComboBox.Select, EditText.Value)
+        /// raise no item events; the base writes a stored record into the items so.</summary>
         public bool SilentValues { get; set; }
         /// <summary>Whether the form is frozen (screen updates suspended).</summary>
         public bool Frozen => freezeCount > 0;

@@ -118,7 +118,13 @@ namespace SAPbouiCOM
             for (int i = 0; i < order.Count; i++)
             {
                 sb.Append(indent).Append(i.ToString(CultureInfo.InvariantCulture)).Append(selected.Contains(i) ? "*" : "");
-                foreach (var c in vis) sb.Append(" | ").Append(CellText(c, i));
+                foreach (var c in vis)
+                {
+                    sb.Append(" | ").Append(CellText(c, i));
+                    // a font colour the add-on gave the cell (R | G << 8 | B << 16; rows and columns of the table from 1)
+                    int color = CommonSetting.GetCellFontColor(order[i] + 1, columns.IndexOf(c) + 1);
+                    if (color >= 0) sb.Append(" {#").Append((color & 0xFF).ToString("X2")).Append(((color >> 8) & 0xFF).ToString("X2")).Append(((color >> 16) & 0xFF).ToString("X2")).Append('}');
+                }
                 sb.AppendLine();
             }
             if (order.Count == 0) sb.Append(indent).AppendLine("(no rows)");

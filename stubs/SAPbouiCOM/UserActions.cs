@@ -121,7 +121,7 @@ namespace SAPbouiCOM
                     return ob.Selected || item.Press(true);
                 case EditText ed:
                     string old = ed.Value;
-                    ed.String = value ?? "";
+                    ed.SetQuietly(value ?? "");
                     bool changed = ed.Value != old;
                     if (changed) f.MarkChanged(item.AffectsFormMode);
                     bool ok = RaisePair(f, BoEventTypes.et_VALIDATE, itemUid, "", -1, changed,

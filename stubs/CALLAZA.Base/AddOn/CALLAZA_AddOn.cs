@@ -97,7 +97,10 @@ namespace CALLAZA.Base.AddOn
             }
         }
 
-        /// <summary>A directory as an absolute path with a trailing separator (relative: under the base).</summary>
+        /// <summary>A directory as an absolute path with a trailing separator (relative: under the base).
+        /// The trailing separator is the client's own, '\': the segment joins folder + file name and reads a
+        /// file's name after the last backslash (CALLAZA_ReportPDF); MONO_IOMAP=all (start.sh, tests/run.sh)
+        /// maps it for the file system.</summary>
         private static string CALLAZA_m_DirectoryPath(string callaza_a_sDirectory, string callaza_a_sBase)
         {
             string callaza_l_s = (callaza_a_sDirectory ?? "").Replace('\\', Path.DirectorySeparatorChar);
@@ -109,12 +112,8 @@ namespace CALLAZA.Base.AddOn
             {
                 callaza_l_s = Path.Combine(callaza_a_sBase, callaza_l_s);
             }
-            callaza_l_s = Path.GetFullPath(callaza_l_s == "" ? "." : callaza_l_s);
-            if (!callaza_l_s.EndsWith(Path.DirectorySeparatorChar.ToString()))
-            {
-                callaza_l_s += Path.DirectorySeparatorChar;
-            }
-            return callaza_l_s;
+            callaza_l_s = Path.GetFullPath(callaza_l_s == "" ? "." : callaza_l_s).Replace('\\', Path.DirectorySeparatorChar);
+            return callaza_l_s.TrimEnd(Path.DirectorySeparatorChar) + "\\";
         }
 
         #region Identity, main add-on, client
@@ -679,7 +678,10 @@ namespace CALLAZA.Base.AddOn
             CALLAZA_Form callaza_l_clsForm;
             if (callaza_i_dictForms.TryGetValue(FormUID ?? "", out callaza_l_clsForm))
             {
-                if (!callaza_i_hsReady.Contains(FormUID))
+                // a value that the form's own load sets from code (its items wrapped) raises
+                // et_COMBO_SELECT / et_VALIDATE, which reach the form as in the client
+                if (!callaza_i_hsReady.Contains(FormUID) && !(callaza_l_clsForm.CALLAZA_p_SboForm != null
+                    && (pVal.EventType == BoEventTypes.et_COMBO_SELECT || pVal.EventType == BoEventTypes.et_VALIDATE)))
                 {
                     return;
                 }

@@ -124,7 +124,17 @@ namespace CALLAZA.Base.Bussiness
             SAPbouiCOM.Item callaza_l_sboItem = callaza_l_sboForm.Items.Item(callaza_a_sItemUID);
             EditText callaza_l_sboEdit = callaza_l_sboItem.Specific as EditText;
             string callaza_l_sOld = callaza_l_sboEdit == null ? null : callaza_l_sboEdit.Value;
-            CALLAZA_m_SetItemValue(callaza_l_sboForm, callaza_a_sItemUID, callaza_a_sValue);
+            // an edit box's et_VALIDATE is raised below, after the form's mode has changed
+            bool callaza_l_bSilent = callaza_l_sboForm.SilentValues;
+            callaza_l_sboForm.SilentValues = callaza_l_bSilent || callaza_l_sboEdit != null;
+            try
+            {
+                CALLAZA_m_SetItemValue(callaza_l_sboForm, callaza_a_sItemUID, callaza_a_sValue);
+            }
+            finally
+            {
+                callaza_l_sboForm.SilentValues = callaza_l_bSilent;
+            }
             if (callaza_l_sboEdit == null || callaza_l_sboEdit.Value == callaza_l_sOld || !callaza_l_sboForm.IsOpen)
             {
                 return;

@@ -171,13 +171,24 @@ namespace CALLAZA.Base.Form
             {
                 return;
             }
-            foreach (CALLAZA_Item callaza_l_clsItem in callaza_l_clsItems)
+            // a stored record is shown without item events (no et_COMBO_SELECT from its values)
+            SAPbouiCOM.Form callaza_l_sboForm = callaza_i_clsForm.CALLAZA_p_SboForm;
+            bool callaza_l_bSilent = callaza_l_sboForm != null && callaza_l_sboForm.SilentValues;
+            if (callaza_l_sboForm != null) callaza_l_sboForm.SilentValues = true;
+            try
             {
-                string callaza_l_sUID = callaza_l_clsItem.CALLAZA_p_ItemUID;
-                if (callaza_l_clsColumns.CALLAZA_m_Contains(callaza_l_sUID))
+                foreach (CALLAZA_Item callaza_l_clsItem in callaza_l_clsItems)
                 {
-                    callaza_l_clsItem.CALLAZA_p_ValueConverted = callaza_l_clsColumns[callaza_l_sUID].CALLAZA_p_Value;
+                    string callaza_l_sUID = callaza_l_clsItem.CALLAZA_p_ItemUID;
+                    if (callaza_l_clsColumns.CALLAZA_m_Contains(callaza_l_sUID))
+                    {
+                        callaza_l_clsItem.CALLAZA_p_ValueConverted = callaza_l_clsColumns[callaza_l_sUID].CALLAZA_p_Value;
+                    }
                 }
+            }
+            finally
+            {
+                if (callaza_l_sboForm != null) callaza_l_sboForm.SilentValues = callaza_l_bSilent;
             }
             callaza_l_clsItems.CALLAZA_m_ResetItemsChangedProperty();
         }

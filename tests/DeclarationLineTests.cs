@@ -253,6 +253,25 @@ namespace CALLAZA.INTRASTAT.Tests
             }
         }
 
+        // A change of the invoice date converts the amount again at the rate of the new date (the
+        // date a new line opens with counts as set, so the user's first change converts).
+        [Fact]
+        public void ChangingTheInvoiceDateConvertsTheAmountAtTheRateOfTheNewDate()
+        {
+            using (var s = TestSession.Start())
+            {
+                Seed(s, "1", "A", "03", 2024, "EUR");
+                Run(s, "INSERT INTO \"ORTT\" (\"RateDate\", \"Currency\", \"Rate\") VALUES (@p0, 'CZK', 0.04), (DATE '2024-03-20', 'CZK', 0.05)", System.DateTime.Today);
+                Open(s);
+                s.Execute("press CALLAZA_FDHLU 5");
+                s.Execute("select CALLAZA_FDPOLU CALLAZA_CCURR CZK");
+                s.Execute("set CALLAZA_FDPOLU CALLAZA_ESUMF 2500");
+                Assert.Contains("CALLAZA_ESUMS [edit] = \"100\"", s.Execute("show CALLAZA_FDPOLU"));
+                s.Execute("set CALLAZA_FDPOLU CALLAZA_EDATF 20.03.2024");
+                Assert.Contains("CALLAZA_ESUMS [edit] = \"125\"", s.Execute("show CALLAZA_FDPOLU"));
+            }
+        }
+
         // Job (simplified declaration): a line is its commodity code, member state and value; an
         // unknown commodity code is only a warning the user may accept.
         [Fact]

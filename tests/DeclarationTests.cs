@@ -88,6 +88,10 @@ namespace CALLAZA.INTRASTAT.Tests
                 Assert.Contains("CALLAZA_EOKO [edit] = \"1\"", form);
                 Assert.Contains("CALLAZA_EUSER [edit] = \"manager\"", form);
                 Assert.Contains("CALLAZA_ECISH [edit] = \"1\"", form);
+                // the unit is picked from its list, which writes its code and name back
+                s.Execute("press CALLAZA_FDHLU CALLAZA_BSJ");
+                s.Execute("dblclick CALLAZA_FZSJ CALLAZA_MSJ C_NAZ 1");
+                Assert.Contains("CALLAZA_ESJ [edit] = \"Unit 1\"", s.Execute("show CALLAZA_FDHLU"));
 
                 // a regular declaration is saved when its items are first opened
                 s.Execute("press CALLAZA_FDHLU 5");

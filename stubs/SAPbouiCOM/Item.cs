@@ -179,15 +179,19 @@ namespace SAPbouiCOM
         {
             var app = form.Application;
             bool changed = Type == BoFormItemTypes.it_CHECK_BOX || Type == BoFormItemTypes.it_OPTION_BUTTON;
-            return app.RaisePair(form, BoEventTypes.et_ITEM_PRESSED, UniqueID, "", -1, changed, () =>
+            // a check box has its new state already when the press event comes (the code reads it
+            // before the action); a cancelled press puts it back
+            var box = Specific as CheckBox;
+            if (box != null)
+            {
+                box.Checked = !box.Checked;
+                form.MarkChanged(this);
+            }
+            bool pressed = app.RaisePair(form, BoEventTypes.et_ITEM_PRESSED, UniqueID, "", -1, changed, () =>
             {
                 if (!app.DoClientWork(ClientWorkKind.Press, form, UniqueID, "", -1)) return false;
                 switch (Specific)
                 {
-                    case CheckBox ch:
-                        ch.Checked = !ch.Checked;
-                        form.MarkChanged(this);
-                        break;
                     case OptionBtn o:
                         o.Selected = true;
                         form.MarkChanged(this);
@@ -209,6 +213,11 @@ namespace SAPbouiCOM
                 }
                 return true;
             });
+            if (box != null && !pressed)
+            {
+                box.Checked = !box.Checked;
+            }
+            return pressed;
         }
 
         internal void Describe(StringBuilder sb)

@@ -519,7 +519,8 @@ namespace CALLAZA.Base.AddOn
             }
             while (CALLAZA_p_SboApplication.Forms.Exists(callaza_l_sUID));
 
-            // events raised while the form loads are not passed on: the form is not ready yet
+            // events raised while the form loads are not passed on (the form is not ready yet),
+            // but for et_COMBO_SELECT / et_VALIDATE of values its own load sets from code
             callaza_i_dictForms[callaza_l_sUID] = callaza_l_clsForm;
             SAPbouiCOM.Form callaza_l_sboForm;
             try

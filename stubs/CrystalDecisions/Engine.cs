@@ -80,9 +80,6 @@ namespace CrystalDecisions.CrystalReports.Engine
             }
         }
 
-        /// <summary>The data set last given to SetDataSource, or null.</summary>
-        public DataSet DataSource => dataSet;
-
         /// <summary>The connection last applied to one of the report's tables, or null.</summary>
         public ConnectionInfo AppliedConnectionInfo { get; internal set; }
 
@@ -387,13 +384,9 @@ namespace CrystalDecisions.CrystalReports.Engine
     {
         private readonly List<Section> items = new List<Section>();
 
-        public int Count => items.Count;
-
         public Section this[int index] => items[index];
 
         public IEnumerator GetEnumerator() => items.GetEnumerator();
-
-        internal void Add(Section section) => items.Add(section);
     }
 
     public class Section
@@ -412,13 +405,9 @@ namespace CrystalDecisions.CrystalReports.Engine
     {
         private readonly List<ReportObject> items = new List<ReportObject>();
 
-        public int Count => items.Count;
-
         public ReportObject this[int index] => items[index];
 
         public IEnumerator GetEnumerator() => items.GetEnumerator();
-
-        internal void Add(ReportObject item) => items.Add(item);
     }
 
     public class ReportObject

@@ -54,8 +54,6 @@ namespace CrystalDecisions.CrystalReports.Engine
 
         public string Title { get; set; } = "";
 
-        public int PageCount => Paginate().Count;
-
         /// <summary>Adds a line (or several, if the text holds line breaks), wrapped to the page width.</summary>
         public void AddLine(string text, PdfLineStyle style, int indent)
         {

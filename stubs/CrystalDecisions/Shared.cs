@@ -27,8 +27,6 @@ namespace CrystalDecisions.Shared
     {
         private readonly List<NameValuePair> items = new List<NameValuePair>();
 
-        public int Count => items.Count;
-
         public bool ContainsKey(string name) => Find(name) != null;
 
         /// <summary>The pair with this name; throws when the connection has no such property.</summary>
@@ -136,8 +134,6 @@ namespace CrystalDecisions.Shared
     {
         private readonly List<TableLogOnInfo> items = new List<TableLogOnInfo>();
 
-        public int Count => items.Count;
-
         public TableLogOnInfo this[int index] => items[index];
 
         public void Add(TableLogOnInfo info) => items.Add(info);
@@ -192,13 +188,9 @@ namespace CrystalDecisions.Shared
     {
         private readonly List<ParameterValue> items = new List<ParameterValue>();
 
-        public int Count => items.Count;
-
         public ParameterValue this[int index] => items[index];
 
         public void Add(ParameterValue value) => items.Add(value);
-
-        public void Clear() => items.Clear();
 
         public IEnumerator GetEnumerator() => items.GetEnumerator();
 
@@ -216,10 +208,6 @@ namespace CrystalDecisions.Shared
     /// <summary>A report parameter: its name, value type and current values.</summary>
     public class ParameterField
     {
-        public ParameterField()
-        {
-        }
-
         public ParameterField(string name, ParameterValueKind valueType)
         {
             Name = name;
@@ -263,20 +251,6 @@ namespace CrystalDecisions.Shared
                 }
                 return field;
             }
-        }
-
-        public void Add(ParameterField field)
-        {
-            if (field == null)
-            {
-                throw new ArgumentNullException(nameof(field));
-            }
-            ParameterField old = Find(field.Name);
-            if (old != null)
-            {
-                items.Remove(old);
-            }
-            items.Add(field);
         }
 
         public IEnumerator GetEnumerator() => items.GetEnumerator();

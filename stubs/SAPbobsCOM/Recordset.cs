@@ -142,12 +142,6 @@ namespace SAPbobsCOM
             get { return callaza_i_iPos >= callaza_i_rows.Count; }
         }
 
-        /// <summary>True when there is no row before the cursor's row to stand on (no row at all).</summary>
-        public bool BoF
-        {
-            get { return callaza_i_rows.Count == 0 || callaza_i_iPos < 0; }
-        }
-
         public void MoveFirst()
         {
             callaza_i_iPos = 0;

@@ -4,8 +4,8 @@
 //
 // Plumbing for the base stand-in and the host (not part of the client's own surface):
 //   Output              TextWriter that messages go to (default Console.Out).
-//   QueryRunner         Func<string, System.Data.DataTable> run by DataTable.ExecuteQuery and
-//                       DBDataSource.Query; set by the host/base over the DI stand-in.
+//   QueryRunner         Func<string, System.Data.DataTable> run by DataTable.ExecuteQuery;
+//                       set by the host/base over the DI stand-in.
 //   QueueAnswer(n)      the next MessageBox returns button n (else its default button).
 //   MenuAction          Action<string> run for an activated menu between its before and after
 //                       MenuEvent (the client's own work, e.g. the host opening rates form 866
@@ -54,7 +54,7 @@ namespace SAPbouiCOM
         public TextWriter Output { get; set; }
 
         /// <summary>Runs a select against the company database and returns its rows
-        /// (used by DataTable.ExecuteQuery and DBDataSource.Query).</summary>
+        /// (used by DataTable.ExecuteQuery).</summary>
         public Func<string, System.Data.DataTable> QueryRunner { get; set; }
 
         /// <summary>Display format of date values (EditText.String).</summary>
@@ -62,9 +62,6 @@ namespace SAPbouiCOM
 
         /// <summary>The answer (button number, 1-based) the next MessageBox returns.</summary>
         public void QueueAnswer(int button) { lock (answers) answers.Enqueue(button); }
-
-        /// <summary>Number of answers still queued.</summary>
-        public int QueuedAnswers { get { lock (answers) return answers.Count; } }
 
         internal void Write(string line)
         {
@@ -133,7 +130,6 @@ namespace SAPbouiCOM
         public event MenuEventHandler MenuEvent;
         public event FormDataEventHandler FormDataEvent;
         public event AppEventHandler AppEvent;
-        public event RightClickEventHandler RightClickEvent;
 
         /// <summary>Raises an item event to every subscriber. Returns false when a subscriber
         /// set BubbleEvent to false (meaningful before the action). A subscriber's exception is
@@ -210,24 +206,6 @@ namespace SAPbouiCOM
                 try { d(type); }
                 catch (Exception ex) { ReportException(type.ToString(), ex); }
             }
-        }
-
-        public bool RaiseRightClickEvent(ContextMenuInfo info)
-        {
-            var h = RightClickEvent;
-            if (h == null) return true;
-            bool bubble = true;
-            foreach (RightClickEventHandler d in h.GetInvocationList())
-            {
-                try
-                {
-                    bool b;
-                    d(ref info, out b);
-                    if (!b) bubble = false;
-                }
-                catch (Exception ex) { ReportException("right click", ex); }
-            }
-            return bubble;
         }
 
         /// <summary>When true, an exception thrown by an event subscriber is rethrown instead of

@@ -131,7 +131,6 @@ namespace SAPbouiCOM
         internal EditText(Item item, ValueSlot slot, DataBind bind) { this.item = item; this.slot = slot; DataBind = bind; }
 
         public DataBind DataBind { get; }
-        public Item Item => item;
 
         /// <summary>The stored value (dates as yyyyMMdd). As in the client, a value set from code
         /// that changes an item's edit box (not a matrix cell's) on an open form raises et_VALIDATE
@@ -162,12 +161,6 @@ namespace SAPbouiCOM
             set { Value = value; }
         }
 
-        public bool Active { get; set; }
-        public bool SuppressZeros { get; set; }
-        public bool IsPassword { get; set; }
-        public int TabOrder { get; set; }
-        public string ChooseFromListUID { get; set; } = "";
-        public string ChooseFromListAlias { get; set; } = "";
     }
 
     /// <summary>A valid value of a combo box: value and description.</summary>
@@ -280,9 +273,6 @@ namespace SAPbouiCOM
             slot.Set(v.Value);
         }
 
-        public int ExpandType { get; set; }
-        public bool Active { get; set; }
-        public int TabOrder { get; set; }
     }
 
     /// <summary>A check box (also a matrix check cell): checked when its value equals ValOn.</summary>
@@ -294,7 +284,6 @@ namespace SAPbouiCOM
         internal CheckBox(Item item, ValueSlot slot, DataBind bind) { this.item = item; this.slot = slot; DataBind = bind; }
 
         public DataBind DataBind { get; }
-        public Item Item => item;
         public string Caption { get; set; } = "";
         public string ValOn { get; set; } = "Y";
         public string ValOff { get; set; } = "N";
@@ -317,7 +306,6 @@ namespace SAPbouiCOM
         internal OptionBtn(Item item, ValueSlot slot, DataBind bind) { this.item = item; this.slot = slot; DataBind = bind; group = item.UniqueID; }
 
         public DataBind DataBind { get; }
-        public Item Item => item;
         public string Caption { get; set; } = "";
         public string ValOn { get; set; } = "Y";
         public string ValOff { get; set; } = "N";
@@ -358,17 +346,14 @@ namespace SAPbouiCOM
     {
         private readonly Item item;
         internal Button(Item item) { this.item = item; }
-        public Item Item => item;
         public string Caption { get; set; } = "";
         public int Type { get; set; }
-        public string Image { get; set; } = "";
     }
 
     public class StaticText
     {
         private readonly Item item;
         internal StaticText(Item item) { this.item = item; }
-        public Item Item => item;
         public string Caption { get; set; } = "";
     }
 
@@ -384,18 +369,10 @@ namespace SAPbouiCOM
         internal Folder(Item item, ValueSlot slot, DataBind bind) { this.item = item; this.slot = slot; DataBind = bind; group = item.UniqueID; }
 
         public DataBind DataBind { get; }
-        public Item Item => item;
         public string Caption { get; set; } = "";
         public string ValOn { get; set; } = "";
         public string ValOff { get; set; } = "";
         public bool Selected => selected;
-
-        /// <summary>Selects the folder as a click does: et_ITEM_PRESSED before and after, the
-        /// group's selection and the form's pane.</summary>
-        public void Select()
-        {
-            item.Press(false);
-        }
 
         internal void SelectSilently()
         {
@@ -422,14 +399,12 @@ namespace SAPbouiCOM
     {
         private readonly Item item;
         internal LinkedButton(Item item) { this.item = item; }
-        public Item Item => item;
         public BoLinkedObject LinkedObject
         {
             get { int n; return int.TryParse(LinkedObjectType, NumberStyles.Integer, CultureInfo.InvariantCulture, out n) ? (BoLinkedObject)n : BoLinkedObject.lf_None; }
             set { LinkedObjectType = value == BoLinkedObject.lf_None ? "" : ((int)value).ToString(CultureInfo.InvariantCulture); }
         }
         public string LinkedObjectType { get; set; } = "";
-        public string LinkedFormXmlPath { get; set; } = "";
 
         internal void Follow()
         {
@@ -444,7 +419,6 @@ namespace SAPbouiCOM
     {
         private readonly Item item;
         internal PictureBox(Item item) { this.item = item; }
-        public Item Item => item;
         public string Picture { get; set; } = "";
     }
 }

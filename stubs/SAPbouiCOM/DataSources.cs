@@ -31,8 +31,6 @@ namespace SAPbouiCOM
 
         internal UserDataSources(Form form) { this.form = form; }
 
-        public int Count => list.Count;
-
         public UserDataSource Add(string UID, BoDataType DataType, int Length = 254)
         {
             if (Exists(UID)) throw new ArgumentException("UserDataSources - Already exists: " + UID);
@@ -102,8 +100,6 @@ namespace SAPbouiCOM
         private readonly List<DBDataSource> list = new List<DBDataSource>();
 
         internal DBDataSources(Form form) { this.form = form; }
-
-        public int Count => list.Count;
 
         public DBDataSource Add(string TableName)
         {
@@ -240,15 +236,6 @@ namespace SAPbouiCOM
             Offset = 0;
         }
 
-        /// <summary>Loads all rows of the table through Application.QueryRunner (no conditions
-        /// are supported: none is passed by the code).</summary>
-        public void Query(object Conditions = null)
-        {
-            if (Conditions != null) throw new NotSupportedException("DBDataSource.Query with conditions is not supported.");
-            var dt = form.Application.RunQuery("SELECT * FROM \"" + TableName.Replace("\"", "\"\"") + "\"");
-            LoadRows(dt);
-        }
-
         /// <summary>Plumbing: replaces the rows with those of a table (fields from its columns).</summary>
         public void LoadRows(System.Data.DataTable table)
         {
@@ -290,8 +277,6 @@ namespace SAPbouiCOM
         private readonly List<DataTable> list = new List<DataTable>();
 
         internal DataTables(Form form) { this.form = form; }
-
-        public int Count => list.Count;
 
         public DataTable Add(string UID)
         {
@@ -338,7 +323,6 @@ namespace SAPbouiCOM
         public string UniqueID { get; }
         public DataColumns Columns { get; }
         public DataRows Rows { get; }
-        public bool IsEmpty => rows.Count == 0;
 
         /// <summary>Raised when the table's content is replaced (grids re-read it).</summary>
         internal event Action Changed;
@@ -365,13 +349,6 @@ namespace SAPbouiCOM
                     rows.Add(row);
                 }
             }
-            Changed?.Invoke();
-        }
-
-        public void Clear()
-        {
-            columns.Clear();
-            rows.Clear();
             Changed?.Invoke();
         }
 
@@ -448,20 +425,6 @@ namespace SAPbouiCOM
             int c = ColumnIndex(Column);
             Row(rowIndex)[c] = Normalize(columns[c], Value);
         }
-
-        /// <summary>Plumbing: the table as a System.Data table (for the host and the grid dump).</summary>
-        public System.Data.DataTable ToDataTable()
-        {
-            var t = new System.Data.DataTable(UniqueID);
-            foreach (var c in columns)
-            {
-                Type ty = c.Type == BoFieldsType.ft_Integer ? typeof(int) : c.Type == BoFieldsType.ft_Date ? typeof(DateTime)
-                    : c.Type == BoFieldsType.ft_AlphaNumeric || c.Type == BoFieldsType.ft_Text ? typeof(string) : typeof(decimal);
-                t.Columns.Add(c.Name, ty);
-            }
-            foreach (var r in rows) t.Rows.Add(r);
-            return t;
-        }
     }
 
     public class DataColumns : IEnumerable
@@ -503,8 +466,6 @@ namespace SAPbouiCOM
         public string Name { get; }
         public BoFieldsType Type { get; }
         public int MaxLength { get; }
-
-        public object Cells(int rowIndex) => table.GetValue(Name, rowIndex);
     }
 
     public class DataRows
@@ -513,23 +474,5 @@ namespace SAPbouiCOM
         internal DataRows(DataTable table) { this.table = table; }
 
         public int Count => table.rows.Count;
-
-        public void Add(int Count = 1)
-        {
-            for (int n = 0; n < Count; n++)
-            {
-                var row = new object[table.columns.Count];
-                for (int i = 0; i < row.Length; i++) row[i] = DataTable.Normalize(table.columns[i], null);
-                table.rows.Add(row);
-            }
-        }
-
-        public void Remove(int RowIndex)
-        {
-            if (RowIndex < 0 || RowIndex >= table.rows.Count) throw new ArgumentOutOfRangeException(nameof(RowIndex));
-            table.rows.RemoveAt(RowIndex);
-        }
-
-        public void Clear() => table.rows.Clear();
     }
 }

@@ -165,6 +165,4 @@ namespace SAPbouiCOM
         aet_ServerTerminition = 4,
         aet_FontChanged = 5,
     }
-
-    public enum BoFormBorderStyle { fbs_Fixed = 0, fbs_Sizable = 1, fbs_Floating = 2, fbs_FixedNoTitle = 3 }
 }

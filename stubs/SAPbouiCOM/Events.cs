@@ -6,7 +6,6 @@ namespace SAPbouiCOM
     public delegate void MenuEventHandler(ref MenuEvent pVal, out bool BubbleEvent);
     public delegate void FormDataEventHandler(ref BusinessObjectInfo BusinessObjectInfo, out bool BubbleEvent);
     public delegate void AppEventHandler(BoAppEventTypes EventType);
-    public delegate void RightClickEventHandler(ref ContextMenuInfo eventInfo, out bool BubbleEvent);
 
     /// <summary>An event on a form or one of its items.</summary>
     public class ItemEvent
@@ -21,14 +20,9 @@ namespace SAPbouiCOM
         public BoEventTypes EventType { get; set; }
         public bool BeforeAction { get; set; }
         public bool Action_Success { get; set; } = true;
-        public bool InnerEvent { get; set; }
         public bool ItemChanged { get; set; }
         /// <summary>The form's mode as a number (BoFormMode).</summary>
         public int FormMode { get; set; }
-        public int CharPressed { get; set; }
-        public string PopUpIndicator { get; set; } = "";
-
-        public ItemEvent Clone() { return (ItemEvent)MemberwiseClone(); }
 
         public override string ToString()
         {
@@ -52,20 +46,7 @@ namespace SAPbouiCOM
         public string FormTypeEx { get; set; } = "";
         public BoEventTypes EventType { get; set; }
         public bool BeforeAction { get; set; }
-        public bool ActionSuccess { get; set; } = true;
         public string ObjectKey { get; set; } = "";
         public string Type { get; set; } = "";
-    }
-
-    /// <summary>A right click on an item.</summary>
-    public class ContextMenuInfo
-    {
-        public string FormUID { get; set; } = "";
-        public string ItemUID { get; set; } = "";
-        public string ColUID { get; set; } = "";
-        public int Row { get; set; } = -1;
-        public BoEventTypes EventType { get; set; } = BoEventTypes.et_RIGHT_CLICK;
-        public bool BeforeAction { get; set; }
-        public bool ActionSuccess { get; set; } = true;
     }
 }

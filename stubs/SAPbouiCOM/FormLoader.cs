@@ -7,7 +7,7 @@
 //   <datasources>
 //     <userdatasource uid="UD_X" type="text|longtext|date|int|shortnumber|sum|price|quantity|rate|measure|percent"
 //                     size="254" value=""/>                         (uid required; type default text)
-//     <dbdatasource tablename="@CALLAZA_IOHLA"/>                    (rows come from code or Query;
+//     <dbdatasource tablename="@CALLAZA_IOHLA"/>                    (rows come from code;
 //       <field name="U_X" type="date"/> ...                           fields may be declared,
 //         <validvalue value="" description=""/> ...                   with their valid values (also
 //         <validvalues>SELECT ...</validvalues>                       queried, as below), which

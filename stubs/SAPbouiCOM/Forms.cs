@@ -44,15 +44,6 @@ namespace SAPbouiCOM
             return f;
         }
 
-        /// <summary>A form of the given type that is open (the newest), or null.</summary>
-        public Form GetForm(string Type, int Count)
-        {
-            int n = 0;
-            foreach (var f in list)
-                if (f.TypeEx == Type && ++n == Count) return f;
-            throw new ArgumentException("Form - Not found: type " + Type + " count " + Count);
-        }
-
         /// <summary>Plumbing: a form by unique id, or else the newest form of that type; null if none.</summary>
         public Form Find(string uidOrType)
         {
@@ -165,13 +156,6 @@ namespace SAPbouiCOM
         public int ClientHeight { get; set; } = 370;
         public bool Visible { get; set; } = true;
         public bool Modal { get; set; }
-        public BoFormBorderStyle BorderStyle { get; set; } = BoFormBorderStyle.fbs_Sizable;
-        public string BusinessObjectType { get; set; } = "";
-        public string DataBrowserBrowseBy { get; set; } = "";
-        public int SupportedModes { get; set; } = -1;
-        public bool AutoManaged { get; set; }
-        public string ActiveItem { get; set; } = "";
-        public string DefButton { get; set; } = "";
         public FormSettings Settings { get; }
         public Items Items { get; }
         public DataSources DataSources { get; }
@@ -213,7 +197,6 @@ namespace SAPbouiCOM
 
         public void Update() { }
         public void Refresh() { }
-        public void Resize(int lWidth, int lHeight) { Width += lWidth; Height += lHeight; ClientWidth += lWidth; ClientHeight += lHeight; }
 
         /// <summary>Closes the form: raises et_FORM_CLOSE (before, which may cancel; after),
         /// removes it from Forms and raises et_FORM_UNLOAD; the form then on top gets et_FORM_ACTIVATE.</summary>
@@ -303,8 +286,6 @@ namespace SAPbouiCOM
 
         internal Items(Form form) { this.form = form; }
 
-        public int Count => list.Count;
-
         public Item Item(object Index)
         {
             if (Index is int i)
@@ -327,11 +308,6 @@ namespace SAPbouiCOM
             var it = new Item(form, UniqueID, Type);
             list.Add(it);
             return it;
-        }
-
-        public void Remove(object Index)
-        {
-            list.Remove(Item(Index));
         }
 
         public IEnumerator GetEnumerator() => list.ToArray().GetEnumerator();

@@ -32,7 +32,6 @@ namespace SAPbouiCOM
         public GridRows Rows { get; }
         public CommonSetting CommonSetting { get; }
         public BoMatrixSelect SelectionMode { get; set; } = BoMatrixSelect.ms_Auto;
-        public int CollapseLevel { get; set; }
 
         /// <summary>The table the grid shows; setting it rebuilds the columns and rows.</summary>
         public DataTable DataTable
@@ -136,8 +135,6 @@ namespace SAPbouiCOM
         private readonly Grid grid;
         internal GridColumns(Grid grid) { this.grid = grid; }
 
-        public int Count => grid.columns.Count;
-
         public GridColumn Item(object Index)
         {
             if (Index is int i)
@@ -182,7 +179,6 @@ namespace SAPbouiCOM
         public bool RightJustified { get; set; }
         public bool AffectsFormMode { get; set; } = true;
         public int ForeColor { get; set; } = -1;
-        public int BackColor { get; set; } = -1;
         public string Description { get; set; } = "";
     }
 
@@ -193,10 +189,6 @@ namespace SAPbouiCOM
 
         public int Count { get { grid.SyncRows(); return grid.order.Count; } }
         public SelectedRows SelectedRows { get; }
-
-        public bool IsSelected(int RowIndex) => grid.selected.Contains(RowIndex);
-
-        public void SelectedRowsClear() => grid.selected.Clear();
     }
 
     /// <summary>The selected rows of a grid (visible row indexes, 0-based).</summary>
@@ -207,21 +199,5 @@ namespace SAPbouiCOM
 
         public int Count => grid.selected.Count;
 
-        /// <summary>The Index-th selected row (in row order).</summary>
-        public int Item(object Index, BoOrderType OrderType = BoOrderType.ot_RowOrder)
-        {
-            int i = Convert.ToInt32(Index, CultureInfo.InvariantCulture);
-            if (i < 0 || i >= grid.selected.Count) throw new ArgumentOutOfRangeException(nameof(Index));
-            return grid.selected.ElementAt(i);
-        }
-
-        public void Add(int RowIndex)
-        {
-            if (grid.SelectionMode != BoMatrixSelect.ms_Auto) grid.selected.Clear();
-            grid.selected.Add(RowIndex);
-        }
-
-        public void Remove(int RowIndex) => grid.selected.Remove(RowIndex);
-        public void Clear() => grid.selected.Clear();
     }
 }

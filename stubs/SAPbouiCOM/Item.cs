@@ -42,10 +42,6 @@ namespace SAPbouiCOM
         public string Description { get; set; } = "";
         public string LinkTo { get; set; } = "";
         public bool RightJustified { get; set; }
-        public int TextStyle { get; set; }
-        public int ForeColor { get; set; } = -1;
-        public int BackColor { get; set; } = -1;
-        public int FontSize { get; set; }
 
         /// <summary>The pane a folder switches the form to when pressed (form file attribute "pane").</summary>
         public int FolderPane { get; set; }

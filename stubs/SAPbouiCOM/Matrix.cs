@@ -36,7 +36,6 @@ namespace SAPbouiCOM
         public CommonSetting CommonSetting { get; }
         public int RowCount => rows.Count;
         public BoMatrixSelect SelectionMode { get; set; } = BoMatrixSelect.ms_Auto;
-        public int Layout { get; set; }
 
         private Dictionary<string, string> NewRow()
         {
@@ -60,15 +59,6 @@ namespace SAPbouiCOM
             for (int i = 0; i < RowCount; i++)
                 rows.Insert(at + i, NewRow());
             ShiftSelection(at + 1, RowCount);
-        }
-
-        public void DeleteRow(int Row)
-        {
-            CheckRow(Row);
-            rows.RemoveAt(Row - 1);
-            selected.Remove(Row);
-            ShiftSelection(Row + 1, -1);
-            CommonSetting.RemoveRow(Row);
         }
 
         private void ShiftSelection(int fromRow, int by)
@@ -118,8 +108,6 @@ namespace SAPbouiCOM
             }
         }
 
-        public void LoadFromDataSourceEx(bool CheckModified = true) { LoadFromDataSource(); }
-
         public void FlushToDataSource()
         {
             var dbCols = columns.Where(c => c.Bind.DataBound && c.Bind.TableName != "").ToList();
@@ -146,8 +134,6 @@ namespace SAPbouiCOM
             else selected.Remove(Row);
         }
 
-        public bool IsRowSelected(int Row) => selected.Contains(Row);
-
         /// <summary>The first selected row after StartingRow (0: from the top), or -1.</summary>
         public int GetNextSelectedRow(int StartingRow = 0, BoOrderType OrderType = BoOrderType.ot_RowOrder)
         {
@@ -158,8 +144,6 @@ namespace SAPbouiCOM
         public void ClearSelections() => selected.Clear();
 
         public void AutoResizeColumns() { }
-
-        public object GetCellSpecific(object ColumnUID, int RowNumber) => Columns.Item(ColumnUID).Cells.Item(RowNumber).Specific;
 
         internal string GetCell(string col, int row)
         {
@@ -177,23 +161,6 @@ namespace SAPbouiCOM
         internal void AddColumnCells(Column c)
         {
             foreach (var r in rows) if (!r.ContainsKey(c.UniqueID)) r[c.UniqueID] = "";
-        }
-
-        internal void SortBy(Column c, BoGridSortType order)
-        {
-            Func<Dictionary<string, string>, string> key = r => r[c.UniqueID];
-            bool numeric = rows.All(r => decimal.TryParse(r[c.UniqueID], NumberStyles.Any, CultureInfo.InvariantCulture, out _) || r[c.UniqueID] == "");
-            List<Dictionary<string, string>> sorted;
-            if (numeric)
-            {
-                Func<Dictionary<string, string>, decimal> nk = r => { decimal d; return decimal.TryParse(r[c.UniqueID], NumberStyles.Any, CultureInfo.InvariantCulture, out d) ? d : decimal.MinValue; };
-                sorted = order == BoGridSortType.gst_Ascending ? rows.OrderBy(nk).ToList() : rows.OrderByDescending(nk).ToList();
-            }
-            else
-                sorted = order == BoGridSortType.gst_Ascending ? rows.OrderBy(key, StringComparer.CurrentCulture).ToList() : rows.OrderByDescending(key, StringComparer.CurrentCulture).ToList();
-            rows.Clear();
-            rows.AddRange(sorted);
-            selected.Clear();
         }
 
         internal void Describe(StringBuilder sb, string indent)
@@ -249,11 +216,6 @@ namespace SAPbouiCOM
             return c;
         }
 
-        public void Remove(object Index)
-        {
-            matrix.columns.Remove(Item(Index));
-        }
-
         public IEnumerator GetEnumerator() => matrix.columns.ToArray().GetEnumerator();
     }
 
@@ -264,7 +226,6 @@ namespace SAPbouiCOM
         internal ColumnTitle(Column column) { this.column = column; }
         public string Caption { get { return column.Title; } set { column.Title = value ?? ""; } }
         public bool Sortable { get; set; }
-        public void Sort(BoGridSortType SortType) { column.Matrix.SortBy(column, SortType); }
     }
 
     public class Column
@@ -296,8 +257,6 @@ namespace SAPbouiCOM
         public bool DisplayDesc { get; set; }
         public bool RightJustified { get; set; }
         public bool AffectsFormMode { get; set; } = true;
-        public int ForeColor { get; set; } = -1;
-        public int BackColor { get; set; } = -1;
         public string ValOn { get; set; } = "Y";
         public string ValOff { get; set; } = "N";
         public DataBind DataBind => Bind;
@@ -332,8 +291,6 @@ namespace SAPbouiCOM
     {
         private readonly Column column;
         internal Cells(Column column) { this.column = column; }
-
-        public int Count => column.Matrix.RowCount;
 
         /// <summary>The cell of a row (1-based).</summary>
         public Cell Item(object Index)
@@ -398,8 +355,6 @@ namespace SAPbouiCOM
     public class CommonSetting
     {
         private readonly Dictionary<long, int> fontColors = new Dictionary<long, int>();
-        private readonly Dictionary<int, int> rowBackColors = new Dictionary<int, int>();
-        private readonly Dictionary<long, bool> cellEditable = new Dictionary<long, bool>();
 
         private static long Key(int row, int col) => ((long)row << 32) | (uint)col;
 
@@ -412,22 +367,9 @@ namespace SAPbouiCOM
             return fontColors.TryGetValue(Key(Row, Col), out c) ? c : -1;
         }
 
-        public void SetRowBackColor(int Row, int Color) { rowBackColors[Row] = Color; }
-        public int GetRowBackColor(int Row) { int c; return rowBackColors.TryGetValue(Row, out c) ? c : -1; }
-        public void SetCellEditable(int Row, int Col, bool Editable) { cellEditable[Key(Row, Col)] = Editable; }
-        public bool GetCellEditable(int Row, int Col) { bool e; return !cellEditable.TryGetValue(Key(Row, Col), out e) || e; }
-
         internal void ClearCells()
         {
             fontColors.Clear();
-            rowBackColors.Clear();
-            cellEditable.Clear();
-        }
-
-        internal void RemoveRow(int row)
-        {
-            foreach (var k in fontColors.Keys.Where(k => (int)(k >> 32) == row).ToList()) fontColors.Remove(k);
-            rowBackColors.Remove(row);
         }
     }
 }

@@ -57,16 +57,6 @@ namespace SAPbouiCOM
             return m;
         }
 
-        /// <summary>Adds a menu from creation parameters.</summary>
-        public MenuItem AddEx(MenuCreationParams oCreationPackage)
-        {
-            var m = Add(oCreationPackage.UniqueID, oCreationPackage.String, oCreationPackage.Type, oCreationPackage.Position);
-            m.Image = oCreationPackage.Image ?? "";
-            m.Enabled = oCreationPackage.Enabled;
-            m.Checked = oCreationPackage.Checked;
-            return m;
-        }
-
         public void Remove(MenuItem oMenuItem)
         {
             if (!list.Remove(oMenuItem)) throw new ArgumentException("Menu - Not a sub-menu here: " + oMenuItem?.UID);
@@ -126,7 +116,6 @@ namespace SAPbouiCOM
         public string String { get; set; }
         public BoMenuType Type { get; }
         public bool Enabled { get; set; } = true;
-        public bool Checked { get; set; }
         public string Image { get; set; } = "";
 
         /// <summary>The sub-menus (empty for a plain entry).</summary>
@@ -134,20 +123,6 @@ namespace SAPbouiCOM
 
         internal Menus SubMenusOrNull => subMenus;
 
-        /// <summary>Activates the menu (as the user choosing it).</summary>
-        public void Activate() { app.ActivateMenuItem(UID); }
-
         public override string ToString() => UID + " " + String;
-    }
-
-    public class MenuCreationParams
-    {
-        public string UniqueID { get; set; } = "";
-        public string String { get; set; } = "";
-        public BoMenuType Type { get; set; }
-        public int Position { get; set; } = -1;
-        public string Image { get; set; } = "";
-        public bool Enabled { get; set; } = true;
-        public bool Checked { get; set; }
     }
 }

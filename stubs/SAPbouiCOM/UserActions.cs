@@ -279,12 +279,6 @@ namespace SAPbouiCOM
             return ResolveForm(form).CloseForm();
         }
 
-        /// <summary>Brings a form to the front (et_FORM_ACTIVATE after).</summary>
-        public void UserActivateForm(string form)
-        {
-            ResolveForm(form).Select();
-        }
-
         /// <summary>Raises a form data event pair (before, cancellable; after) on a form, e.g.
         /// et_FORM_DATA_LOAD when the host shows a document on one of the client's own forms.</summary>
         public bool RaiseFormData(Form form, BoEventTypes type, string objectKey = "", string objectType = "")

@@ -123,11 +123,6 @@ namespace CALLAZA.Base.AddOn
             get { return callaza_i_clsMainAddOn; }
         }
 
-        public string CALLAZA_p_MainCode
-        {
-            get { return callaza_i_sMainCode; }
-        }
-
         public string CALLAZA_p_AddOnName
         {
             get { return callaza_i_sAddOnName; }
@@ -136,11 +131,6 @@ namespace CALLAZA.Base.AddOn
         public string CALLAZA_p_AddOnPrefix
         {
             get { return callaza_i_sAddOnPrefix; }
-        }
-
-        public string CALLAZA_p_ConnectMode
-        {
-            get { return callaza_i_sConnectMode; }
         }
 
         public string CALLAZA_p_AddOnCode
@@ -216,16 +206,6 @@ namespace CALLAZA.Base.AddOn
             get { return callaza_i_sMenuDir; }
         }
 
-        public string CALLAZA_p_MenuFileName
-        {
-            get { return callaza_i_sMenuDir + callaza_c_MenuName + ".xml"; }
-        }
-
-        public string CALLAZA_p_MenuSchema
-        {
-            get { return callaza_i_sMenuDir + callaza_c_MenuName + ".xsd"; }
-        }
-
         public string CALLAZA_p_CodeListDirectoryPath
         {
             get { return callaza_i_sCodeListDir; }
@@ -240,16 +220,6 @@ namespace CALLAZA.Base.AddOn
         public string CALLAZA_p_CodeListExtension
         {
             get { return ".xml"; }
-        }
-
-        public string CALLAZA_p_HelpDirectoryPath
-        {
-            get { return callaza_i_sHelpDir; }
-        }
-
-        public string CALLAZA_p_MessagesDirectoryPath
-        {
-            get { return callaza_i_sMessagesDir; }
         }
 
         /// <summary>Output directory (PDFs, exports, logs).</summary>
@@ -291,11 +261,6 @@ namespace CALLAZA.Base.AddOn
         public string CALLAZA_p_ImagesDirectoryPath
         {
             get { return callaza_i_sImagesDir; }
-        }
-
-        public string CALLAZA_p_TemplatesDirectoryPath
-        {
-            get { return callaza_i_sTemplatesDir; }
         }
 
         #endregion
@@ -371,12 +336,6 @@ namespace CALLAZA.Base.AddOn
 
         /// <summary>Text shown by CALLAZA_m_SetStatusBarMessage.</summary>
         public string CALLAZA_p_Message { get; set; } = "";
-
-        /// <summary>The segment's forms open in the client (unique id -> form).</summary>
-        public IDictionary<string, CALLAZA_Form> CALLAZA_p_OpenForms
-        {
-            get { return new Dictionary<string, CALLAZA_Form>(callaza_i_dictForms); }
-        }
 
         #endregion
 
@@ -557,13 +516,6 @@ namespace CALLAZA.Base.AddOn
                 });
             }
             return callaza_l_clsForm;
-        }
-
-        /// <summary>The segment's form with the unique id, or null.</summary>
-        public CALLAZA_Form CALLAZA_m_GetForm(string callaza_a_sFormUID)
-        {
-            CALLAZA_Form callaza_l_clsForm;
-            return callaza_i_dictForms.TryGetValue(callaza_a_sFormUID ?? "", out callaza_l_clsForm) ? callaza_l_clsForm : null;
         }
 
         private string CALLAZA_m_ReadFormFile(string callaza_a_sFile)

@@ -223,16 +223,6 @@ namespace CALLAZA.Base.Bussiness
             return (int)decimal.Round(callaza_l_d, 0, MidpointRounding.AwayFromZero);
         }
 
-        public long CALLAZA_m_ParseInt64(string callaza_a_sValue)
-        {
-            decimal callaza_l_d;
-            if (!CALLAZA_DbConvert.CALLAZA_m_TryParseDecimal(callaza_a_sValue, out callaza_l_d) || callaza_l_d > long.MaxValue || callaza_l_d < long.MinValue)
-            {
-                return 0;
-            }
-            return (long)decimal.Round(callaza_l_d, 0, MidpointRounding.AwayFromZero);
-        }
-
         /// <summary>
         /// A decimal from a text with '.' or ',' as the decimal separator; 0 for an empty or
         /// unreadable text.

@@ -42,19 +42,6 @@ namespace CALLAZA.Base.DataSupply
             get { return callaza_i_clsRows; }
         }
 
-        /// <summary>
-        /// The rows as a DataTable (columns keep their database types).
-        /// </summary>
-        public DataTable CALLAZA_p_DataTable
-        {
-            get { return callaza_i_dtData; }
-        }
-
-        public string CALLAZA_p_Sql
-        {
-            get { return callaza_i_sSql; }
-        }
-
         public void Dispose()
         {
             if (callaza_i_dtData != null)
@@ -113,11 +100,6 @@ namespace CALLAZA.Base.DataSupply
         public CALLAZA_DSColumns CALLAZA_p_Columns
         {
             get { return callaza_i_clsColumns; }
-        }
-
-        public DataRow CALLAZA_p_DataRow
-        {
-            get { return callaza_i_drRow; }
         }
     }
 
@@ -193,25 +175,12 @@ namespace CALLAZA.Base.DataSupply
             callaza_i_oRawValue = callaza_a_oValue;
         }
 
-        public string CALLAZA_p_Name
-        {
-            get { return callaza_i_sName; }
-        }
-
         /// <summary>
         /// The value as text: "" for NULL, dates "yyyyMMdd", numbers in invariant form.
         /// </summary>
         public string CALLAZA_p_Value
         {
             get { return CALLAZA_DbCommand.CALLAZA_m_ValueToString(callaza_i_oRawValue); }
-        }
-
-        /// <summary>
-        /// The value as the database returned it.
-        /// </summary>
-        public object CALLAZA_p_RawValue
-        {
-            get { return callaza_i_oRawValue; }
         }
     }
 }

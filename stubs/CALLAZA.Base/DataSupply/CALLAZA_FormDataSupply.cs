@@ -59,11 +59,6 @@ namespace CALLAZA.Base.Form
             set { callaza_i_bAlwaysRefreshRecord = value; }
         }
 
-        public string CALLAZA_p_Sql
-        {
-            get { return callaza_i_sSql; }
-        }
-
         #endregion
 
         #region Loading

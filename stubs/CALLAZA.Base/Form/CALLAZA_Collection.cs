@@ -50,28 +50,6 @@ namespace CALLAZA.Base.Collections
             callaza_i_lstValues.Add(callaza_a_oValue);
         }
 
-        public void CALLAZA_m_Remove(string callaza_a_sKey)
-        {
-            int i;
-            if (!callaza_i_dictKeys.TryGetValue(callaza_a_sKey ?? "", out i))
-            {
-                return;
-            }
-            callaza_i_lstValues.RemoveAt(i);
-            callaza_i_dictKeys.Remove(callaza_a_sKey ?? "");
-            List<string> callaza_l_lstKeys = new List<string>(callaza_i_dictKeys.Keys);
-            foreach (string callaza_l_sKey in callaza_l_lstKeys)
-            {
-                if (callaza_i_dictKeys[callaza_l_sKey] > i) callaza_i_dictKeys[callaza_l_sKey]--;
-            }
-        }
-
-        public void Clear()
-        {
-            callaza_i_lstValues.Clear();
-            callaza_i_dictKeys.Clear();
-        }
-
         public virtual IEnumerator GetEnumerator()
         {
             return callaza_i_lstValues.ToArray().GetEnumerator();

@@ -176,12 +176,6 @@ namespace CALLAZA.Base.Form
             set { callaza_i_sLoadingMessage = value; }
         }
 
-        /// <summary>True for a form without form file that receives the client forms' events.</summary>
-        public bool CALLAZA_p_IsHook
-        {
-            get { return callaza_i_sboForm == null; }
-        }
-
         #endregion
 
         #region Set-up by the add-on

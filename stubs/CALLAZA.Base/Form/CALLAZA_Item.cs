@@ -55,11 +55,6 @@ namespace CALLAZA.Base.Form
             get { return callaza_i_sboItem == null ? null : callaza_i_sboItem.Specific; }
         }
 
-        public SAPbouiCOM.EditText CALLAZA_p_SboEditText
-        {
-            get { return CALLAZA_p_Specific as SAPbouiCOM.EditText; }
-        }
-
         public SAPbouiCOM.ComboBox CALLAZA_p_SboComboBox
         {
             get { return CALLAZA_p_Specific as SAPbouiCOM.ComboBox; }

@@ -166,11 +166,6 @@ namespace CALLAZA.Base.Form
             callaza_i_sboColumn = callaza_a_sboColumn;
         }
 
-        public string CALLAZA_p_ColumnUID
-        {
-            get { return callaza_i_sboColumn.UniqueID; }
-        }
-
         public SAPbouiCOM.Column CALLAZA_p_SboColumn
         {
             get { return callaza_i_sboColumn; }

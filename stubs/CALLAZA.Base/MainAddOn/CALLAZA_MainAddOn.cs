@@ -148,12 +148,6 @@ namespace CALLAZA.Base.MainAddOn
         /// </summary>
         public Func<string, string, string, string, string> CALLAZA_p_PathDialog { get; set; }
 
-        /// <summary>The segments constructed so far (the last construction of each code).</summary>
-        public IList<CALLAZA.Base.AddOn.CALLAZA_AddOn> CALLAZA_p_Segments
-        {
-            get { return callaza_i_lstSegments.AsReadOnly(); }
-        }
-
         #endregion
 
         #region Segments

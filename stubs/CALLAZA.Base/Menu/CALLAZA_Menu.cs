@@ -32,11 +32,6 @@ namespace CALLAZA.Base.Menu
             get { return callaza_i_clsAddOn; }
         }
 
-        public string CALLAZA_p_MenuName
-        {
-            get { return callaza_i_sMenuName; }
-        }
-
         public string CALLAZA_p_MenuFileName
         {
             get { return callaza_i_clsAddOn.CALLAZA_p_MenuDirectoryPath + callaza_i_sMenuName + ".xml"; }
@@ -45,12 +40,6 @@ namespace CALLAZA.Base.Menu
         public string CALLAZA_p_MenuSchema
         {
             get { return callaza_i_clsAddOn.CALLAZA_p_MenuDirectoryPath + callaza_i_sMenuName + ".xsd"; }
-        }
-
-        /// <summary>True while the menus are being rebuilt (between FreezeMenu(true) and FreezeMenu(false)).</summary>
-        public bool CALLAZA_p_MenuFrozen
-        {
-            get { return callaza_i_iFreeze > 0; }
         }
 
         public void CALLAZA_m_FreezeMenu(bool callaza_a_bFreeze)

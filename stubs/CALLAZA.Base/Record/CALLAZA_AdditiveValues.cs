@@ -69,12 +69,6 @@ namespace CALLAZA.Base.Record
             }
         }
 
-        public void CALLAZA_m_Remove(string callaza_a_sAlias)
-        {
-            int i = CALLAZA_m_IndexOf(callaza_a_sAlias);
-            if (i >= 0) callaza_i_lstValues.RemoveAt(i);
-        }
-
         public void Clear()
         {
             callaza_i_lstValues.Clear();

@@ -23,11 +23,6 @@ namespace CALLAZA.Base.Record
             callaza_i_sTable = callaza_a_sTableName;
         }
 
-        public string CALLAZA_p_TableName
-        {
-            get { return callaza_i_sTable; }
-        }
-
         /// <summary>
         /// Key of the row (Code column). Setting it forgets the values of the previous row.
         /// </summary>
@@ -40,15 +35,6 @@ namespace CALLAZA.Base.Record
                 callaza_i_sName = null;
                 callaza_i_dictValues.Clear();
             }
-        }
-
-        /// <summary>
-        /// Name column; the Code when not set.
-        /// </summary>
-        public string CALLAZA_p_Name
-        {
-            get { return callaza_i_sName ?? CALLAZA_UserTable.CALLAZA_m_Code(callaza_i_sCode); }
-            set { callaza_i_sName = value; }
         }
 
         /// <summary>

@@ -57,14 +57,6 @@ namespace CALLAZA.Base.VatService
         }
 
         /// <summary>
-        /// The entry found by the last successful check (name and address of the holder).
-        /// </summary>
-        public CALLAZA_VatEntry CALLAZA_p_LastEntry
-        {
-            get { return callaza_i_clsLastEntry; }
-        }
-
-        /// <summary>
         /// Checks a VAT number (country code, number without the country code). True when it is
         /// registered; false with "" when it is not; false with a message when the register cannot
         /// be read.

@@ -73,7 +73,7 @@ namespace CALLAZA.INTRASTAT.Tests
                 + " U_CALLAZA_OSJ, U_CALLAZA_OKO, U_CALLAZA_USER, U_CALLAZA_BLK, U_CALLAZA_BULK, U_CALLAZA_LC, U_CALLAZA_POCP)"
                 + " VALUES ('00000001', '00000001', 1, 1, 'D', '03', 2014, '2', 'N', 'R', 1, 1, 'manager', 'N', 'N', 'EUR', 0)");
             // the declaration list opens a declaration so
-            s.Segment.CALLAZA_p_Bussiness.CALLAZA_m_OpenFDHL("1", null);
+            s.OpenDeclaration(1);
             Assert.Contains("Form opened: CALLAZA_FDPOLZ", s.Execute("press CALLAZA_FDHLZ 5"));
         }
 

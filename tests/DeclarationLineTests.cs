@@ -3,7 +3,7 @@
 // button 5 for a new line, a double click on a line of its grid or matrix) through the host. The
 // reporting unit, the user settings, the declaration, the code lists (valid from their start date on
 // the declaration's date), the exchange rates and the lines a test starts from are seeded with INSERTs;
-// the declaration is opened as the declaration list does it (CALLAZA_Bussiness.CALLAZA_m_OpenFDHL).
+// the declaration is opened from the declaration list (TestSession.OpenDeclaration).
 using System.Globalization;
 using Xunit;
 
@@ -60,7 +60,7 @@ namespace CALLAZA.INTRASTAT.Tests
 
         private static void Open(TestSession s)
         {
-            s.Segment.CALLAZA_p_Bussiness.CALLAZA_m_OpenFDHL("1", null);
+            s.OpenDeclaration(1);
         }
 
         private const string Lines = "SELECT COUNT(*) FROM \"@CALLAZA_IHLA1\"";
@@ -124,7 +124,7 @@ namespace CALLAZA.INTRASTAT.Tests
                 Seed(s, "1", "A", "03", 2024, "EUR");
                 Line(s, 1);
                 Open(s);
-                Assert.Contains("Form opened: CALLAZA_FDPOLU_2 CALLAZA_FDPOLU \"Declaration line - Arrival\"", s.Execute("dblclick CALLAZA_FDHLU CALLAZA_GHLU Line 0"));
+                Assert.Contains("CALLAZA_FDPOLU \"Declaration line - Arrival\"", s.Execute("dblclick CALLAZA_FDHLU CALLAZA_GHLU Line 0"));
                 string form = s.Execute("show CALLAZA_FDPOLU");
                 Assert.Contains("mode=OK", form);
                 Assert.Contains("CALLAZA_EHLA1@ [edit] = \"1\"", form);

@@ -5,7 +5,7 @@
 // call of its stored procedure, which is not in the company database (the procedures are not part of this
 // work): the outcome is the code's own error message, with the declaration's lock flag back to its state.
 // The reporting unit, the user settings and the declarations are seeded with INSERTs; a declaration is
-// opened as the declaration list does it (CALLAZA_Bussiness.CALLAZA_m_OpenFDHL).
+// opened from the declaration list (TestSession.OpenDeclaration).
 using System.Globalization;
 using Xunit;
 
@@ -53,7 +53,7 @@ namespace CALLAZA.INTRASTAT.Tests
 
         private static void Open(TestSession s, int id)
         {
-            s.Segment.CALLAZA_p_Bussiness.CALLAZA_m_OpenFDHL(id.ToString(CultureInfo.InvariantCulture), null);
+            s.OpenDeclaration(id);
         }
 
         private static string Blocked(TestSession s, int id)

@@ -2,7 +2,7 @@
 // Slovak), CALLAZA_FDHLCZ (Czech) and the option dialog CALLAZA_FDGET, through the host as a user works
 // them (menus CALLAZA_IS_Odoslanie / CALLAZA_IS_Prijatie). The user settings, reporting units, contact
 // persons and the declarations to open are seeded with INSERTs; an existing declaration is opened as the
-// declaration list does it (CALLAZA_Bussiness.CALLAZA_m_OpenFDHL).
+// declaration list (TestSession.OpenDeclaration).
 using System;
 using Xunit;
 
@@ -61,7 +61,7 @@ namespace CALLAZA.INTRASTAT.Tests
         /// <summary>Opens an existing declaration as the declaration list does.</summary>
         private static void Open(TestSession s, int id)
         {
-            s.Segment.CALLAZA_p_Bussiness.CALLAZA_m_OpenFDHL(id.ToString(), null);
+            s.OpenDeclaration(id);
         }
 
         /// <summary>The period a new declaration opens with: the previous month ("MM|yyyy").</summary>

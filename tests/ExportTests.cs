@@ -306,11 +306,11 @@ namespace CALLAZA.INTRASTAT.Tests
                 Run(s, "UPDATE \"@CALLAZA_IOHLA\" SET U_CALLAZA_ROK = 2014, U_CALLAZA_OSPR = 1 WHERE U_CALLAZA_OHLA = 1");
                 Run(s, "UPDATE \"@CALLAZA_IOHLA\" SET U_CALLAZA_OSPR = 2 WHERE U_CALLAZA_OHLA = 2");
 
-                s.Segment.CALLAZA_p_Bussiness.CALLAZA_m_OpenFDHL("1", null);
+                s.OpenDeclaration(1);
                 Assert.Contains("Form opened: CALLAZA_FDSPR_", s.Execute("press CALLAZA_FDHLZ CALLAZA_NOSPR"));
                 Assert.Contains("CALLAZA_ENAZS [edit] = \"AA00001\"", s.Execute("show CALLAZA_FDSPR"));
                 s.Execute("close CALLAZA_FDSPR");
-                s.Segment.CALLAZA_p_Bussiness.CALLAZA_m_OpenFDHL("2", null);
+                s.OpenDeclaration(2);
                 s.Execute("press CALLAZA_FDHLU CALLAZA_NOSPR");
                 Assert.Contains("CALLAZA_ENAZS [edit] = \"AA00002\"", s.Execute("show CALLAZA_FDSPR"));
             }

@@ -4,7 +4,7 @@
 // (button 10 of CALLAZA_FDHLCZ) and the item listing (menu CALLAZA_IS_PolVypisCZ, form CALLAZA_FTLAC) open
 // the report viewer (CALLAZA_ReportView), which the host reads ("Report viewer ...") and closes. The
 // units, contact person, user settings, declarations and their lines are seeded with INSERTs; an existing
-// declaration is opened as the declaration list does it (CALLAZA_Bussiness.CALLAZA_m_OpenFDHL).
+// declaration is opened from the declaration list (TestSession.OpenDeclaration).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -64,7 +64,7 @@ namespace CALLAZA.INTRASTAT.Tests
 
         private static void Open(TestSession s, int id)
         {
-            s.Segment.CALLAZA_p_Bussiness.CALLAZA_m_OpenFDHL(id.ToString(), null);
+            s.OpenDeclaration(id);
         }
 
         private static string[] Pdfs(TestSession s, string report)

@@ -3,7 +3,10 @@
 // INTRASTAT_DB_HOST/PORT/USER), with the INTRASTAT segment loaded from the folders beside the host's
 // assembly (the test output). Execute runs a host command and returns what the client showed.
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Text.RegularExpressions;
 using CALLAZA.Base.MainAddOn;
 using CALLAZA.Host;
 
@@ -83,6 +86,19 @@ namespace CALLAZA.INTRASTAT.Tests
                 throw;
             }
             return session;
+        }
+
+        /// <summary>Opens a declaration as a user does: the declaration search (menu CALLAZA_IS_Hlasenia), its
+        /// list of all declarations, a double click on the declaration's row.</summary>
+        public string OpenDeclaration(int id)
+        {
+            Execute("menu CALLAZA_IS_Hlasenia");
+            Execute("press CALLAZA_FVHLA 3");
+            var ids = new List<string>();
+            foreach (Match m in Regex.Matches(Execute("show CALLAZA_FZHLA"), @"(?m)^ +\d+\*? \| \d+ \| (\d+) \|")) ids.Add(m.Groups[1].Value);
+            int row = ids.IndexOf(id.ToString(CultureInfo.InvariantCulture)) + 1;
+            if (row == 0) throw new InvalidOperationException("Declaration " + id + " is not in the list of declarations.");
+            return Execute("dblclick CALLAZA_FZHLA CALLAZA_MHLA Col1 " + row.ToString(CultureInfo.InvariantCulture));
         }
 
         /// <summary>Runs a host command (menus, menu UID, forms, open, show, set ...); returns what the client showed.</summary>

@@ -4,6 +4,7 @@
 // on a company database.
 using System.Globalization;
 using Xunit;
+using static CALLAZA.INTRASTAT.Tests.Db;
 
 namespace CALLAZA.INTRASTAT.Tests
 {
@@ -14,11 +15,6 @@ namespace CALLAZA.INTRASTAT.Tests
             var recordset = (SAPbobsCOM.Recordset)company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
             recordset.DoQuery(sql, values);
             return recordset;
-        }
-
-        private static string Value(SAPbobsCOM.Company company, string sql)
-        {
-            return System.Convert.ToString(Query(company, sql).Fields.Item(0).Value, CultureInfo.InvariantCulture);
         }
 
         /// <summary>A code-list row (test data) valid from today + fromDays to today + toDays (null: open).</summary>

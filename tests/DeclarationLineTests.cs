@@ -6,24 +6,12 @@
 // the declaration is opened from the declaration list (TestSession.OpenDeclaration).
 using System.Globalization;
 using Xunit;
+using static CALLAZA.INTRASTAT.Tests.Db;
 
 namespace CALLAZA.INTRASTAT.Tests
 {
     public class DeclarationLineTests
     {
-        private static void Run(TestSession s, string sql, params object[] values)
-        {
-            var recordset = (SAPbobsCOM.Recordset)s.Company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
-            recordset.DoQuery(sql, values);
-        }
-
-        private static string Value(TestSession s, string sql)
-        {
-            var recordset = (SAPbobsCOM.Recordset)s.Company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
-            recordset.DoQuery(sql);
-            return recordset.RecordCount == 0 ? "" : System.Convert.ToString(recordset.Fields.Item(0).Value, CultureInfo.InvariantCulture);
-        }
-
         /// <summary>Reporting unit 1 (filing declarations of the type), the user settings of manager,
         /// declaration 1 (type 1 full, 2 simplified, Y Czech; flow; period; no lines, function code N)
         /// and the code lists: countries DE, CN; commodity codes 84713000 (valid) and 85171300 (valid

@@ -8,24 +8,12 @@
 // opened from the declaration list (TestSession.OpenDeclaration).
 using System.Globalization;
 using Xunit;
+using static CALLAZA.INTRASTAT.Tests.Db;
 
 namespace CALLAZA.INTRASTAT.Tests
 {
     public class DeclarationOperationTests
     {
-        private static void Run(TestSession s, string sql, params object[] values)
-        {
-            var recordset = (SAPbobsCOM.Recordset)s.Company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
-            recordset.DoQuery(sql, values);
-        }
-
-        private static string Value(TestSession s, string sql, params object[] values)
-        {
-            var recordset = (SAPbobsCOM.Recordset)s.Company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
-            recordset.DoQuery(sql, values);
-            return recordset.RecordCount == 0 ? "" : System.Convert.ToString(recordset.Fields.Item(0).Value, CultureInfo.InvariantCulture);
-        }
-
         /// <summary>Reporting unit 1 (full declarations), the user settings of manager.</summary>
         private static void Seed(TestSession s)
         {

@@ -5,24 +5,12 @@
 // declaration list (TestSession.OpenDeclaration).
 using System;
 using Xunit;
+using static CALLAZA.INTRASTAT.Tests.Db;
 
 namespace CALLAZA.INTRASTAT.Tests
 {
     public class DeclarationTests
     {
-        private static string Value(TestSession s, string sql)
-        {
-            var recordset = (SAPbobsCOM.Recordset)s.Company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
-            recordset.DoQuery(sql);
-            return recordset.RecordCount == 0 ? "" : recordset.Fields.Item(0).Value.ToString();
-        }
-
-        private static void Run(TestSession s, string sql)
-        {
-            var recordset = (SAPbobsCOM.Recordset)s.Company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
-            recordset.DoQuery(sql);
-        }
-
         private static string Date(DateTime date) => date.ToString("yyyy-MM-dd");
 
         /// <summary>A reporting unit: its declaration for dispatches and for arrivals (N, 1, 2, Y) and its end of validity.</summary>

@@ -9,24 +9,12 @@ using System.Globalization;
 using System.IO;
 using System.Xml;
 using Xunit;
+using static CALLAZA.INTRASTAT.Tests.Db;
 
 namespace CALLAZA.INTRASTAT.Tests
 {
     public class ExportTests
     {
-        private static void Run(TestSession s, string sql, params object[] values)
-        {
-            var recordset = (SAPbobsCOM.Recordset)s.Company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
-            recordset.DoQuery(sql, values);
-        }
-
-        private static string Value(TestSession s, string sql)
-        {
-            var recordset = (SAPbobsCOM.Recordset)s.Company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
-            recordset.DoQuery(sql);
-            return recordset.RecordCount == 0 ? "" : Convert.ToString(recordset.Fields.Item(0).Value, CultureInfo.InvariantCulture);
-        }
-
         private static string NewFolder()
         {
             string folder = Path.Combine(Path.GetTempPath(), "intrastat-export-" + Guid.NewGuid().ToString("N"));

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using Xunit;
+using static CALLAZA.INTRASTAT.Tests.Db;
 
 namespace CALLAZA.INTRASTAT.Tests
 {
@@ -14,19 +15,6 @@ namespace CALLAZA.INTRASTAT.Tests
         private const string Failed = "MessageBox: The import of the code lists failed.";
 
         private static string SampleCodeList(TestSession s) => Path.Combine(s.Segment.CALLAZA_p_CodeListDirectoryPath, "CodeList_SK.xml");
-
-        private static string Value(TestSession s, string sql)
-        {
-            var recordset = (SAPbobsCOM.Recordset)s.Company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
-            recordset.DoQuery(sql);
-            return recordset.Fields.Item(0).Value.ToString();
-        }
-
-        private static void Run(TestSession s, string sql)
-        {
-            var recordset = (SAPbobsCOM.Recordset)s.Company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
-            recordset.DoQuery(sql);
-        }
 
         /// <summary>Runs a command whose work goes on in a thread of the add-on and waits until the client
         /// shows the text; returns what the client showed from the command on.</summary>

@@ -6,6 +6,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using Xunit;
+using static CALLAZA.INTRASTAT.Tests.Db;
 
 namespace CALLAZA.INTRASTAT.Tests
 {
@@ -16,12 +17,6 @@ namespace CALLAZA.INTRASTAT.Tests
             var recordset = (SAPbobsCOM.Recordset)s.Company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
             recordset.DoQuery(sql, values);
             return recordset;
-        }
-
-        private static string Value(TestSession s, string sql, params object[] values)
-        {
-            var recordset = Query(s, sql, values);
-            return recordset.RecordCount == 0 ? "" : Convert.ToString(recordset.Fields.Item(0).Value, CultureInfo.InvariantCulture);
         }
 
         private static string NewFolder() => Path.Combine(Path.GetTempPath(), "intrastat-" + Guid.NewGuid().ToString("N"));

@@ -3,24 +3,12 @@
 // host as a user works them.
 using System;
 using Xunit;
+using static CALLAZA.INTRASTAT.Tests.Db;
 
 namespace CALLAZA.INTRASTAT.Tests
 {
     public class FdsjFdkoTests
     {
-        private static string Value(TestSession session, string sql)
-        {
-            var recordset = (SAPbobsCOM.Recordset)session.Company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
-            recordset.DoQuery(sql);
-            return recordset.RecordCount == 0 ? "" : recordset.Fields.Item(0).Value.ToString();
-        }
-
-        private static void Run(TestSession session, string sql)
-        {
-            var recordset = (SAPbobsCOM.Recordset)session.Company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
-            recordset.DoQuery(sql);
-        }
-
         /// <summary>A date as the user types it (the client's date format dd.MM.yy).</summary>
         private static string Typed(DateTime date) => date.ToString("dd.MM.yy");
 

@@ -13,18 +13,13 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
+using static CALLAZA.INTRASTAT.Tests.Db;
 
 namespace CALLAZA.INTRASTAT.Tests
 {
     public class PrintTests
     {
         private const string NoReader = "The report was saved as a PDF file, but no program to open it was found";
-
-        private static void Run(TestSession s, string sql)
-        {
-            var recordset = (SAPbobsCOM.Recordset)s.Company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
-            recordset.DoQuery(sql);
-        }
 
         /// <summary>A unit (files declarations of form "files" both ways, or a representative) with its address.</summary>
         private static void Unit(TestSession s, int id, string name, string files, bool representative = false)

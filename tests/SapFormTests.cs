@@ -5,6 +5,7 @@
 using System;
 using System.Globalization;
 using Xunit;
+using static CALLAZA.INTRASTAT.Tests.Db;
 
 namespace CALLAZA.INTRASTAT.Tests
 {
@@ -15,11 +16,6 @@ namespace CALLAZA.INTRASTAT.Tests
             var recordset = (SAPbobsCOM.Recordset)company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
             recordset.DoQuery(sql, values);
             return recordset;
-        }
-
-        private static string Value(SAPbobsCOM.Company company, string sql)
-        {
-            return Convert.ToString(Query(company, sql).Fields.Item(0).Value, CultureInfo.InvariantCulture);
         }
 
         /// <summary>Test data: code lists (commodity code 85171100 valid until 2020, 44123100 exempt from

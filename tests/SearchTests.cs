@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Text.RegularExpressions;
 using Xunit;
+using static CALLAZA.INTRASTAT.Tests.Db;
 
 namespace CALLAZA.INTRASTAT.Tests
 {
@@ -16,11 +17,6 @@ namespace CALLAZA.INTRASTAT.Tests
             var recordset = (SAPbobsCOM.Recordset)s.Company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
             recordset.DoQuery(sql, values);
             return recordset;
-        }
-
-        private static string Value(TestSession s, string sql)
-        {
-            return System.Convert.ToString(Query(s, sql).Fields.Item(0).Value, CultureInfo.InvariantCulture);
         }
 
         private static void Unit(TestSession s, int id, string name, string forms)

@@ -1,16 +1,10 @@
 using Xunit;
+using static CALLAZA.INTRASTAT.Tests.Db;
 
 namespace CALLAZA.INTRASTAT.Tests
 {
     public class StartTests
     {
-        private static string FirstValue(SAPbobsCOM.Company company, string sql)
-        {
-            var recordset = (SAPbobsCOM.Recordset)company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
-            recordset.DoQuery(sql);
-            return recordset.Fields.Item(0).Value.ToString();
-        }
-
         [Fact]
         public void FirstStartCreatesTheTablesAndLoadsTheSegmentAgainActiveAndTheSecondStartIsActiveAtOnce()
         {
@@ -20,8 +14,8 @@ namespace CALLAZA.INTRASTAT.Tests
                 Assert.Contains("user tables", first.StartOutput);
                 Assert.Contains("installed", first.StartOutput);
                 Assert.True(first.Segment.CALLAZA_p_AddOnActive);
-                Assert.Equal("0", FirstValue(first.Company, "SELECT COUNT(*) FROM \"@CALLAZA_IOHLA\""));
-                Assert.Equal("Y", FirstValue(first.Company, "SELECT U_AKT FROM \"@CALLAZA_SEGM88\" WHERE Code = 'IS'"));
+                Assert.Equal("0", Value(first.Company, "SELECT COUNT(*) FROM \"@CALLAZA_IOHLA\""));
+                Assert.Equal("Y", Value(first.Company, "SELECT U_AKT FROM \"@CALLAZA_SEGM88\" WHERE Code = 'IS'"));
                 // the licence check refuses: demo mode
                 Assert.True(CALLAZA_DEMO.CALLAZA_p_UseDemo);
             }

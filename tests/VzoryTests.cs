@@ -2,6 +2,7 @@
 // CALLAZA_FDVZP it opens, through the host on a company database.
 using System.Globalization;
 using Xunit;
+using static CALLAZA.INTRASTAT.Tests.Db;
 
 namespace CALLAZA.INTRASTAT.Tests
 {
@@ -12,11 +13,6 @@ namespace CALLAZA.INTRASTAT.Tests
             var recordset = (SAPbobsCOM.Recordset)company.GetBusinessObject(SAPbobsCOM.BoObjectTypes.BoRecordset);
             recordset.DoQuery(sql, values);
             return recordset;
-        }
-
-        private static string Value(SAPbobsCOM.Company company, string sql)
-        {
-            return System.Convert.ToString(Query(company, sql).Fields.Item(0).Value, CultureInfo.InvariantCulture);
         }
 
         /// <summary>A template (test data): commodity code 73181500, member state DE, invoice date

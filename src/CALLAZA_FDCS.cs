@@ -47,6 +47,7 @@ namespace CALLAZA.INTRASTAT
 		private CALLAZA_SAPMENU callaza_i_clsSAPMENU;
 		private CALLAZA_FDPOLU callaza_i_clsFDPOLU;
 		private CALLAZA_FDPOLCZ callaza_i_clsFDPOLCZ;
+		private CALLAZA_FDPOLZ callaza_i_clsFDPOLZ;
 		private CALLAZA_FDVZP callaza_i_clsFDVZP;
 		private CALLAZA_SAPFORM callaza_i_clsSAPFORM;
 
@@ -130,6 +131,9 @@ namespace CALLAZA.INTRASTAT
 						break;
 					case "CALLAZA.INTRASTAT.CALLAZA_FDPOLCZ":
 						callaza_i_clsFDPOLCZ = (CALLAZA_FDPOLCZ)(object)CALLAZA_p_ParentObject;
+						break;
+					case "CALLAZA.INTRASTAT.CALLAZA_FDPOLZ":
+						callaza_i_clsFDPOLZ = (CALLAZA_FDPOLZ)(object)CALLAZA_p_ParentObject;
 						break;
 					case "CALLAZA.INTRASTAT.CALLAZA_FDVZP":
 						callaza_i_clsFDVZP = (CALLAZA_FDVZP)(object)CALLAZA_p_ParentObject;
@@ -271,6 +275,11 @@ namespace CALLAZA.INTRASTAT
 						callaza_loc_sDatum 
 							= CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSapToSql (
 							CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue (callaza_i_clsFDPOLCZ.CALLAZA_p_SboForm, "CALLAZA_EDATF").ToString(), false, CALLAZA_p_SboCompany);
+						break;
+					case "CALLAZA.INTRASTAT.CALLAZA_FDPOLZ": // ciselniky zadavane zo zjednoduseneho intrastatu SK
+						callaza_loc_sDatum 
+							= CALLAZA_p_Bussiness.CALLAZA_m_ConvertDateSapToSql (
+							CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue (callaza_i_clsFDPOLZ.CALLAZA_p_SboForm, "CALLAZA_EDATF").ToString(), false, CALLAZA_p_SboCompany);
 						break;
 					case "CALLAZA.INTRASTAT.CALLAZA_FDVZP": // ciselniky zadavane z voleneho textu
 						callaza_loc_sDatum = "00000000";

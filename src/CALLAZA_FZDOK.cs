@@ -14,9 +14,9 @@ using SAPbobsCOM;
 namespace CALLAZA.INTRASTAT
 {
     /// <summary>
-    /// Import dialog opened from a declaration form (CALLAZA_FDHLU or CALLAZA_FDHLCZ). It lists
-    /// source documents in CALLAZA_MDOK and their lines in CALLAZA_MPOL, and imports the chosen
-    /// lines into that declaration.
+    /// Import dialog opened from a declaration form (CALLAZA_FDHLU, CALLAZA_FDHLCZ or
+    /// CALLAZA_FDHLZ). It lists source documents in CALLAZA_MDOK and their lines in CALLAZA_MPOL,
+    /// and imports the chosen lines into that declaration.
     /// </summary>
     public class CALLAZA_FZDOK : CALLAZA_Form
     {
@@ -33,6 +33,7 @@ namespace CALLAZA.INTRASTAT
         private string _sPob = "";
         private CALLAZA_FDHLU callaza_i_clsFDHLU = null;
         private CALLAZA_FDHLCZ callaza_i_clsFDHLCZ = null;
+        private CALLAZA_FDHLZ callaza_i_clsFDHLZ = null;
         //Zoznam validných DIC-ov
         private System.Collections.ArrayList _alPlatneICDPH = new System.Collections.ArrayList();
         //Zoznam neplatných DIC-ov
@@ -48,7 +49,7 @@ namespace CALLAZA.INTRASTAT
 
         /// <summary>
         /// The parent decides which declaration form is filled later. Every method that touches a
-        /// parent checks CALLAZA_FDHLU first and otherwise uses CALLAZA_FDHLCZ.
+        /// parent checks CALLAZA_FDHLU first, then CALLAZA_FDHLZ, and otherwise uses CALLAZA_FDHLCZ.
         /// </summary>
         public CALLAZA_FZDOK(CALLAZA_AddOn callaza_a_clsAddOn, string callaza_a_sFormName, object callaza_a_ParentObject)
             : base(callaza_a_clsAddOn, callaza_a_sFormName, callaza_a_ParentObject)
@@ -56,7 +57,7 @@ namespace CALLAZA.INTRASTAT
             this.callaza_i_clsAddOn = callaza_a_clsAddOn;
             if (this.CALLAZA_p_ParentObject != null)
             {
-                // The match is on the full type name, so a parent of any other type leaves both
+                // The match is on the full type name, so a parent of any other type leaves the
                 // parent fields null and keeps the empty lists created above.
                 switch (this.CALLAZA_p_ParentObject.GetType().FullName)
                 {
@@ -75,6 +76,10 @@ namespace CALLAZA.INTRASTAT
                         this._alPlatneICDPH = this.callaza_i_clsFDHLCZ.p_PlatneICDPH;
                         this._alNEPlatneICDPH = this.callaza_i_clsFDHLCZ.p_NEPlatneICDPH;
                         this._alNEOvereneICDPH = this.callaza_i_clsFDHLCZ.p_NEOvereneICDPH;
+                        break;
+                    case "CALLAZA.INTRASTAT.CALLAZA_FDHLZ":
+                        this.callaza_i_clsFDHLZ = (CALLAZA_FDHLZ)this.CALLAZA_p_ParentObject;
+                        this._sPob = this.callaza_i_clsFDHLZ.CALLAZA_p_Pob;
                         break;
                     default:
                         break;
@@ -284,6 +289,8 @@ namespace CALLAZA.INTRASTAT
 
                 if (this.callaza_i_clsFDHLU != null)
                     clsForm = this.callaza_i_clsFDHLU.CALLAZA_p_SboForm;
+                else if (this.callaza_i_clsFDHLZ != null)
+                    clsForm = this.callaza_i_clsFDHLZ.CALLAZA_p_SboForm;
                 else
                     clsForm = this.callaza_i_clsFDHLCZ.CALLAZA_p_SboForm;
 
@@ -314,6 +321,13 @@ namespace CALLAZA.INTRASTAT
                     this.callaza_i_sTok = this.CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(this.callaza_i_clsFDHLU.CALLAZA_p_SboForm, "CALLAZA_CTOK").ToString();
                     this.callaza_i_sMesiac = this.CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(this.callaza_i_clsFDHLU.CALLAZA_p_SboForm, "CALLAZA_CMES").ToString();
                     this.callaza_i_sRok = this.CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(this.callaza_i_clsFDHLU.CALLAZA_p_SboForm, "CALLAZA_CROK").ToString();
+                }
+                else if (this.callaza_i_clsFDHLZ != null)
+                {
+                    this.callaza_i_sIDHla = this.CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(this.callaza_i_clsFDHLZ.CALLAZA_p_SboForm, "CALLAZA_EOHLA@").ToString();
+                    this.callaza_i_sTok = this.CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(this.callaza_i_clsFDHLZ.CALLAZA_p_SboForm, "CALLAZA_CTOK").ToString();
+                    this.callaza_i_sMesiac = this.CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(this.callaza_i_clsFDHLZ.CALLAZA_p_SboForm, "CALLAZA_CMES").ToString();
+                    this.callaza_i_sRok = this.CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(this.callaza_i_clsFDHLZ.CALLAZA_p_SboForm, "CALLAZA_CROK").ToString();
                 }
                 //INTRACZ
                 else
@@ -538,6 +552,23 @@ namespace CALLAZA.INTRASTAT
                                 //nastavenie modu pre aktualizaciu poli celkovo a cena
                                 this.callaza_i_clsFDHLU.CALLAZA_p_SboForm.Mode = SAPbouiCOM.BoFormMode.fm_UPDATE_MODE;
                             }
+                            else if (this.callaza_i_clsFDHLZ != null)
+                            {
+                                this.CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(this.callaza_i_clsFDHLZ.CALLAZA_p_SboForm, "CALLAZA_EPOCP", sPOCP);
+                                this.CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(this.callaza_i_clsFDHLZ.CALLAZA_p_SboForm, "CALLAZA_ESUMH", sSUMH);
+                                this.CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(this.callaza_i_clsFDHLZ.CALLAZA_p_SboForm, "CALLAZA_CFC", sFC);
+
+                                if (this.callaza_i_clsFDHLZ.CALLAZA_p_SboForm.Items.Item("CALLAZA_HPob").Visible)
+                                {
+                                    this.callaza_i_clsFDHLZ.CALLAZA_p_SboForm.Items.Item("CALLAZA_HPob").Enabled = false;
+                                    this.callaza_i_clsFDHLZ.CALLAZA_p_SboForm.Items.Item("CALLAZA_BPob").Enabled = false;
+                                    if (this.CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(this.callaza_i_clsFDHLZ.CALLAZA_p_SboForm, "CALLAZA_EPob").ToString() != "")
+                                        this.callaza_i_clsFDHLZ.CALLAZA_p_SboForm.Items.Item("CALLAZA_EPob").Visible = true;
+                                }
+
+                                //nastavenie modu pre aktualizaciu poli celkovo a cena
+                                this.callaza_i_clsFDHLZ.CALLAZA_p_SboForm.Mode = SAPbouiCOM.BoFormMode.fm_UPDATE_MODE;
+                            }
                             else
                             {
                                 this.CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(this.callaza_i_clsFDHLCZ.CALLAZA_p_SboForm, "CALLAZA_EPOCP", sPOCP);
@@ -584,6 +615,10 @@ namespace CALLAZA.INTRASTAT
                     this.CALLAZA_p_Bussiness.m_RefreshGrid(this.callaza_i_clsFDHLU.CALLAZA_p_SboForm, callaza_a_sEOHLA, "CALLAZA_GHLU", 1, this.callaza_i_clsFDHLU.p_DataTable, this.callaza_i_clsFDHLU.p_GridParam, ref this._alPlatneICDPH, ref this._alNEPlatneICDPH, ref this._alNEOvereneICDPH);
                     this.CALLAZA_p_Bussiness.CALLAZA_m_TestKumulaciePoloziek(this.callaza_i_clsFDHLU.CALLAZA_p_SboForm);
                 }
+                // The simplified declaration shows its lines in a matrix; the refresh tests the
+                // accumulation itself.
+                else if (this.callaza_i_clsFDHLZ != null)
+                    this.CALLAZA_p_Bussiness.CALLAZA_m_RefreshMatrix(this.callaza_i_clsFDHLZ.CALLAZA_p_SboForm, callaza_a_sEOHLA, "CALLAZA_MHLZ");
                 else
                 {
                     this.CALLAZA_p_Bussiness.m_RefreshGrid(this.callaza_i_clsFDHLCZ.CALLAZA_p_SboForm, callaza_a_sEOHLA, "CALLAZA_GHLCZ", 1, this.callaza_i_clsFDHLCZ.p_DataTable, this.callaza_i_clsFDHLCZ.p_GridParam, ref this._alPlatneICDPH, ref this._alNEPlatneICDPH, ref this._alNEOvereneICDPH);

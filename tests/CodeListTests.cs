@@ -244,6 +244,22 @@ namespace CALLAZA.INTRASTAT.Tests
         }
 
         [Fact]
+        public void TheTariffFromASimplifiedLineOffersTheCodesValidOnTheLinesDate()
+        {
+            using (var s = TestSession.Start())
+            {
+                AddTariff(s.Company, 1, "84", "1", null, null, null, "Machinery");
+                AddTariff(s.Company, 2, "85", "1", null, null, null, "Ended at the end of 2021", (new System.DateTime(2021, 12, 31) - System.DateTime.Today).Days);
+                OpenSimplifiedLine(s);
+                s.Execute("set CALLAZA_FDPOLZ CALLAZA_EDATF 15.03.2021");
+                s.Execute("press CALLAZA_FDPOLZ CALLAZA_BCS");
+                string tariff = s.Execute("show CALLAZA_FDCS");
+                Assert.Contains("| 84 | Machinery |", tariff);
+                Assert.Contains("| 85 | Ended at the end of 2021 |", tariff);
+            }
+        }
+
+        [Fact]
         public void TheCommodityMenuSaysSoWhenTheClientHasNoFormOfTheTable()
         {
             using (var s = TestSession.Start())

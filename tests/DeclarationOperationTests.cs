@@ -109,6 +109,29 @@ namespace CALLAZA.INTRASTAT.Tests
             }
         }
 
+        // Job: the import of document lines into a simplified declaration: option 1 of its option dialog
+        // blocks the declaration and opens the list of documents with the types of its flow; closing the list
+        // unblocks it.
+        [Fact]
+        public void TheSimplifiedDeclarationOpensTheImportListOfItsFlowAndClosingItUnblocksTheDeclaration()
+        {
+            using (var s = TestSession.Start())
+            {
+                Seed(s);
+                Declaration(s, 3, "2", "A", "03", 2014);
+                Open(s, 3);
+                s.Execute("press CALLAZA_FDHLZ 11");
+                s.Execute("press CALLAZA_FDGET CALLAZA_OTI1");
+                string output = s.Execute("press CALLAZA_FDGET CALLAZA_BDO");
+                Assert.Contains("Form opened: CALLAZA_FZDOK", output);
+                Assert.DoesNotContain("Object reference", output);
+                Assert.Equal("Y", Blocked(s, 3));
+                Assert.Contains("{, XX=XX - all documents, DF=DF - A/P invoices, PR=PR - goods receipt POs, VD=VD - returns, OD=OD - A/R credit memos}", s.Execute("show CALLAZA_FZDOK"));
+                s.Execute("close CALLAZA_FZDOK");
+                Assert.Equal("N", Blocked(s, 3));
+            }
+        }
+
         // Jobs: accumulating the items, undoing it, checking them and deleting the declaration, in the three
         // modes; none of them blocks the declaration or changes its items. Without a mode the code asks for
         // one; an accumulated declaration is not deleted.

@@ -276,6 +276,10 @@ namespace CALLAZA.INTRASTAT
                 }
                 CALLAZA_p_Matrixes["CALLAZA_MHLA"].CALLAZA_p_SboMatrix.AutoResizeColumns();
 
+                // Conditions are cleared after use, so they do not pile onto the next search of
+                // another list (the sent messages).
+                CALLAZA_GlobalVars.callaza_glo_sConditions = "";
+
                 // A one-shot flag: it is cleared before the check, so only this load opens the
                 // first row, even when the list is empty.
                 if (CALLAZA_GlobalVars.callaza_FZHLA_AutoOpen)

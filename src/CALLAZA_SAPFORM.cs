@@ -141,7 +141,7 @@ namespace CALLAZA.INTRASTAT
           if (callaza_i_alFormsToOperate.Count == 0)
           {
             // This list must stay in ascending ordinal string order, because BinarySearch is used
-            // to find a form's index. The optional "60091" and "60092" entries appended by m_RFH
+            // to find a form's index. The optional "60091" and "60092" entries added by m_RFH
             // still sort after these.
             callaza_i_alFormsToOperate.Add("133");
             callaza_i_alFormsToOperate.Add("139");
@@ -2411,18 +2411,20 @@ namespace CALLAZA.INTRASTAT
 
     /// <summary>
     /// Adds or removes forms 60091 and 60092 from the parallel lists according to the company
-    /// settings. Removal uses one index across all four lists to keep them aligned. Appending keeps
-    /// the ordinal order that BinarySearch needs.
+    /// settings. One index across all four lists keeps them aligned. "60091" is inserted at its
+    /// sorted place (before "60092"), "60092" is appended, so the list keeps the order that
+    /// BinarySearch needs.
     /// </summary>
     private void m_RFH()
     {
       //Nastavia sa podla pouzitia v firme
       if (CALLAZA_p_Bussiness.p_ORFH && !callaza_i_alFormsToOperate.Contains("60091"))
       {
-        callaza_i_alFormsToOperate.Add("60091");
-        callaza_i_alFormsToOperateUDF.Add("-60091");
-        callaza_i_alFormsToOperateNP.Add("P"); //Nakup/predaj
-        callaza_i_alFormsToOperateObjType.Add("13"); //ObjType z dialoga povodnoj formy
+        int callazaIndex = ~callaza_i_alFormsToOperate.BinarySearch("60091");
+        callaza_i_alFormsToOperate.Insert(callazaIndex, "60091");
+        callaza_i_alFormsToOperateUDF.Insert(callazaIndex, "-60091");
+        callaza_i_alFormsToOperateNP.Insert(callazaIndex, "P"); //Nakup/predaj
+        callaza_i_alFormsToOperateObjType.Insert(callazaIndex, "13"); //ObjType z dialoga povodnoj formy
       }
       else if (CALLAZA_p_Bussiness.p_ORFH == false && callaza_i_alFormsToOperate.Contains("60091"))
       {

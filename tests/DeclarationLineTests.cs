@@ -5,6 +5,7 @@
 // the declaration's date), the exchange rates and the lines a test starts from are seeded with INSERTs;
 // the declaration is opened from the declaration list (TestSession.OpenDeclaration).
 using System.Globalization;
+using System.Text.RegularExpressions;
 using Xunit;
 using static CALLAZA.INTRASTAT.Tests.Db;
 
@@ -330,6 +331,28 @@ namespace CALLAZA.INTRASTAT.Tests
                 form = s.Execute("show CALLAZA_FDHLCZ");
                 Assert.Contains("CALLAZA_EPOCP [edit] = \"1\"", form);
                 Assert.Contains("CALLAZA_ESUMH [edit] = \"2750\"", form);
+            }
+        }
+
+        // Each help button of the three line forms (a new dispatch line) opens the help of its field.
+        [Fact]
+        public void EachHelpButtonOfTheLineFormsOpensItsHelp()
+        {
+            foreach (string[] kind in new[] { new[] { "SK", "1", "2024", "EUR", "FDHLU", "FDPOLU" }, new[] { "SK", "2", "2014", "EUR", "FDHLZ", "FDPOLZ" }, new[] { "CZ", "Y", "2024", "CZK", "FDHLCZ", "FDPOLCZ" } })
+            {
+                using (var s = TestSession.Start(kind[0]))
+                {
+                    Seed(s, kind[1], "D", "03", int.Parse(kind[2], CultureInfo.InvariantCulture), kind[3]);
+                    Open(s);
+                    s.Execute("press CALLAZA_" + kind[4] + " 5");
+                    MatchCollection buttons = Regex.Matches(s.Execute("show CALLAZA_" + kind[5]), @"(?m)^  (CALLAZA_BH\w+) \[button\] ""\?""( pane=2)?\r?$");
+                    Assert.True(buttons.Count >= 11, kind[5] + ": " + buttons.Count + " help buttons");
+                    foreach (Match button in buttons)
+                    {
+                        Assert.Contains("Form opened: CALLAZA_FDHLP", s.Execute("press CALLAZA_" + kind[5] + " " + button.Groups[1].Value));
+                        Assert.Contains("Form closed: CALLAZA_FDHLP", s.Execute("press CALLAZA_FDHLP 3"));
+                    }
+                }
             }
         }
     }

@@ -215,7 +215,8 @@ namespace CALLAZA.INTRASTAT.Tests
         }
 
         // Job 2: the sent messages are searched by number and dates; a message opens with its file and
-        // lists its declarations; its file opens in the outside viewer when it exists.
+        // lists its declarations; its file opens in the outside viewer when it exists; the list is
+        // searched again afterwards.
         [Fact]
         public void TheSentMessagesAreSearchedAndAMessageShowsItsDeclarationsAndOpensItsFile()
         {
@@ -272,6 +273,16 @@ namespace CALLAZA.INTRASTAT.Tests
                     Assert.DoesNotContain("MessageBox", s.Execute("press CALLAZA_FDSPR 6"));
                     File.Delete(file);
                     Assert.Contains("MessageBox: The file of the message does not exist.", s.Execute("press CALLAZA_FDSPR 6"));
+
+                    // after a message's declarations were listed, the list is searched again and
+                    // another message opens from it
+                    s.Execute("close CALLAZA_FDSPR");
+                    s.Execute("set CALLAZA_FZSPR CALLAZA_EDAOD ");
+                    s.Execute("set CALLAZA_FZSPR CALLAZA_EDADO ");
+                    s.Execute("set CALLAZA_FZSPR CALLAZA_ECISS 1");
+                    Assert.DoesNotContain("Error", s.Execute("press CALLAZA_FZSPR 5"));
+                    s.Execute("dblclick CALLAZA_FZSPR CALLAZA_MSPR Col1 1");
+                    Assert.Contains("CALLAZA_ENAZS [edit] = \"AA00001\"", s.Execute("show CALLAZA_FDSPR"));
                 }
             }
             finally

@@ -303,5 +303,32 @@ namespace CALLAZA.INTRASTAT.Tests
                 Assert.Contains("error: Item 3 is disabled.", s.Execute("cell UDT_CALLAZA_IOCS 3 U_CALLAZA_NAZ 1 Horses"));
             }
         }
+
+        // The reserve invoices switched off and on again in the company settings: the A/R reserve
+        // invoice, hooked again after the A/P one, fills its lines.
+        [Fact]
+        public void AReserveInvoiceSwitchedOffAndOnAgainFillsItsLines()
+        {
+            using (var s = TestSession.Start())
+            {
+                AddTestData(s.Company);
+                foreach (string boxes in new[] { "CALLAZA_HORFH CALLAZA_HDRFH", "CALLAZA_HORFH", "CALLAZA_HORFH" })
+                {
+                    s.Execute("menu CALLAZA_IS_NastaveniaS");
+                    foreach (string box in boxes.Split(' ')) s.Execute("press CALLAZA_FDNAS " + box);
+                    s.Execute("press CALLAZA_FDNAS 1");
+                    s.Execute("close CALLAZA_FDNAS");
+                    s.Execute("open 60091");
+                    s.Execute("close 60091");
+                }
+                Assert.Equal("Y", Value(s.Company, "SELECT U_CALLAZA_ORFH FROM \"@CALLAZA_INAS\""));
+
+                s.Execute("open 60091");
+                s.Execute("set 60091 4 C001");
+                Assert.DoesNotContain("MessageBox", s.Execute("cell 60091 38 1 1 A001"));
+                s.Execute("cell 60091 38 11 1 3");
+                Assert.Contains("| 3 |  | 1 | O | Intrastat | 01012100 | p/st |", s.Execute("show 60091"));
+            }
+        }
     }
 }

@@ -1,9 +1,10 @@
 // Declarations, part 4: the accumulated source-document lines of a declaration line (CALLAZA_FZKUM, button 12
 // of the line form), the check of the partners' VAT numbers of a declaration (CALLAZA_FDHLU button
 // CALLAZA_BKIP, answered by the VAT-check stand-in from the register tests/Data/kumvatpob/vat-register.txt)
-// and the branch filter of a declaration (CALLAZA_FZPOB, from the simplified declaration CALLAZA_FDHLZ),
-// through the host. Reporting unit, user settings, declarations, their lines, exchange rates and the
-// company's branches are seeded with INSERTs; an existing declaration opens from the declaration list.
+// and the branch filter of a declaration (CALLAZA_FZPOB, from the simplified declaration CALLAZA_FDHLZ;
+// kept by a saved full declaration CALLAZA_FDHLU on an update), through the host. Reporting unit, user
+// settings, declarations, their lines, exchange rates and the company's branches are seeded with INSERTs;
+// an existing declaration opens from the declaration list.
 using System;
 using System.Diagnostics;
 using System.Globalization;
@@ -186,6 +187,23 @@ namespace CALLAZA.INTRASTAT.Tests
                 // the declaration is saved when its lines are first opened
                 Assert.Contains("Form opened: CALLAZA_FDPOLZ", s.Execute("press CALLAZA_FDHLZ 5"));
                 Assert.Equal("1|3", Values(s, "SELECT U_CALLAZA_POB FROM \"@CALLAZA_IOHLA\""));
+            }
+        }
+
+        // Job: a saved declaration keeps its branch filter when it is reopened from the list and updated.
+        [Fact]
+        public void TheBranchFilterOfASavedDeclarationSurvivesAnUpdate()
+        {
+            using (var s = TestSession.Start())
+            {
+                Seed(s, "1", "D");
+                Run(s, "UPDATE \"OADM\" SET \"EnableBranches\" = 'Y'");
+                Run(s, "UPDATE \"@CALLAZA_IOHLA\" SET U_CALLAZA_POB = '1|3'");
+                Open(s);
+                Assert.Contains("CALLAZA_HPob [check_box] [x]", s.Execute("show CALLAZA_FDHLU"));
+                s.Execute("select CALLAZA_FDHLU CALLAZA_CSH P");
+                s.Execute("press CALLAZA_FDHLU 1");
+                Assert.Equal("P|1|3", Values(s, "SELECT U_CALLAZA_SH || '|' || U_CALLAZA_POB FROM \"@CALLAZA_IOHLA\""));
             }
         }
     }

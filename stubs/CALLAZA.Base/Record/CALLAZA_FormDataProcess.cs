@@ -1,9 +1,11 @@
 // Stand-in for the base framework's record API (CALLAZA.Base.Record): how a form writes its record
 // (a form's CALLAZA_p_FormDataProcess). Values come from the form's items: item "CALLAZA_EMENO"
 // goes to field U_CALLAZA_MENO of the table (prefix namespace + the item id after its last '_'
-// without the type letter, '@' dropped); items that hold no value (labels, buttons) or are no
-// column of the table are left out. The primary-key item (id ending in '@') holds the record key;
-// the row's Code is that key padded to 8 characters with zeros.
+// without the type letter, '@' dropped); items that hold no value (labels, buttons), items named
+// in mixed case (the form's own, e.g. the branch filter CALLAZA_HPob/CALLAZA_EPob, whose field the
+// code hands in as an additive value) or no column of the table are left out. The primary-key
+// item (id ending in '@') holds the record key; the row's Code is that key padded to 8 characters
+// with zeros.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -53,7 +55,9 @@ namespace CALLAZA.Base.Record
 
         /// <summary>
         /// Field of an item: "CALLAZA_EMENO" gives "U_CALLAZA_MENO", "CALLAZA_EOKO@" gives
-        /// "U_CALLAZA_OKO". "" for items without that form.
+        /// "U_CALLAZA_OKO". The code names an item after its field as the field is named, in upper
+        /// case; an item named in mixed case ("CALLAZA_HPob", "CALLAZA_EPob") names no field: the
+        /// code writes its value itself, as an additive value. "" for items without that form.
         /// </summary>
         public string CALLAZA_m_FieldOfItem(string callaza_a_sItemUID)
         {
@@ -64,7 +68,7 @@ namespace CALLAZA.Base.Record
                 return "";
             }
             string callaza_l_sRest = callaza_l_sUID.Substring(callaza_l_i + 2).Replace("@", "");
-            if (callaza_l_sRest == "")
+            if (callaza_l_sRest == "" || callaza_l_sRest != callaza_l_sRest.ToUpperInvariant())
             {
                 return "";
             }

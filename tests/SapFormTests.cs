@@ -196,6 +196,43 @@ namespace CALLAZA.INTRASTAT.Tests
         }
 
         [Fact]
+        public void ALoadedSalesOrderKeepsItsLinesHandledAndALoadedInvoiceDoesNotAndBothAreUpdated()
+        {
+            WithSettings("P", s =>
+            {
+                s.Execute("open 139");
+                s.Execute("set 139 4 C001");
+                s.Execute("cell 139 38 1 1 A001");
+                Assert.Contains("Client: Sales Order 1 added.", s.Execute("press 139 1"));
+                s.Execute("close 139");
+                s.Execute("open 133");
+                s.Execute("set 133 4 C001");
+                s.Execute("cell 133 38 1 1 A001");
+                Assert.Contains("Client: A/R Invoice 1 added.", s.Execute("press 133 1"));
+
+                // the saved invoice: after its load its lines are no longer handled (3 pieces keep 2.5 kg)
+                Assert.Contains("Client: A/R Invoice 1 loaded.", s.Execute("menu 1290"));
+                Assert.Contains("mode=OK", s.Execute("show 133"));
+                s.Execute("cell 133 38 11 1 3");
+                string form = s.Execute("show 133");
+                Assert.Contains("mode=UPDATE", form);
+                Assert.Contains("1 | A001 |  | Horse |  | 3 |  | 1 | O | Intrastat | 01012100 | p/st | DE | 01 |  | 2.5 | 2", form);
+                Assert.Contains("Client: A/R Invoice 1 updated.", s.Execute("press 133 1"));
+                Assert.Equal("A001 3 2.5", Value(s.Company, "SELECT \"ItemCode\" || ' ' || CAST(\"Quantity\" AS INTEGER) || ' '"
+                    + " || TRIM(TRAILING '.' FROM TRIM(TRAILING '0' FROM U_CALLAZA_HMOT::text)) FROM \"INV1\""));
+
+                // the saved sales order (next from a new one: the first): its lines are handled (7.5 kg, 6 units)
+                s.Execute("open 139");
+                Assert.Contains("Client: Sales Order 1 loaded.", s.Execute("menu 1288"));
+                s.Execute("cell 139 38 11 1 3");
+                Assert.Contains("1 | A001 |  | Horse |  | 3 |  | 1 | O | Intrastat | 01012100 | p/st | DE | 01 |  | 7.5 | 6", s.Execute("show 139"));
+                Assert.Contains("Client: Sales Order 1 updated.", s.Execute("press 139 1"));
+                Assert.Equal("A001 3 7.5", Value(s.Company, "SELECT \"ItemCode\" || ' ' || CAST(\"Quantity\" AS INTEGER) || ' '"
+                    + " || TRIM(TRAILING '.' FROM TRIM(TRAILING '0' FROM U_CALLAZA_HMOT::text)) FROM \"RDR1\""));
+            });
+        }
+
+        [Fact]
         public void TheItemMasterTakesTheUnitOfTheCodeAndWarnsOfInvalidCodesWhenSaved()
         {
             using (var s = TestSession.Start())

@@ -16,7 +16,11 @@
 //              per unit, status O, a new empty last row; 1 in add mode: the header and the lines
 //              (rows with an item) are written to the header and lines tables, then the form shows a
 //              new document; 10000329 chosen: the document is copied to a new document of that type;
-//              2 closes
+//              2 closes; menus 1290 first, 1289 previous, 1288 next, 1291 last record (on the active
+//              document) load a saved document of the form's tables (header, lines, its partner into
+//              OCRD; next and previous go round, from add mode to the first / last one), the form in
+//              OK mode, then et_FORM_DATA_LOAD; a changed value puts it in update mode, where 1
+//              writes the header and the lines (rows with an item) back; 1 in OK mode closes
 //   150, 134   1 in find mode finds the record of the code in 5, in add mode adds it, in update mode
 //              updates it, in OK mode closes; a change on the side form puts the form in update mode;
 //              menu 1282 (Add) turns the active one to add mode
@@ -140,6 +144,12 @@ namespace CALLAZA.Host
                 case "3333":
                     CALLAZA_m_OpenRates();
                     return true;
+                case "1288":
+                case "1289":
+                case "1290":
+                case "1291":
+                    if (CALLAZA_m_Browse(callaza_a_sMenuUID)) return true;
+                    break;
                 case "1282":
                     if (callaza_i_app.Forms.Count == 0) return false;
                     CALLAZA_OpenForm callaza_l_st;
@@ -438,9 +448,13 @@ namespace CALLAZA.Host
                     {
                         CALLAZA_m_CopyTo(callaza_a_st);
                     }
+                    // a change of a loaded document: button 1 says so
+                    if (callaza_l_f.IsOpen && callaza_l_f.Mode == BoFormMode.fm_UPDATE_MODE) CALLAZA_m_SetMode(callaza_a_st, BoFormMode.fm_UPDATE_MODE);
                     return true;
                 case ClientWorkKind.Press:
                     if (callaza_a_sItem == "1" && callaza_l_f.Mode == BoFormMode.fm_ADD_MODE) return CALLAZA_m_AddDocument(callaza_a_st);
+                    if (callaza_a_sItem == "1" && callaza_l_f.Mode == BoFormMode.fm_UPDATE_MODE) return CALLAZA_m_UpdateDocument(callaza_a_st);
+                    if (callaza_a_sItem == "1" && callaza_l_f.Mode == BoFormMode.fm_OK_MODE) callaza_l_f.Close();
                     if (callaza_a_sItem == "2") callaza_l_f.Close();
                     return true;
             }
@@ -586,6 +600,96 @@ namespace CALLAZA.Host
                 }
                 callaza_l_m.AddRow(1);
             }
+        }
+
+        #endregion
+
+        #region Browsing saved documents (menus 1288-1291)
+
+        /// <summary>
+        /// A record menu on the active document (or its side form): the first (1290), previous (1289),
+        /// next (1288) or last (1291) saved document of the form's header table is loaded; next and
+        /// previous go round, and from a new document (add mode) they go to the first and the last one.
+        /// False when the active form is no document.
+        /// </summary>
+        private bool CALLAZA_m_Browse(string callaza_a_sMenuUID)
+        {
+            if (callaza_i_app.Forms.Count == 0) return false;
+            CALLAZA_OpenForm callaza_l_st;
+            if (!callaza_i_dictOpen.TryGetValue(callaza_i_app.Forms.ActiveForm.UniqueID, out callaza_l_st)) return false;
+            if (callaza_l_st.Kind == "udf" && !callaza_i_dictOpen.TryGetValue(callaza_l_st.Main.UniqueID, out callaza_l_st)) return false;
+            if (callaza_l_st.Kind != "document") return false;
+            DBDataSource callaza_l_header = callaza_l_st.Form.DataSources.DBDataSources.Item(callaza_l_st.Table);
+            int callaza_l_iCurrent = 0;
+            bool callaza_l_bCurrent = callaza_l_st.Form.Mode != BoFormMode.fm_ADD_MODE && callaza_l_header.Size > 0
+                && int.TryParse(callaza_l_header.GetValue("DocEntry", 0).Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out callaza_l_iCurrent);
+            // the document after (next) or before (previous) the shown one, else the first or the last one
+            bool callaza_l_bNext = callaza_a_sMenuUID == "1288" || callaza_a_sMenuUID == "1290";
+            string callaza_l_sSelect = "SELECT \"DocEntry\" FROM \"" + callaza_l_st.Table + "\"";
+            string callaza_l_sOrder = " ORDER BY \"DocEntry\"" + (callaza_l_bNext ? "" : " DESC") + " LIMIT 1";
+            System.Data.DataTable callaza_l_dt = null;
+            if (callaza_l_bCurrent && (callaza_a_sMenuUID == "1288" || callaza_a_sMenuUID == "1289"))
+                callaza_l_dt = CALLAZA_m_Query(callaza_l_sSelect + " WHERE \"DocEntry\" " + (callaza_l_bNext ? ">" : "<") + " @p0" + callaza_l_sOrder, callaza_l_iCurrent);
+            if (callaza_l_dt == null || callaza_l_dt.Rows.Count == 0) callaza_l_dt = CALLAZA_m_Query(callaza_l_sSelect + callaza_l_sOrder);
+            if (callaza_l_dt.Rows.Count == 0)
+            {
+                callaza_i_writer.WriteLine("Client: no matching record found.");
+                return true;
+            }
+            CALLAZA_m_LoadDocument(callaza_l_st, Convert.ToInt32(callaza_l_dt.Rows[0][0], CultureInfo.InvariantCulture));
+            return true;
+        }
+
+        /// <summary>
+        /// Shows the saved document: its header, its lines (and an empty row for a new line) and its
+        /// partner in OCRD; the form goes to OK mode and gets et_FORM_DATA_LOAD, as the client loads a
+        /// document.
+        /// </summary>
+        private void CALLAZA_m_LoadDocument(CALLAZA_OpenForm callaza_a_st, int callaza_a_iEntry)
+        {
+            SAPbouiCOM.Form callaza_l_f = callaza_a_st.Form;
+            DBDataSource callaza_l_header = callaza_l_f.DataSources.DBDataSources.Item(callaza_a_st.Table);
+            DBDataSource callaza_l_lines = callaza_l_f.DataSources.DBDataSources.Item(callaza_a_st.Lines);
+            callaza_l_header.LoadRows(CALLAZA_m_Query("SELECT * FROM \"" + callaza_a_st.Table + "\" WHERE \"DocEntry\" = @p0", callaza_a_iEntry));
+            callaza_l_lines.LoadRows(CALLAZA_m_Query("SELECT * FROM \"" + callaza_a_st.Lines + "\" WHERE \"DocEntry\" = @p0 ORDER BY \"LineNum\"", callaza_a_iEntry));
+            callaza_l_lines.InsertRecord(callaza_l_lines.Size);
+            callaza_l_f.DataSources.DBDataSources.Item("OCRD").LoadRows(CALLAZA_m_Query("SELECT * FROM \"OCRD\" WHERE \"CardCode\" = @p0", callaza_l_header.GetValue("CardCode", 0)));
+            ((Matrix)callaza_l_f.Items.Item("38").Specific).LoadFromDataSource();
+            CALLAZA_m_SetMode(callaza_a_st, BoFormMode.fm_OK_MODE);
+            callaza_i_writer.WriteLine("Client: " + callaza_l_f.Title + " " + callaza_l_header.GetValue("DocNum", 0) + " loaded.");
+            callaza_i_app.RaiseFormData(callaza_l_f, BoEventTypes.et_FORM_DATA_LOAD, callaza_a_iEntry.ToString(CultureInfo.InvariantCulture), callaza_a_st.ObjectType);
+        }
+
+        /// <summary>Button 1 in update mode: writes the header back and replaces the lines by the rows with an item.</summary>
+        private bool CALLAZA_m_UpdateDocument(CALLAZA_OpenForm callaza_a_st)
+        {
+            SAPbouiCOM.Form callaza_l_f = callaza_a_st.Form;
+            DBDataSource callaza_l_header = callaza_l_f.DataSources.DBDataSources.Item(callaza_a_st.Table);
+            DBDataSource callaza_l_lines = callaza_l_f.DataSources.DBDataSources.Item(callaza_a_st.Lines);
+            string callaza_l_sEntry = callaza_l_header.GetValue("DocEntry", 0).Trim();
+            try
+            {
+                ((Matrix)callaza_l_f.Items.Item("38").Specific).FlushToDataSource();
+                CALLAZA_m_Update(callaza_a_st.Table, "DocEntry", callaza_l_sEntry, CALLAZA_m_Record(callaza_l_header, 0));
+                CALLAZA_m_Execute("DELETE FROM \"" + callaza_a_st.Lines + "\" WHERE \"DocEntry\" = @p0", callaza_l_sEntry);
+                int callaza_l_iLine = 0;
+                for (int i = 0; i < callaza_l_lines.Size; i++)
+                {
+                    if (callaza_l_lines.GetValue("ItemCode", i).Trim() == "") continue;
+                    Dictionary<string, object> callaza_l_values = CALLAZA_m_Record(callaza_l_lines, i);
+                    callaza_l_values["DocEntry"] = callaza_l_sEntry;
+                    callaza_l_values["LineNum"] = callaza_l_iLine++;
+                    CALLAZA_m_Insert(callaza_a_st.Lines, callaza_l_values);
+                }
+            }
+            catch (Exception ex)
+            {
+                callaza_i_writer.WriteLine("Client: the document was not updated: " + ex.Message);
+                return false;
+            }
+            callaza_i_writer.WriteLine("Client: " + callaza_l_f.Title + " " + callaza_l_header.GetValue("DocNum", 0) + " updated.");
+            CALLAZA_m_SetMode(callaza_a_st, BoFormMode.fm_OK_MODE);
+            return true;
         }
 
         #endregion

@@ -244,6 +244,28 @@ namespace CALLAZA.INTRASTAT.Tests
         }
 
         [Fact]
+        public void TheTariffDrillsDownFromAPlusRowBelowTheNumberOfItsChildren()
+        {
+            using (var s = TestSession.Start())
+            {
+                AddTariff(s.Company, 1, "84", "1", null, null, null, "Machinery");
+                AddTariff(s.Company, 2, "8471", "2", "84", "1", null, "Automatic data-processing machines");
+                AddTariff(s.Company, 3, "73", "1", null, null, null, "Articles of iron or steel");
+                AddTariff(s.Company, 4, "7318", "2", "73", "1", null, "Screws, bolts, nuts");
+                AddTariff(s.Company, 5, "73181500", "3", "7318", "2", "kg", "Other screws and bolts");
+
+                OpenSimplifiedLine(s);
+                s.Execute("press CALLAZA_FDPOLZ CALLAZA_BCS");
+                Assert.Contains("2 | + | 73 | Articles of iron or steel |", s.Execute("show CALLAZA_FDCS"));
+                // row 2 opens a list of one row
+                Assert.DoesNotContain("Error", s.Execute("dblclick CALLAZA_FDCS CALLAZA_MCS C1 2"));
+                Assert.Contains("1 | + | 7318 | Screws, bolts, nuts |", s.Execute("show CALLAZA_FDCS"));
+                s.Execute("dblclick CALLAZA_FDCS CALLAZA_MCS C1 1");
+                Assert.Contains("1 | = | 73181500 | Other screws and bolts | kg", s.Execute("show CALLAZA_FDCS"));
+            }
+        }
+
+        [Fact]
         public void TheCommodityMenuSaysSoWhenTheClientHasNoFormOfTheTable()
         {
             using (var s = TestSession.Start())

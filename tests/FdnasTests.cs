@@ -72,6 +72,21 @@ namespace CALLAZA.INTRASTAT.Tests
         }
 
         [Fact]
+        public void AReportsFolderPickedWithBrowseIsSavedByOkAlone()
+        {
+            using (var s = TestSession.Start())
+            {
+                string folder = NewFolder();
+                s.Host.Settings.DialogPath = folder;
+
+                s.Execute("menu CALLAZA_IS_NastaveniaS");
+                Assert.Contains("Dialog result: " + folder, s.Execute("press CALLAZA_FDNAS CALLAZA_BOUT"));
+                s.Execute("press CALLAZA_FDNAS 1");
+                Assert.Equal(folder, Value(s, "SELECT U_CALLAZA_OUT FROM \"@CALLAZA_INAS\""));
+            }
+        }
+
+        [Fact]
         public void TheImportRestrictionNeedsModeHAndACzechCompanyHasNoSlovakSettings()
         {
             using (var s = TestSession.Start("CZ"))

@@ -220,6 +220,47 @@ namespace CALLAZA.INTRASTAT.Tests
         }
 
         [Fact]
+        public void LinesBroughtInByCopyFromGetTheirIntrastatFieldsBeforeTheSave()
+        {
+            WithSettings("P", s =>
+            {
+                // an open sales order of the partner, its line without Intrastat fields
+                Query(s.Company, "INSERT INTO \"ORDR\" (\"DocEntry\", \"DocNum\", \"CardCode\", \"CardName\", \"DocDate\") VALUES (1, 1, 'C001', 'Mueller GmbH', CURRENT_DATE)");
+                Query(s.Company, "INSERT INTO \"RDR1\" (\"DocEntry\", \"LineNum\", \"ItemCode\", \"Dscription\", \"Quantity\") VALUES (1, 0, 'A001', 'Horse', 3)");
+
+                s.Execute("open 133");
+                s.Execute("set 133 4 C001");
+                s.Execute("open 425");
+                s.Execute("click 425 7 1 1");
+                Assert.Contains("Client: lines of Sales Order 1 copied.", s.Execute("press 425 49"));
+                Assert.Contains("Client: A/R Invoice 1 added.", s.Execute("press 133 1"));
+                Assert.Equal("A001 I 01012100 p/st DE 7.5 6", Value(s.Company,
+                    "SELECT \"ItemCode\" || ' ' || U_CALLAZA_INTR || ' ' || U_CALLAZA_KOD || ' ' || U_CALLAZA_MJ || ' ' || U_CALLAZA_KPOV"
+                    + " || ' ' || TRIM(TRAILING '.' FROM TRIM(TRAILING '0' FROM U_CALLAZA_HMOT::text)) || ' ' || TRIM(TRAILING '.' FROM TRIM(TRAILING '0' FROM U_CALLAZA_MNOZ::text)) FROM \"INV1\""));
+            });
+        }
+
+        [Fact]
+        public void ACodePickedOnTheItemMasterStaysAfterOkAndFillsItsUnit()
+        {
+            using (var s = TestSession.Start())
+            {
+                AddTestData(s.Company);
+                AddCodePicker(s.Company, "-150", "U_CALLAZA_KOD", "-1");
+                s.Execute("open 150");
+                s.Execute("set 150 5 A003");
+                s.Execute("press 150 1");
+
+                s.Execute("press -150 U_CALLAZA_KOD");
+                Assert.Contains("2 | 44123100 | m3 | Plywood", s.Execute("show 9999"));
+                s.Execute("click 9999 4 COL1 2");
+                s.Execute("press 9999 1");
+                Assert.Contains("Client: Item Master Data A003 updated.", s.Execute("press 150 1"));
+                Assert.Equal("44123100|m3", Value(s.Company, "SELECT U_CALLAZA_KOD || '|' || U_CALLAZA_MJ FROM \"OITM\" WHERE \"ItemCode\" = 'A003'"));
+            }
+        }
+
+        [Fact]
         public void ThePickedCommodityCodeGoesBackWithItsUnitToTheDocumentLineAndWithItsTextToTheDeclarationLine()
         {
             using (var s = TestSession.Start())

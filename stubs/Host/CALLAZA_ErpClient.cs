@@ -22,8 +22,8 @@
 //              menu 1282 (Add) turns the active one to add mode
 //   866        12/13 changed: the month is shown; 1 saves the rates typed in (update) or closes (OK)
 //   picker     the picker of a field with a formatted search ("CSHS" -> "OUQR") opens the list of its
-//              query; 3 typed selects the first row beginning with it; 1 or a double click writes the
-//              row's first value into the field and closes; 2 closes
+//              query; 3 typed selects the first row beginning with it; 1 or a double click closes it
+//              and enters the row's first value into the field as the user does; 2 closes
 //   user table opened by the table's menu ("OUTB" "MenuUID", menu 3333 opens 866); 1 saves (update)
 //              or closes (OK)
 //   425        lists the open documents of the partner of the document it is opened on; 49 copies
@@ -905,26 +905,27 @@ namespace CALLAZA.Host
                 default:
                     return true;
             }
-            if (callaza_l_iRow >= 1 && callaza_i_app.Forms.Exists(callaza_a_st.CallerUID))
+            string callaza_l_sValue = callaza_l_iRow >= 1 ? CALLAZA_m_GetCell(callaza_l_m, "COL1", callaza_l_iRow) : null;
+            callaza_a_st.Form.Close();
+            if (callaza_l_sValue != null && callaza_i_app.Forms.Exists(callaza_a_st.CallerUID))
             {
-                // the chosen value goes into the field the picker was opened on
+                // the chosen value goes into the field the picker was opened on as the user's entry
+                // there: the caller form goes to update mode, and the field or cell loses the focus
                 SAPbouiCOM.Form callaza_l_caller = callaza_i_app.Forms.Item(callaza_a_st.CallerUID);
-                string callaza_l_sValue = CALLAZA_m_GetCell(callaza_l_m, "COL1", callaza_l_iRow);
                 if (callaza_l_caller.Items.Exists(callaza_a_st.CallerItem))
                 {
                     object callaza_l_spec = callaza_l_caller.Items.Item(callaza_a_st.CallerItem).Specific;
                     if (callaza_l_spec is Matrix callaza_l_cm)
                     {
                         if (callaza_l_cm.Columns.Exists(callaza_a_st.CallerCol) && callaza_a_st.CallerRow >= 1 && callaza_a_st.CallerRow <= callaza_l_cm.RowCount)
-                            CALLAZA_m_SetCell(callaza_l_cm, callaza_a_st.CallerCol, callaza_a_st.CallerRow, callaza_l_sValue);
+                            callaza_i_app.UserSetCell(callaza_l_caller.UniqueID, callaza_a_st.CallerItem, callaza_a_st.CallerCol, callaza_a_st.CallerRow, callaza_l_sValue);
                     }
-                    else if (callaza_l_spec is EditText callaza_l_e)
+                    else if (callaza_l_spec is EditText)
                     {
-                        callaza_l_e.Value = callaza_l_sValue;
+                        callaza_i_app.UserSetValue(callaza_l_caller.UniqueID, callaza_a_st.CallerItem, callaza_l_sValue);
                     }
                 }
             }
-            callaza_a_st.Form.Close();
             return true;
         }
 

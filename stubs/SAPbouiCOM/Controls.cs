@@ -133,7 +133,8 @@ namespace SAPbouiCOM
         public DataBind DataBind { get; }
 
         /// <summary>The stored value (dates as yyyyMMdd). As in the client, a value set from code
-        /// that changes an item's edit box (not a matrix cell's) on an open form raises et_VALIDATE
+        /// that changes an item's edit box (not a matrix cell's) on an open form puts a form in OK
+        /// mode into update mode (when the item affects the form mode) and raises et_VALIDATE
         /// before and after (ItemChanged), unless the form's SilentValues is set.</summary>
         public string Value
         {
@@ -144,7 +145,10 @@ namespace SAPbouiCOM
                 string old = slot.Get();
                 SetQuietly(value);
                 if (slot is ItemSlot && f.IsOpen && !f.SilentValues && slot.Get() != old)
+                {
+                    f.MarkChanged(item);
                     f.Application.RaisePair(f, BoEventTypes.et_VALIDATE, item.UniqueID, "", -1, true, null);
+                }
             }
         }
 
@@ -258,8 +262,9 @@ namespace SAPbouiCOM
 
         /// <summary>Selects a valid value (by value, description or index). As in the client, a
         /// selection from code that changes the value of an item's combo box (not a matrix
-        /// cell's) on an open form raises et_COMBO_SELECT before and after it (ItemChanged),
-        /// unless the form's SilentValues is set.</summary>
+        /// cell's) on an open form raises et_COMBO_SELECT before and after it (ItemChanged) and
+        /// puts a form in OK mode into update mode (when the item affects the form mode), unless
+        /// the form's SilentValues is set.</summary>
         public void Select(object Index, BoSearchKey SearchKey = BoSearchKey.psk_ByValue)
         {
             var v = ValidValues.Find(Index, SearchKey);
@@ -267,7 +272,7 @@ namespace SAPbouiCOM
             var f = item.Form;
             if (slot is ItemSlot && f.IsOpen && !f.SilentValues && slot.Get() != v.Value)
             {
-                f.Application.RaisePair(f, BoEventTypes.et_COMBO_SELECT, item.UniqueID, "", -1, true, () => { slot.Set(v.Value); return true; });
+                f.Application.RaisePair(f, BoEventTypes.et_COMBO_SELECT, item.UniqueID, "", -1, true, () => { slot.Set(v.Value); f.MarkChanged(item); return true; });
                 return;
             }
             slot.Set(v.Value);

@@ -238,6 +238,34 @@ namespace SAPbouiCOM
 
         internal void MarkChanged(Item item) => MarkChanged(item.AffectsFormMode);
 
+        // the item (and matrix or grid cell) that has the focus on this form; null: none
+        private string focusItem;
+        private string focusCol = "";
+        private int focusRow = -1;
+
+        /// <summary>The client's focus: a click or an entry gives it to an item or a cell (an item
+        /// that takes no focus, e.g. a static text, or a disabled or hidden item, leaves it where
+        /// it is); the item or cell that had it gets et_LOST_FOCUS (after).</summary>
+        internal void MoveFocus(Item item, string colUid = "", int row = -1)
+        {
+            if (!item.TakesFocus) return;
+            colUid = colUid ?? "";
+            if (focusItem == item.UniqueID && focusCol == colUid && focusRow == row) return;
+            string oldItem = focusItem, oldCol = focusCol;
+            int oldRow = focusRow;
+            focusItem = item.UniqueID;
+            focusCol = colUid;
+            focusRow = row;
+            if (oldItem != null && IsOpen) RaiseAfter(BoEventTypes.et_LOST_FOCUS, oldItem, oldCol, oldRow);
+        }
+
+        /// <summary>The user leaves the item or cell after an entry (its et_LOST_FOCUS is raised
+        /// by the entry): no item has the focus.</summary>
+        internal void LeaveFocus(string itemUid, string colUid = "", int row = -1)
+        {
+            if (focusItem == itemUid && focusCol == (colUid ?? "") && focusRow == row) focusItem = null;
+        }
+
         internal ItemEvent NewEvent(BoEventTypes type, string itemUid, string colUid, int row, bool before, bool itemChanged)
         {
             return new ItemEvent

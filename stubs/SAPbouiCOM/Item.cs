@@ -143,24 +143,30 @@ namespace SAPbouiCOM
         }
 
         /// <summary>Clicks the item from code: ct_Regular clicks it (a button, check box,
-        /// option button or folder is also pressed), ct_Double double-clicks it and ct_Linked
-        /// follows a linked button.</summary>
+        /// option button or folder is also pressed), ct_Double double-clicks it (both give it the
+        /// focus, see Form.MoveFocus) and ct_Linked follows a linked button.</summary>
         public void Click(BoCellClickType ClickType = BoCellClickType.ct_Regular)
         {
             switch (ClickType)
             {
                 case BoCellClickType.ct_Double:
-                    form.Application.RaisePair(form, BoEventTypes.et_DOUBLE_CLICK, UniqueID, "", -1, false, null);
+                    form.Application.RaisePair(form, BoEventTypes.et_DOUBLE_CLICK, UniqueID, "", -1, false, () => { form.MoveFocus(this); return true; });
                     break;
                 case BoCellClickType.ct_Linked:
                     Press(false);
                     break;
                 default:
-                    if (!form.Application.RaisePair(form, BoEventTypes.et_CLICK, UniqueID, "", -1, false, null)) return;
+                    if (!form.Application.RaisePair(form, BoEventTypes.et_CLICK, UniqueID, "", -1, false, () => { form.MoveFocus(this); return true; })) return;
                     if (IsPressable) Press(false);
                     break;
             }
         }
+
+        /// <summary>Whether a click or an entry gives the item the focus: an enabled, shown
+        /// edit, combo box, check box, option button, button, folder, matrix or grid.</summary>
+        internal bool TakesFocus =>
+            Enabled && IsShown && Type != BoFormItemTypes.it_STATIC && Type != BoFormItemTypes.it_RECTANGLE
+            && Type != BoFormItemTypes.it_PICTURE && Type != BoFormItemTypes.it_LINKED_BUTTON;
 
         internal bool IsPressable =>
             Type == BoFormItemTypes.it_BUTTON || Type == BoFormItemTypes.it_CHECK_BOX || Type == BoFormItemTypes.it_OPTION_BUTTON

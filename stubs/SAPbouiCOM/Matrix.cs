@@ -45,10 +45,11 @@ namespace SAPbouiCOM
             return r;
         }
 
+        /// <summary>A row out of range: the client's error, whose message carries its code [66000-31].</summary>
         private void CheckRow(int Row)
         {
             if (Row < 1 || Row > rows.Count)
-                throw new ArgumentOutOfRangeException(nameof(Row), "Matrix " + item.UniqueID + " - Row " + Row + " is out of range (" + rows.Count + " rows).");
+                throw new ArgumentOutOfRangeException(nameof(Row), "Matrix " + item.UniqueID + " - Row " + Row + " is out of range (" + rows.Count + " rows). [66000-31]");
         }
 
         /// <summary>Adds rows filled from the bound sources: at the end (Position -1) or after

@@ -61,6 +61,7 @@ namespace SAPbouiCOM
                 if (row < 1 || row > m.RowCount) throw new ArgumentException("Matrix " + itemUid + " has no row " + row + " (" + m.RowCount + " rows).");
             }
             else if (!(item.Specific is EditText)) throw new InvalidOperationException("Item " + itemUid + " has no value picker.");
+            f.MoveFocus(item, colUid, row);
             return RaisePair(f, BoEventTypes.et_PICKER_CLICKED, itemUid, colUid ?? "", row, false,
                 () => DoClientWork(ClientWorkKind.Picker, f, itemUid, colUid, row));
         }
@@ -89,22 +90,24 @@ namespace SAPbouiCOM
         }
 
         /// <summary>Presses an item (button, check box, option button, folder, linked button):
-        /// the user's click on it (et_CLICK before/after; nothing more when an add-on cancels it or
-        /// closes the form), then et_ITEM_PRESSED before/after; a check box toggles, a folder is
-        /// selected and sets the pane, a linked button opens its object.</summary>
+        /// the user's click on it (et_CLICK before, the focus moves to it, et_CLICK after; nothing
+        /// more when an add-on cancels it or closes the form), then et_ITEM_PRESSED before/after;
+        /// a check box toggles, a folder is selected and sets the pane, a linked button opens its
+        /// object.</summary>
         public bool UserPress(string form, string itemUid)
         {
             var f = ResolveForm(form);
             f.Select();
             var item = UserEditableItem(f, itemUid);
-            if (!RaisePair(f, BoEventTypes.et_CLICK, itemUid, "", -1, false, null)) return false;
+            if (!RaisePair(f, BoEventTypes.et_CLICK, itemUid, "", -1, false, () => { f.MoveFocus(item); return true; })) return false;
             if (!f.IsOpen) return true;
             return item.Press(true);
         }
 
-        /// <summary>Types a value into an edit box (et_VALIDATE before/after, et_LOST_FOCUS
-        /// after); for a combo box selects it (UserSelect); for a check box sets it ("Y"/"1"/
-        /// "true" = checked) by pressing it when it differs.</summary>
+        /// <summary>Types a value into an edit box: the focus moves to it, et_VALIDATE
+        /// before/after, and the user leaves it (et_LOST_FOCUS after); for a combo box selects it
+        /// (UserSelect); for a check box sets it ("Y"/"1"/"true" = checked) by pressing it when
+        /// it differs.</summary>
         public bool UserSetValue(string form, string itemUid, string value)
         {
             var f = ResolveForm(form);
@@ -116,25 +119,28 @@ namespace SAPbouiCOM
                     return UserSelect(form, itemUid, value);
                 case CheckBox ch:
                     bool want = IsTrue(value, ch.ValOn);
+                    f.MoveFocus(item);
                     return want == ch.Checked || item.Press(true);
                 case OptionBtn ob:
+                    f.MoveFocus(item);
                     return ob.Selected || item.Press(true);
                 case EditText ed:
+                    f.MoveFocus(item);
                     string old = ed.Value;
                     ed.SetQuietly(value ?? "");
                     bool changed = ed.Value != old;
                     if (changed) f.MarkChanged(item.AffectsFormMode);
                     bool ok = RaisePair(f, BoEventTypes.et_VALIDATE, itemUid, "", -1, changed,
                         () => !changed || DoClientWork(ClientWorkKind.Value, f, itemUid, "", -1));
-                    if (f.IsOpen) RaiseAfterOnly(f, BoEventTypes.et_LOST_FOCUS, itemUid, "", -1, changed);
+                    if (f.IsOpen) Leave(f, itemUid, "", -1, changed);
                     return ok;
                 default:
                     throw new InvalidOperationException("Item " + itemUid + " takes no typed value.");
             }
         }
 
-        /// <summary>Selects a combo box value (by value, else by description):
-        /// et_COMBO_SELECT before; the selection; et_COMBO_SELECT after.</summary>
+        /// <summary>Selects a combo box value (by value, else by description): the focus moves
+        /// to it; et_COMBO_SELECT before; the selection; et_COMBO_SELECT after.</summary>
         public bool UserSelect(string form, string itemUid, string value)
         {
             var f = ResolveForm(form);
@@ -143,6 +149,7 @@ namespace SAPbouiCOM
             var cb = item.Specific as ComboBox;
             if (cb == null) throw new InvalidOperationException("Item " + itemUid + " is not a combo box.");
             var vv = FindChoice(cb.ValidValues, value, itemUid);
+            f.MoveFocus(item);
             bool changed = cb.Value != vv.Value;
             return RaisePair(f, BoEventTypes.et_COMBO_SELECT, itemUid, "", -1, changed, () =>
             {
@@ -153,8 +160,9 @@ namespace SAPbouiCOM
         }
 
         /// <summary>Types a value into a matrix cell (row 1-based) or a grid cell (row 0-based):
-        /// edit cells raise et_VALIDATE before/after and et_LOST_FOCUS after; combo cells
-        /// et_COMBO_SELECT; check cells et_ITEM_PRESSED (toggling when the value differs).</summary>
+        /// the focus moves to the cell; edit cells raise et_VALIDATE before/after and the user
+        /// leaves them (et_LOST_FOCUS after); combo cells et_COMBO_SELECT; check cells
+        /// et_ITEM_PRESSED (toggling when the value differs).</summary>
         public bool UserSetCell(string form, string itemUid, string colUid, int row, string value)
         {
             var f = ResolveForm(form);
@@ -167,6 +175,7 @@ namespace SAPbouiCOM
             if (!col.Editable) throw new InvalidOperationException("Column " + colUid + " is not editable.");
             if (row < 1 || row > m.RowCount) throw new ArgumentException("Matrix " + itemUid + " has no row " + row + " (" + m.RowCount + " rows).");
             var cell = col.Cells.Item(row).Specific;
+            f.MoveFocus(item, colUid, row);
             switch (cell)
             {
                 case ComboBox cb:
@@ -195,7 +204,7 @@ namespace SAPbouiCOM
                     if (changed) f.MarkChanged(item.AffectsFormMode && col.AffectsFormMode);
                     bool ok = RaisePair(f, BoEventTypes.et_VALIDATE, itemUid, colUid, row, changed,
                         () => !changed || DoClientWork(ClientWorkKind.Value, f, itemUid, colUid, row));
-                    if (f.IsOpen) RaiseAfterOnly(f, BoEventTypes.et_LOST_FOCUS, itemUid, colUid, row, changed);
+                    if (f.IsOpen) Leave(f, itemUid, colUid, row, changed);
                     return ok;
             }
         }
@@ -206,6 +215,7 @@ namespace SAPbouiCOM
             if (!col.Editable) throw new InvalidOperationException("Column " + colUid + " is not editable.");
             int r = g.GetDataTableRowIndex(row);
             var t = g.DataTable;
+            f.MoveFocus(item, colUid, row);
             if (col.Type == BoGridColumnType.gct_CheckBox)
             {
                 string want = IsTrue(value, "Y") ? "Y" : "N";
@@ -222,12 +232,13 @@ namespace SAPbouiCOM
             bool changed = !Equals(old, t.GetValue(colUid, r));
             if (changed) f.MarkChanged(item.AffectsFormMode && col.AffectsFormMode);
             bool ok = RaisePair(f, BoEventTypes.et_VALIDATE, item.UniqueID, colUid, row, changed, null);
-            if (f.IsOpen) RaiseAfterOnly(f, BoEventTypes.et_LOST_FOCUS, item.UniqueID, colUid, row, changed);
+            if (f.IsOpen) Leave(f, item.UniqueID, colUid, row, changed);
             return ok;
         }
 
-        /// <summary>Clicks an item, or a matrix/grid cell (et_CLICK before/after; a matrix cell click
-        /// selects its row, then et_ITEM_PRESSED before/after).</summary>
+        /// <summary>Clicks an item, or a matrix/grid cell (et_CLICK before, the focus moves to it,
+        /// et_CLICK after; a matrix cell click selects its row, then et_ITEM_PRESSED
+        /// before/after).</summary>
         public bool UserClick(string form, string itemUid, string colUid = "", int row = -1)
         {
             var f = ResolveForm(form);
@@ -237,10 +248,11 @@ namespace SAPbouiCOM
                 return ClickCell(m, colUid, row, BoCellClickType.ct_Regular, true);
             if (item.Specific is Grid g && row >= -1 && colUid != "")
                 return ClickGrid(f, g, colUid, row, BoEventTypes.et_CLICK);
-            return RaisePair(f, BoEventTypes.et_CLICK, itemUid, colUid ?? "", row, false, null);
+            return RaisePair(f, BoEventTypes.et_CLICK, itemUid, colUid ?? "", row, false, () => { f.MoveFocus(item); return true; });
         }
 
-        /// <summary>Double-clicks an item or a matrix/grid cell (et_DOUBLE_CLICK before/after).</summary>
+        /// <summary>Double-clicks an item or a matrix/grid cell (et_DOUBLE_CLICK before, the focus
+        /// moves to it, et_DOUBLE_CLICK after).</summary>
         public bool UserDoubleClick(string form, string itemUid, string colUid = "", int row = -1)
         {
             var f = ResolveForm(form);
@@ -250,7 +262,7 @@ namespace SAPbouiCOM
                 return ClickCell(m, colUid, row, BoCellClickType.ct_Double, true);
             if (item.Specific is Grid g && row >= -1 && colUid != "")
                 return ClickGrid(f, g, colUid, row, BoEventTypes.et_DOUBLE_CLICK);
-            return RaisePair(f, BoEventTypes.et_DOUBLE_CLICK, itemUid, colUid ?? "", row, false, null);
+            return RaisePair(f, BoEventTypes.et_DOUBLE_CLICK, itemUid, colUid ?? "", row, false, () => { f.MoveFocus(item); return true; });
         }
 
         /// <summary>Presses the link arrow of a matrix link cell (et_MATRIX_LINK_PRESSED
@@ -298,8 +310,11 @@ namespace SAPbouiCOM
             switch (type)
             {
                 case BoCellClickType.ct_Double:
-                    return RaisePair(f, BoEventTypes.et_DOUBLE_CLICK, m.Item.UniqueID, colUid ?? "", row, false,
-                        () => DoClientWork(ClientWorkKind.DoubleClick, f, m.Item.UniqueID, colUid, row));
+                    return RaisePair(f, BoEventTypes.et_DOUBLE_CLICK, m.Item.UniqueID, colUid ?? "", row, false, () =>
+                    {
+                        if (row >= 1) f.MoveFocus(m.Item, colUid, row);
+                        return DoClientWork(ClientWorkKind.DoubleClick, f, m.Item.UniqueID, colUid, row);
+                    });
                 case BoCellClickType.ct_Linked:
                     var col = MatrixColumn(m, colUid);
                     return RaisePair(f, BoEventTypes.et_MATRIX_LINK_PRESSED, m.Item.UniqueID, colUid, row, false, () =>
@@ -311,6 +326,7 @@ namespace SAPbouiCOM
                 default:
                     if (!RaisePair(f, BoEventTypes.et_CLICK, m.Item.UniqueID, colUid ?? "", row, false, () =>
                     {
+                        if (row >= 1) f.MoveFocus(m.Item, colUid, row);
                         if (row >= 1 && m.SelectionMode != BoMatrixSelect.ms_None) m.SelectRow(row, true, false);
                         return true;
                     })) return false;
@@ -326,6 +342,7 @@ namespace SAPbouiCOM
             if (row >= g.Rows.Count) throw new ArgumentException("Grid " + g.Item.UniqueID + " has no row " + row + " (" + g.Rows.Count + " rows).");
             return RaisePair(f, type, g.Item.UniqueID, colUid, row, false, () =>
             {
+                if (row >= 0) f.MoveFocus(g.Item, colUid, row);
                 if (type == BoEventTypes.et_CLICK && row >= 0 && g.SelectionMode != BoMatrixSelect.ms_None)
                 {
                     g.selected.Clear();
@@ -335,10 +352,12 @@ namespace SAPbouiCOM
             });
         }
 
-        private void RaiseAfterOnly(Form f, BoEventTypes type, string itemUid, string colUid, int row, bool changed)
+        /// <summary>The user leaves the item or cell of an entry: et_LOST_FOCUS after, and no item
+        /// has the focus.</summary>
+        private void Leave(Form f, string itemUid, string colUid, int row, bool changed)
         {
-            var e = f.NewEvent(type, itemUid, colUid, row, false, changed);
-            RaiseItemEvent(e);
+            f.LeaveFocus(itemUid, colUid, row);
+            RaiseItemEvent(f.NewEvent(BoEventTypes.et_LOST_FOCUS, itemUid, colUid, row, false, changed));
         }
 
         private static Column MatrixColumn(Matrix m, string colUid)

@@ -241,6 +241,28 @@ namespace CALLAZA.INTRASTAT.Tests
             }
         }
 
+        // In a new company no currency has a rate: a line in CZK opens the client's rates, which list
+        // the company's currencies, on the line's day; the first CZK rate typed there converts the line.
+        [Fact]
+        public void TheFirstRateOfACurrencyIsTypedIntoTheRatesTheLineOpensAndConvertsIt()
+        {
+            using (var s = TestSession.Start())
+            {
+                Seed(s, "1", "A", "03", 2024, "EUR");
+                Line(s, 1);
+                Run(s, "UPDATE \"@CALLAZA_IHLA1\" SET U_CALLAZA_CURR = 'CZK', U_CALLAZA_SUMF = 2000");
+                Open(s);
+                s.Execute("dblclick CALLAZA_FDHLU CALLAZA_GHLU Line 0");
+                Assert.Contains("866 \"Exchange Rates\"", s.Execute("set CALLAZA_FDPOLU CALLAZA_ESUMF 2500"));
+                Assert.Contains("10* | 10 |", s.Execute("show 866"));
+                s.Execute("cell 866 4 CZK 10 0.04");
+                Assert.Contains("Client: exchange rates updated.", s.Execute("press 866 1"));
+                s.Execute("press 866 1");
+                s.Execute("press CALLAZA_FDPOLU 1");
+                Assert.Equal("1|1|84713000|DE|CN|11|EXW|3||2500.00 CZK|100.00|20240310|10.00|N", Value(s, Saved));
+            }
+        }
+
         // A change of the invoice date converts the amount again at the rate of the new date (the
         // date a new line opens with counts as set, so the user's first change converts).
         [Fact]

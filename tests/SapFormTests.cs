@@ -219,6 +219,29 @@ namespace CALLAZA.INTRASTAT.Tests
             }
         }
 
+        // Form 1473000075 is hooked as the item master: its side form shows the codes of the code
+        // lists, takes the unit of the code typed in and opens the commodity-code picker on the code.
+        [Fact]
+        public void Form1473000075TakesTheUnitOfTheCodeAndOpensThePickerOnIt()
+        {
+            using (var s = TestSession.Start())
+            {
+                AddTestData(s.Company);
+                AddCodePicker(s.Company, "-1473000075", "U_CALLAZA_KOD", "-1");
+                s.Execute("open 1473000075");
+                s.Execute("set 1473000075 5 A003");
+                s.Execute("press 1473000075 1");
+
+                s.Execute("set -1473000075 U_CALLAZA_KOD 44123100");
+                Assert.Contains("U_CALLAZA_MJ [combo_box] = \"m3\"", s.Execute("show -1473000075"));
+                Assert.Contains("9999 \"Commodity codes\"", s.Execute("press -1473000075 U_CALLAZA_KOD"));
+                Assert.Contains("3 [edit] = \"44123100\"", s.Execute("show 9999"));
+                s.Execute("press 9999 2");
+                Assert.Contains("Client: Item Data A003 updated.", s.Execute("press 1473000075 1"));
+                Assert.Equal("44123100|m3", Value(s.Company, "SELECT U_CALLAZA_KOD || '|' || U_CALLAZA_MJ FROM \"OITM\" WHERE \"ItemCode\" = 'A003'"));
+            }
+        }
+
         [Fact]
         public void ThePickedCommodityCodeGoesBackWithItsUnitToTheDocumentLineAndWithItsTextToTheDeclarationLine()
         {
@@ -275,7 +298,7 @@ namespace CALLAZA.INTRASTAT.Tests
                 string rates = s.Execute("show 866");
                 Assert.Contains("12 [edit] = \"2024\"", rates);
                 Assert.Contains("13 [combo_box] = \"March\"", rates);
-                Assert.Contains("15 | 15 | 0.04", rates);
+                Assert.Contains("15 | 15 |  | 0.04 |", rates);
                 Assert.Contains("16* | 16 | ", rates);
 
                 s.Execute("cell 866 4 CZK 16 0.05");

@@ -4,6 +4,7 @@
 // are bound to the ERP tables of the company database (stubs/SAPbobsCOM/erp.sql):
 //   Document.srf   the marketing documents (133, 139 ... 182, 60091, 60092; header, lines, partner)
 //   150.srf        item master data        134.srf  business partner master data
+//   1473000075.srf another form of the items, with their Intrastat user fields (worked as 150)
 //   866.srf        exchange rates          Picker.srf  the value picker of a field
 //   UserTable.srf  the form of a user table       425.srf  Copy From (documents to copy lines from)
 // The side form of a form's user fields (type: the negative form type) is made from the form's
@@ -63,6 +64,7 @@ namespace CALLAZA.Host
         private static readonly Dictionary<string, string[]> callaza_i_dictMasters = new Dictionary<string, string[]>
         {
             { "150", new[] { "OITM", "ItemCode", "5", "4" } },
+            { "1473000075", new[] { "OITM", "ItemCode", "5", "4" } },
             { "134", new[] { "OCRD", "CardCode", "5", "2" } },
         };
 
@@ -261,7 +263,7 @@ namespace CALLAZA.Host
         {
             var callaza_l_st = new CALLAZA_OpenForm { Kind = "rates", Table = "ORTT" };
             var callaza_l_sb = new StringBuilder();
-            foreach (System.Data.DataRow r in CALLAZA_m_Query("SELECT DISTINCT \"Currency\" FROM \"ORTT\" WHERE \"Currency\" <> @p0 ORDER BY 1", callaza_i_sLocalCurrency).Rows)
+            foreach (System.Data.DataRow r in CALLAZA_m_Query("SELECT \"CurrCode\" FROM \"OCRN\" WHERE \"CurrCode\" <> @p0 ORDER BY 1", callaza_i_sLocalCurrency).Rows)
             {
                 string callaza_l_sCur = CALLAZA_m_Xml(Convert.ToString(r[0], CultureInfo.InvariantCulture));
                 callaza_l_sb.Append("      <column uid=\"").Append(callaza_l_sCur).Append("\" title=\"").Append(callaza_l_sCur).Append("\"/>\n");

@@ -27,6 +27,7 @@ namespace CALLAZA.Host
             { "60092", new KeyValuePair<string, string>("18", "A/P Reserve Invoice") },
             { "134", new KeyValuePair<string, string>("2", "Business Partner Master Data") },
             { "150", new KeyValuePair<string, string>("4", "Item Master Data") },
+            { "1473000075", new KeyValuePair<string, string>("4", "Item Data") },
             { "866", new KeyValuePair<string, string>("", "Exchange Rates") },
         };
 

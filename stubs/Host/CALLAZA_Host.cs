@@ -17,7 +17,8 @@
 //   menu UID                       the user chooses a menu
 //   forms                          the open forms, oldest first: uid type "title"
 //   open FORMTYPE                  the client opens one of its own forms: a document 133 ..., 150,
-//                                  134, 866, 425 (form files in ErpForms, see CALLAZA_ErpClient.cs)
+//                                  1473000075, 134, 866, 425 (form files in ErpForms, see
+//                                  CALLAZA_ErpClient.cs)
 //   show FORM                      the form's items and values
 //   set FORM ITEM VALUE            types a value into an item (edit, combo, check box)
 //   cell FORM MATRIX COL ROW VALUE types a value into a matrix/grid cell

@@ -227,4 +227,16 @@ CREATE TABLE IF NOT EXISTS "USR6" (
     PRIMARY KEY ("UserCode", "BPLId")
 );
 
-COMMENT ON TABLE "OADM" IS 'ERP tables 6';
+-- Currencies of the company (the client's rates form 866 has a column for each but the local
+-- currency), with a few common ones in a new company; the local currency and the currencies of
+-- rates entered before this table existed are added.
+--   CurrCode  the currency's code
+CREATE TABLE IF NOT EXISTS "OCRN" ("CurrCode" varchar(3) NOT NULL PRIMARY KEY);
+INSERT INTO "OCRN" ("CurrCode")
+VALUES ('CHF'), ('CZK'), ('EUR'), ('GBP'), ('HUF'), ('PLN'), ('USD')
+ON CONFLICT DO NOTHING;
+INSERT INTO "OCRN" ("CurrCode")
+SELECT "MainCurncy" FROM "OADM" UNION SELECT "Currency" FROM "ORTT"
+ON CONFLICT DO NOTHING;
+
+COMMENT ON TABLE "OADM" IS 'ERP tables 7';

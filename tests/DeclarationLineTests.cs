@@ -242,8 +242,9 @@ namespace CALLAZA.INTRASTAT.Tests
             }
         }
 
-        // In a new company no currency has a rate: a line in CZK opens the client's rates, which list
-        // the company's currencies, on the line's day; the first CZK rate typed there converts the line.
+        // In a new company no currency has a rate: a line changed to CZK (the company's currencies are
+        // offered) opens the client's rates, which list them, on the line's day; the first CZK rate
+        // typed there converts the line.
         [Fact]
         public void TheFirstRateOfACurrencyIsTypedIntoTheRatesTheLineOpensAndConvertsIt()
         {
@@ -251,9 +252,9 @@ namespace CALLAZA.INTRASTAT.Tests
             {
                 Seed(s, "1", "A", "03", 2024, "EUR");
                 Line(s, 1);
-                Run(s, "UPDATE \"@CALLAZA_IHLA1\" SET U_CALLAZA_CURR = 'CZK', U_CALLAZA_SUMF = 2000");
                 Open(s);
                 s.Execute("dblclick CALLAZA_FDHLU CALLAZA_GHLU Line 0");
+                s.Execute("select CALLAZA_FDPOLU CALLAZA_CCURR CZK");
                 Assert.Contains("866 \"Exchange Rates\"", s.Execute("set CALLAZA_FDPOLU CALLAZA_ESUMF 2500"));
                 Assert.Contains("10* | 10 |", s.Execute("show 866"));
                 s.Execute("cell 866 4 CZK 10 0.04");

@@ -521,12 +521,12 @@ namespace CALLAZA.Host
             try
             {
                 callaza_l_m.FlushToDataSource();
-                var callaza_l_lineRecords = new List<int>();
+                bool callaza_l_bLines = false;
                 for (int i = 0; i < callaza_l_lines.Size; i++)
                 {
-                    if (callaza_l_lines.GetValue("ItemCode", i).Trim() != "") callaza_l_lineRecords.Add(i);
+                    if (callaza_l_lines.GetValue("ItemCode", i).Trim() != "") callaza_l_bLines = true;
                 }
-                if (callaza_l_lineRecords.Count == 0)
+                if (!callaza_l_bLines)
                 {
                     callaza_i_writer.WriteLine("Client: the document was not added: it has no lines.");
                     return false;
@@ -538,14 +538,7 @@ namespace CALLAZA.Host
                 callaza_l_values["DocNum"] = callaza_l_iDocNum;
                 callaza_l_values["DocStatus"] = "O";
                 CALLAZA_m_Insert(callaza_a_st.Table, callaza_l_values);
-                int callaza_l_iLine = 0;
-                foreach (int i in callaza_l_lineRecords)
-                {
-                    callaza_l_values = CALLAZA_m_Record(callaza_l_lines, i);
-                    callaza_l_values["DocEntry"] = callaza_l_iEntry;
-                    callaza_l_values["LineNum"] = callaza_l_iLine++;
-                    CALLAZA_m_Insert(callaza_a_st.Lines, callaza_l_values);
-                }
+                CALLAZA_m_InsertLines(callaza_a_st, callaza_l_iEntry);
             }
             catch (Exception ex)
             {
@@ -559,6 +552,21 @@ namespace CALLAZA.Host
             callaza_i_writer.WriteLine("Client: " + callaza_l_f.Title + " " + callaza_l_iDocNum.ToString(CultureInfo.InvariantCulture) + " added.");
             CALLAZA_m_NewDocument(callaza_a_st);
             return true;
+        }
+
+        /// <summary>Writes the lines of the document's lines source that have an item, numbered from 0.</summary>
+        private void CALLAZA_m_InsertLines(CALLAZA_OpenForm callaza_a_st, object callaza_a_oEntry)
+        {
+            DBDataSource callaza_l_lines = callaza_a_st.Form.DataSources.DBDataSources.Item(callaza_a_st.Lines);
+            int callaza_l_iLine = 0;
+            for (int i = 0; i < callaza_l_lines.Size; i++)
+            {
+                if (callaza_l_lines.GetValue("ItemCode", i).Trim() == "") continue;
+                Dictionary<string, object> callaza_l_values = CALLAZA_m_Record(callaza_l_lines, i);
+                callaza_l_values["DocEntry"] = callaza_a_oEntry;
+                callaza_l_values["LineNum"] = callaza_l_iLine++;
+                CALLAZA_m_Insert(callaza_a_st.Lines, callaza_l_values);
+            }
         }
 
         /// <summary>Combo 10000329 (Copy To): a new document of the chosen object type with this one's partner, header user fields and lines.</summary>
@@ -667,22 +675,13 @@ namespace CALLAZA.Host
         {
             SAPbouiCOM.Form callaza_l_f = callaza_a_st.Form;
             DBDataSource callaza_l_header = callaza_l_f.DataSources.DBDataSources.Item(callaza_a_st.Table);
-            DBDataSource callaza_l_lines = callaza_l_f.DataSources.DBDataSources.Item(callaza_a_st.Lines);
             string callaza_l_sEntry = callaza_l_header.GetValue("DocEntry", 0).Trim();
             try
             {
                 ((Matrix)callaza_l_f.Items.Item("38").Specific).FlushToDataSource();
                 CALLAZA_m_Update(callaza_a_st.Table, "DocEntry", callaza_l_sEntry, CALLAZA_m_Record(callaza_l_header, 0));
                 CALLAZA_m_Execute("DELETE FROM \"" + callaza_a_st.Lines + "\" WHERE \"DocEntry\" = @p0", callaza_l_sEntry);
-                int callaza_l_iLine = 0;
-                for (int i = 0; i < callaza_l_lines.Size; i++)
-                {
-                    if (callaza_l_lines.GetValue("ItemCode", i).Trim() == "") continue;
-                    Dictionary<string, object> callaza_l_values = CALLAZA_m_Record(callaza_l_lines, i);
-                    callaza_l_values["DocEntry"] = callaza_l_sEntry;
-                    callaza_l_values["LineNum"] = callaza_l_iLine++;
-                    CALLAZA_m_Insert(callaza_a_st.Lines, callaza_l_values);
-                }
+                CALLAZA_m_InsertLines(callaza_a_st, callaza_l_sEntry);
             }
             catch (Exception ex)
             {

@@ -631,8 +631,9 @@ namespace CALLAZA.INTRASTAT
                 // refreshed.
                 if (CALLAZA_GlobalVars.callaza_glo_FZHLA != "")
                 {
-                    // The stored conditions are appended to the base query, so the list keeps the
-                    // filter the user last applied.
+                    // The stored conditions are appended to the base query; the declaration list
+                    // clears them once it has used them, so the list is rebuilt without the filter the
+                    // user last applied (only conditions stored since then still apply).
                     CALLAZA_GlobalVars.callaza_glo_sSelect = CALLAZA_m_GetSelectFromXml(CALLAZA_p_AddOn.CALLAZA_p_SqlSourceDirectoryPath + "CALLAZA_FZHLA" + CALLAZA_p_AddOn.CALLAZA_p_SqlSourceExtension, 1) + CALLAZA_GlobalVars.callaza_glo_sConditions;
                     // The callaza_parameter1 placeholder is replaced by the message language of
                     // the add-on.

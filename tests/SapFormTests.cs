@@ -229,6 +229,17 @@ namespace CALLAZA.INTRASTAT.Tests
                 Assert.Contains("Client: Sales Order 1 updated.", s.Execute("press 139 1"));
                 Assert.Equal("A001 3 7.5", Value(s.Company, "SELECT \"ItemCode\" || ' ' || CAST(\"Quantity\" AS INTEGER) || ' '"
                     + " || TRIM(TRAILING '.' FROM TRIM(TRAILING '0' FROM U_CALLAZA_HMOT::text)) FROM \"RDR1\""));
+
+                // an item typed into its empty row gets its own fields, and the row added after it is empty
+                s.Execute("cell 139 38 1 2 A004");
+                string typed = s.Execute("show 139");
+                Assert.Contains("2 | A004 |  | Plywood sheet |", typed);
+                Assert.DoesNotContain("3 | A001", typed);
+                Assert.Contains("Client: Sales Order 1 updated.", s.Execute("press 139 1"));
+                Assert.Equal("A001 01012100,A004 44123100", Value(s.Company, "SELECT string_agg(\"ItemCode\" || ' ' || U_CALLAZA_KOD, ','"
+                    + " ORDER BY \"LineNum\") FROM \"RDR1\""));
+                s.Execute("cell 139 38 1 3 A002");
+                Assert.Contains("3 | A002 |  | Phone |", s.Execute("show 139"));
             });
         }
 

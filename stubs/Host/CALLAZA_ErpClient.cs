@@ -501,8 +501,14 @@ namespace CALLAZA.Host
             decimal callaza_l_dPer = CALLAZA_m_Number(Convert.ToString(callaza_l_dr[callaza_l_bSales ? "NumInSale" : "NumInBuy"], CultureInfo.InvariantCulture));
             CALLAZA_m_SetCell(callaza_l_m, "213", callaza_a_iRow, CALLAZA_m_Text(callaza_l_dPer == 0 ? 1 : callaza_l_dPer));
             CALLAZA_m_SetCell(callaza_l_m, "40", callaza_a_iRow, "O");
-            // the client keeps an empty row at the end for the next line
-            if (callaza_a_iRow == callaza_l_m.RowCount) callaza_l_m.AddRow(1);
+            // the client keeps an empty row at the end for the next line: bound to no record of the
+            // lines (a loaded document's current record is its first line)
+            if (callaza_a_iRow != callaza_l_m.RowCount) return;
+            DBDataSource callaza_l_lines = callaza_a_st.Form.DataSources.DBDataSources.Item(callaza_a_st.Lines);
+            int callaza_l_iOffset = callaza_l_lines.Offset;
+            callaza_l_lines.Offset = callaza_l_lines.Size;
+            callaza_l_m.AddRow(1);
+            callaza_l_lines.Offset = callaza_l_iOffset;
         }
 
         /// <summary>Button 1 in add mode: writes the header and the lines with an item; then a new document.</summary>

@@ -457,11 +457,11 @@ namespace CALLAZA.INTRASTAT
                     }
                     callaza_i_sTYPD = callaza_l_dNastavenia.Rows[0]["U_CALLAZA_TYPD"].ToString();
                     callaza_i_sANP = callaza_l_dNastavenia.Rows[0]["U_CALLAZA_ANP"].ToString();
-                    // LPP, LZV and LRH use int.Parse. An empty or non-numeric value throws, which
-                    // the silent catch below turns into an early return. Fields assigned before
-                    // the failing line keep their new values, and the rest keep their previous
-                    // values.
-                    callaza_i_iLPP = int.Parse(callaza_l_dNastavenia.Rows[0]["U_CALLAZA_LPP"].ToString());
+                    // LPP is read through CALLAZA_m_ParseInt, so an empty or non-numeric value
+                    // gives 0 and does not stop the later fields from loading. LZV and LRH use
+                    // int.Parse: an empty or non-numeric value throws, which the silent catch
+                    // below turns into an early return.
+                    callaza_i_iLPP = CALLAZA_m_ParseInt(callaza_l_dNastavenia.Rows[0]["U_CALLAZA_LPP"].ToString());
                     callaza_i_sKPCS = callaza_l_dNastavenia.Rows[0]["U_CALLAZA_KPCS"].ToString();
                     
 

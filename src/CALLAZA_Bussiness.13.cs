@@ -385,9 +385,9 @@ namespace CALLAZA.INTRASTAT
 
                     this.callaza_i_sTYPD = dtNastavenia.Rows[0]["U_CALLAZA_TYPD"].ToString();
                     this.callaza_i_sANP = dtNastavenia.Rows[0]["U_CALLAZA_ANP"].ToString();
-                    // int.Parse throws on an empty or non-numeric LPP. The empty catch below then
-                    // leaves LPP and the later fields with their earlier values.
-                    this.callaza_i_iLPP = int.Parse(dtNastavenia.Rows[0]["U_CALLAZA_LPP"].ToString());
+                    // LPP is read through CALLAZA_m_ParseInt, so an empty or non-numeric value
+                    // does not stop the later fields from loading.
+                    this.callaza_i_iLPP = base.CALLAZA_m_ParseInt(dtNastavenia.Rows[0]["U_CALLAZA_LPP"].ToString());
                     this.callaza_i_sKPCS = dtNastavenia.Rows[0]["U_CALLAZA_KPCS"].ToString();
                     this._sDO = dtNastavenia.Rows[0]["U_CALLAZA_DO"].ToString();
                     this._sDP = dtNastavenia.Rows[0]["U_CALLAZA_DP"].ToString();

@@ -151,11 +151,12 @@ namespace CALLAZA.INTRASTAT
                 try
                 {
                     
-                    // The total is parsed as a decimal and then converted to the form's number
-                    // format before it is written.
+                    // The total is parsed as a decimal, formatted with the invariant culture (SQL
+                    // number format) and then converted to the form's number format before it is
+                    // written.
                     string callaza_l_sSql = _sSelectSUMH.Replace("callaza_parameter", CALLAZA_m_EscapeSql(a_sEOHLA));
                     decimal callaza_l_dSUMA = CALLAZA_m_ParseDecimal(CALLAZA_m_GetFirstValueFromRecord(callaza_l_sSql));
-                    CALLAZA_m_SetItemValue(a_sboForm, "CALLAZA_ESUMH", CALLAZA_m_ConvertNumberSqlToSap(callaza_l_dSUMA.ToString()));
+                    CALLAZA_m_SetItemValue(a_sboForm, "CALLAZA_ESUMH", CALLAZA_m_ConvertNumberSqlToSap(callaza_l_dSUMA.ToString(System.Globalization.CultureInfo.InvariantCulture)));
                 }
                 catch (Exception ex)
                 {

@@ -257,7 +257,8 @@ namespace CALLAZA.INTRASTAT
                 if(callaza_l_sRate != "")
                 {
                     // The form value is converted from SAP number format to SQL format before
-                    // parsing. The result is converted back to SAP format after rounding.
+                    // parsing. After rounding, the result is formatted with the invariant culture
+                    // (SQL number format) and converted back to SAP format.
                     string callaza_l_sSumf = CALLAZA_m_ConvertNumberSapToSql(CALLAZA_m_GetItemValue(callaza_a_sboForm, "CALLAZA_ESUMF").ToString());
 
                     decimal callaza_l_dSumsNew;
@@ -275,7 +276,7 @@ namespace CALLAZA.INTRASTAT
                     // Rounding happens only after the conversion, to callaza_a_iSumDec decimals,
                     // so the rate is never rounded on its own.
                     callaza_l_dSumsNew = CALLAZA_m_ZaokruhliMatematicky(callaza_l_dSumsNew, callaza_a_iSumDec);
-                    callaza_l_sSumsNew = CALLAZA_m_ConvertNumberSqlToSap(callaza_l_dSumsNew.ToString());
+                    callaza_l_sSumsNew = CALLAZA_m_ConvertNumberSqlToSap(callaza_l_dSumsNew.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 }
             }
             catch(Exception ecf_oException)
@@ -314,7 +315,7 @@ namespace CALLAZA.INTRASTAT
                         callaza_l_dSumsNew = CALLAZA_m_ParseDecimal(callaza_l_sSumf) / CALLAZA_m_ParseDecimal(callaza_l_sRate);
                     }
                     callaza_l_dSumsNew = CALLAZA_m_ZaokruhliMatematicky(callaza_l_dSumsNew, callaza_a_iSumDec);
-                    callaza_l_sSumsNew = CALLAZA_m_ConvertNumberSqlToSap(callaza_l_dSumsNew.ToString());
+                    callaza_l_sSumsNew = CALLAZA_m_ConvertNumberSqlToSap(callaza_l_dSumsNew.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 }
             }
             catch(Exception ecf_oException)

@@ -323,9 +323,9 @@ namespace CALLAZA.INTRASTAT
                     // rounded to callaza_a_iSumDec places. For example, 2540.456 rounded to 2
                     // places gives 2540.46.
                     dSumS = CALLAZA_m_ZaokruhliMatematicky(dSumS, callaza_a_iSumDec);
-                    // dSumS.ToString() follows the current culture, and the result is then
+                    // dSumS is formatted with the invariant culture, and the result is then
                     // converted back to the form's number format for display.
-                    result = CALLAZA_m_ConvertNumberSqlToSap(dSumS.ToString());
+                    result = CALLAZA_m_ConvertNumberSqlToSap(dSumS.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 }
             }
             catch (Exception exc)
@@ -366,7 +366,7 @@ namespace CALLAZA.INTRASTAT
                         dSumS = CALLAZA_m_ParseDecimal(sSumF) / CALLAZA_m_ParseDecimal(sKurz);
                     }
                     dSumS = CALLAZA_m_ZaokruhliMatematicky(dSumS, callaza_a_iSumDec);
-                    result = CALLAZA_m_ConvertNumberSqlToSap(dSumS.ToString());
+                    result = CALLAZA_m_ConvertNumberSqlToSap(dSumS.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 }
             }
             catch (Exception exc)

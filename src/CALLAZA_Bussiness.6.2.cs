@@ -709,16 +709,15 @@ namespace CALLAZA.INTRASTAT
 							string sToReplace = callaza_l_sCallazaTmp.Substring(2);
 							// Only the single character after "%" is used as the index, so "%12x"
 							// replaces "%par1%" with "2x".
-							callaza_l_sTmp = callaza_l_sTplMsg.Replace(callaza_l_sPar, sToReplace);
+							callaza_l_sTplMsg = callaza_l_sTplMsg.Replace(callaza_l_sPar, sToReplace);
 						}
 						else
 						{
 							callaza_l_sTmp = callaza_l_sCallazaTmp;
 						}
 
-						// The %-branch returns the whole template with the substitution applied,
-						// and that result is then appended to the template, so the text before the
-						// placeholder appears twice in the output.
+						// The %-branch applies the substitution to the template in place and
+						// leaves nothing further to append.
 						callaza_l_sTplMsg = callaza_l_sTplMsg + callaza_l_sTmp;
 					}
 

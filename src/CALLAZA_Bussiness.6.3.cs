@@ -186,9 +186,9 @@ namespace CALLAZA.INTRASTAT
                     {
                         if (myarr[i] != "")
                         {
-                            // Hashtable.Add throws on a repeated key. For example, "A|A" ends up
-                            // in the catch below, which shows the message and returns "".
-                            a_htTmp.Add(myarr[i], "");
+                            // A repeated key is stored once. For example, "A|A" gives the
+                            // single key A.
+                            a_htTmp[myarr[i]] = "";
                         }
                     }
                     odfx_lcl_sRet = m_SetValueFZPOB(a_htTmp);

@@ -436,7 +436,9 @@ namespace CALLAZA.INTRASTAT
                     base.CALLAZA_p_SboApplication.MessageBox(CALLAZA_Lang.CALLAZA_m_GetErrMsgBusiness(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "m_OverenieICDPH_06"), 1, CALLAZA_p_MessageOK, "", "");
                 }
             }
-            catch(Exception e) { throw new Exception(callaza_i_sFormName + ".m_ThreadOverenieICDPH:: " + e.Message ); }
+            // This runs on its own thread, where a rethrown exception would end the whole process;
+            // the error is shown in a message box instead.
+            catch(Exception e) { try { base.CALLAZA_p_SboApplication.MessageBox(callaza_i_sFormName + ".m_ThreadOverenieICDPH:: " + e.Message, 1, CALLAZA_p_MessageOK, "", ""); } catch { } }
             finally 
             {
                 base.CALLAZA_m_ReleaseDataTable(dtDataTable);

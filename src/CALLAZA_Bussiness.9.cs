@@ -444,7 +444,9 @@ namespace CALLAZA.INTRASTAT
 			}
 			catch (Exception excErr)
 			{
-				throw new Exception(callaza_i_sFormName + ".m_ThreadOverenieICDPH:: " + excErr.Message);
+				// This runs on its own thread, where a rethrown exception would end the whole
+				// process; the error is shown in a message box instead.
+				CALLAZA_p_SboApplication.MessageBox(callaza_i_sFormName + ".m_ThreadOverenieICDPH:: " + excErr.Message, 1, CALLAZA_p_MessageOK);
 			}
 			finally
 			{

@@ -150,6 +150,24 @@ namespace CALLAZA.INTRASTAT.Tests
             }
         }
 
+        // The check of a new declaration that is not saved yet fails in its thread: the error is shown and
+        // the program goes on.
+        [Fact]
+        public void TheVatCheckOfAnUnsavedDeclarationShowsItsErrorAndTheProgramGoesOn()
+        {
+            using (var s = TestSession.Start())
+            {
+                Seed(s, "1");
+                Assert.Contains("Form opened: CALLAZA_FDHLU", s.Execute("menu CALLAZA_IS_Odoslanie"));
+                s.Execute("answer 1");
+                s.Execute("press CALLAZA_FDHLU CALLAZA_BKIP");
+                var watch = Stopwatch.StartNew();
+                while (!s.Output.ToString().Contains("m_ThreadOverenieICDPH::") && watch.ElapsedMilliseconds < 20000) System.Threading.Thread.Sleep(50);
+                Assert.Contains("MessageBox: CALLAZA_Bussiness.m_ThreadOverenieICDPH:: ", s.Output.ToString());
+                Assert.Contains("CALLAZA_BKIP [button] \"Verify VAT IDs\"\n", s.Execute("show CALLAZA_FDHLU").Replace("\r\n", "\n"));
+            }
+        }
+
         // Job: the branches ticked in the branch filter go back to the declaration, which keeps them; the
         // filter lists the enabled branches of the user, and confirming it with none ticked sets no filter.
         [Fact]

@@ -129,7 +129,9 @@ namespace CALLAZA.INTRASTAT
 			}
 			catch (Exception ex)
 			{
-				throw ex;
+				// This runs on a worker thread, where a rethrown exception would end the whole
+				// process; the error is shown in a message box instead.
+				CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(ex.Message);
 			}
 			finally
 			{
@@ -217,7 +219,7 @@ namespace CALLAZA.INTRASTAT
 			}
 			catch (Exception ex)
 			{
-				throw ex;
+				CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(ex.Message);
 			}
 			finally
 			{
@@ -249,7 +251,7 @@ namespace CALLAZA.INTRASTAT
 			}
 			catch (Exception ex)
 			{
-				throw ex;
+				CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(ex.Message);
 			}
 			finally
 			{
@@ -307,7 +309,7 @@ namespace CALLAZA.INTRASTAT
 			{
 				// The auto-open flag is set even on failure.
 				CALLAZA_GlobalVars.callaza_FZHLA_AutoOpen = true;
-				throw ex;
+				CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(ex.Message);
 			}
 			finally
 			{

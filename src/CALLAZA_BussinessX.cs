@@ -550,7 +550,9 @@ public partial class CALLAZA_Bussiness : CALLAZA.Base.Bussiness.CALLAZA_Bussines
 		}
 		catch (Exception callaza_error)
 		{
-			throw callaza_error;
+			// This runs on a worker thread, where a rethrown exception would end the whole process;
+			// the error is shown in a message box instead.
+			CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_error.Message, 1, "", "", "");
 		}
 		finally
 		{
@@ -651,7 +653,7 @@ public partial class CALLAZA_Bussiness : CALLAZA.Base.Bussiness.CALLAZA_Bussines
 		}
 		catch (Exception callaza_error)
 		{
-			throw callaza_error;
+			CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_error.Message, 1, "", "", "");
 		}
 		finally
 		{
@@ -683,7 +685,7 @@ public partial class CALLAZA_Bussiness : CALLAZA.Base.Bussiness.CALLAZA_Bussines
 		}
 		catch (Exception callaza_error)
 		{
-			throw callaza_error;
+			CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_error.Message, 1, "", "", "");
 		}
 		finally
 		{

@@ -308,10 +308,7 @@ namespace CALLAZA.INTRASTAT
 						// matching entry exists, and only then is the insert allowed.
 						int iExist = CALLAZA_m_ParseInt(sRecord);
 
-						if (callaza_i_clsFZCIS != null && iExist == 0)
-						{
-							isSave = true;
-						}
+						isSave = callaza_i_clsFZCIS != null && iExist == 0;
 
 						if (isSave)
 						{

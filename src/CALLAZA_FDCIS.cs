@@ -349,10 +349,8 @@ namespace CALLAZA.INTRASTAT
                         string callaza_l_sPocet = CALLAZA_p_Bussiness.CALLAZA_m_GetFirstValueFromRecord(callaza_l_sSelect);
                         int callaza_l_iPocetExistujicichRadku = CALLAZA_m_ParseInt(callaza_l_sPocet);
 
-                        if ((callaza_i_clsFZCIS != null) && (callaza_l_iPocetExistujicichRadku == 0))
-                        {
-                            callaza_l_bTest = true;
-                        }
+                        // Every list kind, OCK included, is saved only when no matching row exists.
+                        callaza_l_bTest = (callaza_i_clsFZCIS != null) && (callaza_l_iPocetExistujicichRadku == 0);
 
                         if (callaza_l_bTest)
                         {

@@ -186,6 +186,18 @@ namespace CALLAZA.INTRASTAT.Tests
                 Assert.Equal("0", Value(s.Company, "SELECT COUNT(*) FROM \"@CALLAZA_IOCK\" WHERE U_CALLAZA_KOD1 = 'GBP'"));
                 s.Execute("close CALLAZA_FDCIS");
 
+                // a new rate that starts on the day another rate of its currency starts is refused
+                s.Execute("press CALLAZA_FZCIS 6");
+                s.Execute("select CALLAZA_FDCIS CALLAZA_CKOD1 USD");
+                s.Execute("set CALLAZA_FDCIS CALLAZA_EKUR1 1.07");
+                s.Execute("set CALLAZA_FDCIS CALLAZA_EDAS1 01.01.24");
+                s.Execute("set CALLAZA_FDCIS CALLAZA_EDAE1 15.01.24");
+                shown = s.Execute("press CALLAZA_FDCIS 1");
+                Assert.Contains("MessageBox: This record exists already: it was not added.", shown);
+                Assert.DoesNotContain("Form closed", shown);
+                Assert.Equal("2", Value(s.Company, "SELECT COUNT(*) FROM \"@CALLAZA_IOCK\" WHERE U_CALLAZA_KOD1 = 'USD'"));
+                s.Execute("close CALLAZA_FDCIS");
+
                 // the February rate (row 1: the newest first) moved to the start of the January one
                 Assert.Contains("| 2 | USD | 1 | 1.09 | 01.02.2024 |", s.Execute("show CALLAZA_FZCIS"));
                 s.Execute("dblclick CALLAZA_FZCIS CALLAZA_MOCK Col0 1");

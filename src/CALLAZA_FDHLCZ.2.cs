@@ -650,7 +650,7 @@ namespace CALLAZA.INTRASTAT
                             if ((pVal.FormMode == 3) || (pVal.FormMode == 2))
                             {
                                 //hlasenie nie je oprava
-                                if (CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(CALLAZA_p_SboForm, "CALLAZA_CFC").ToString() == "N")
+                                if ((pVal.FormMode == 3) && (CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(CALLAZA_p_SboForm, "CALLAZA_CFC").ToString() == "N"))
                                 {
                                     //a) nulove hlasenie
                                     if (!CALLAZA_p_Bussiness.CALLAZA_m_TestNulovehoHlasenia(CALLAZA_p_SboForm))
@@ -678,7 +678,7 @@ namespace CALLAZA.INTRASTAT
                                 {
                                     //Od verzie B1 v 1.2f bolo zmienene spravanie programu 
                                     //..teraz je vynutene spustenie na complete testovaci program po kazdom savetu hlasenia
-                                    CALLAZA_m_ExecTest("0", false);
+                                    CALLAZA_m_ExecTest(CALLAZA_p_Items.get_Item("CALLAZA_CSH").CALLAZA_p_ValueConverted, false);
                                 }
                             }
                         }
@@ -1118,7 +1118,7 @@ namespace CALLAZA.INTRASTAT
 
                 if (_clsRes.CALLAZA_p_IsError == false)
                 {
-                    CALLAZA_m_ExecTest("0", false);
+                    CALLAZA_m_ExecTest(CALLAZA_p_Items.get_Item("CALLAZA_CSH").CALLAZA_p_ValueConverted, false);
                 }
                 //error updating record in Table
                 else { CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(_clsRes.CALLAZA_p_ErrorDescription, 1, "", "", ""); }
@@ -1250,7 +1250,8 @@ namespace CALLAZA.INTRASTAT
             }
             catch (Exception callaza_a_clsErr)
             {
-                throw callaza_a_clsErr;
+                try { CALLAZA_p_SboApplication.MessageBox(CALLAZA_p_FormName + ".CALLAZA_m_ThreadTlac: " + callaza_a_clsErr.Message, 1, "", "", ""); }
+                catch { }
             }
         }
 

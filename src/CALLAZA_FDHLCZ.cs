@@ -667,13 +667,13 @@ namespace CALLAZA.INTRASTAT
                         // Testovanie, Import, Kontrola integrity a Kumulovanie
                         if (this.CALLAZA_p_Bussiness.CALLAZA_m_BlokovaneHlasenie(this.CALLAZA_p_Items["CALLAZA_EBLK"].CALLAZA_p_ValueConverted) == false)
                         {
-                            // In add or update mode, a type "N" (nil) declaration is inserted only
-                            // when the nil-declaration test returns false, and the form then
-                            // switches to update mode. Other types are saved only after previous
-                            // declarations pass the test.
+                            // In add mode, a type "N" (nil) declaration is inserted only when the
+                            // nil-declaration test returns false, and the form then switches to
+                            // update mode. Other types, and a saved declaration in update mode, are
+                            // updated only after previous declarations pass the test.
                             if (pVal.FormMode == (Int32)BoFormMode.fm_ADD_MODE || pVal.FormMode == (Int32)BoFormMode.fm_UPDATE_MODE)
                             {
-                                if (this.CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_CFC").ToString() == "N")
+                                if (pVal.FormMode == (Int32)BoFormMode.fm_ADD_MODE && this.CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_CFC").ToString() == "N")
                                 {
                                     if (this.CALLAZA_p_Bussiness.CALLAZA_m_TestNulovehoHlasenia(this.CALLAZA_p_SboForm) == false)
                                     {
@@ -697,12 +697,13 @@ namespace CALLAZA.INTRASTAT
                             {
                                 if (pVal.FormMode == (Int32)BoFormMode.fm_OK_MODE)
                                 {
-                                    // In OK mode, pressing "1" only reruns the test. This happens
-                                    // for a type "O" declaration in state "R".
+                                    // In OK mode, pressing "1" only reruns the test, silently, in
+                                    // the processing mode of CALLAZA_CSH. This happens for a type
+                                    // "O" declaration in state "R".
                                     if (this.CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_CFC").ToString() == "O" &&
                                         this.CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_CSTAV").ToString() == "R")
                                     {
-                                        this.CALLAZA_m_ExecTest("0", false);
+                                        this.CALLAZA_m_ExecTest(this.CALLAZA_p_Items["CALLAZA_CSH"].CALLAZA_p_ValueConverted, false);
                                     }
                                 }
                             }
@@ -1204,9 +1205,9 @@ namespace CALLAZA.INTRASTAT
 
                 if (l_lclResult.CALLAZA_p_IsError == false)
                 {
-                    // A successful save runs a silent test ("0", false), so the stored state
-                    // reflects the new data.
-                    this.CALLAZA_m_ExecTest("0", false);
+                    // A successful save runs a silent test in the processing mode of
+                    // CALLAZA_CSH, so the stored state reflects the new data.
+                    this.CALLAZA_m_ExecTest(this.CALLAZA_p_Items["CALLAZA_CSH"].CALLAZA_p_ValueConverted, false);
                 }
                 else
                 {

@@ -576,7 +576,7 @@ namespace CALLAZA.INTRASTAT
                             //pri pridani
                             if (pVal.FormMode == (int)BoFormMode.fm_ADD_MODE || pVal.FormMode == (int)BoFormMode.fm_UPDATE_MODE)
                             {
-                                if (CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(CALLAZA_p_SboForm, "CALLAZA_CFC").ToString() == "N")
+                                if (pVal.FormMode == (int)BoFormMode.fm_ADD_MODE && CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(CALLAZA_p_SboForm, "CALLAZA_CFC").ToString() == "N")
                                 {
                                     if (!CALLAZA_p_Bussiness.CALLAZA_m_TestNulovehoHlasenia(CALLAZA_p_SboForm))
                                     {
@@ -599,7 +599,7 @@ namespace CALLAZA.INTRASTAT
                                     CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(CALLAZA_p_SboForm, "CALLAZA_CFC").ToString() == "O" &&
                                     CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(CALLAZA_p_SboForm, "CALLAZA_CSTAV").ToString() == "R")
                                 {
-                                    CALLAZA_m_ExecTest("0", false);
+                                    CALLAZA_m_ExecTest(this.CALLAZA_p_Items.Item("CALLAZA_CSH").CALLAZA_p_ValueConverted, false);
                                 }
                             }
                         }
@@ -1022,8 +1022,8 @@ namespace CALLAZA.INTRASTAT
 
                 if (!laCALLAZA_RecordResult.CALLAZA_p_IsError)
                 {
-                    // After a successful save the items are tested silently with type "0".
-                    CALLAZA_m_ExecTest("0", false);
+                    // After a successful save the items are tested silently in the processing mode of CALLAZA_CSH.
+                    CALLAZA_m_ExecTest(this.CALLAZA_p_Items.Item("CALLAZA_CSH").CALLAZA_p_ValueConverted, false);
                 }
                 else
                 {

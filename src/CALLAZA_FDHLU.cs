@@ -810,12 +810,12 @@ namespace CALLAZA.INTRASTAT
                             if (!this.CALLAZA_p_Bussiness.CALLAZA_m_BlokovaneHlasenie(this.CALLAZA_p_Items["CALLAZA_EBLK"].CALLAZA_p_ValueConverted))
                             {
 
-                                // In add or update mode, type "N" inserts a new header once the
-                                // zero-declaration test passes. Other types are updated only after
-                                // the previous-declarations test.
+                                // In add mode, type "N" inserts a new header once the
+                                // zero-declaration test passes. Other types, and a saved header in
+                                // update mode, are updated only after the previous-declarations test.
                                 if (pVal.FormMode == (int)BoFormMode.fm_ADD_MODE || pVal.FormMode == (int)BoFormMode.fm_UPDATE_MODE)
                                 {
-                                    if (this.CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_CFC").ToString() == "N")
+                                    if (pVal.FormMode == (int)BoFormMode.fm_ADD_MODE && this.CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_CFC").ToString() == "N")
                                     {
                                         if (!this.CALLAZA_p_Bussiness.CALLAZA_m_TestNulovehoHlasenia(this.CALLAZA_p_SboForm))
                                         {
@@ -835,11 +835,11 @@ namespace CALLAZA.INTRASTAT
                                 }
                                 else if (pVal.FormMode == (int)BoFormMode.fm_OK_MODE)
                                 {
-                                    // In OK mode, "1" reruns the check only for type "O" with
-                                    // status "R".
+                                    // In OK mode, "1" reruns the check silently, in the processing
+                                    // mode of CALLAZA_CSH, only for type "O" with status "R".
                                     if (this.CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_CFC").ToString() == "O" && this.CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_CSTAV").ToString() == "R")
                                     {
-                                        this.CALLAZA_m_ExecTest("0", false);
+                                        this.CALLAZA_m_ExecTest(this.CALLAZA_p_Items["CALLAZA_CSH"].CALLAZA_p_ValueConverted, false);
 
                                     }
                                 }
@@ -1417,10 +1417,11 @@ namespace CALLAZA.INTRASTAT
 
                 this.CALLAZA_p_FormDataSupply.CALLAZA_m_MoveFirst();
 
-                // A successful update reruns the check silently: code "0", no messages.
+                // A successful update reruns the check silently, in the processing mode of
+                // CALLAZA_CSH, with no messages.
                 if (!l_clsRecordResult.CALLAZA_p_IsError)
                 {
-                    this.CALLAZA_m_ExecTest("0", false);
+                    this.CALLAZA_m_ExecTest(this.CALLAZA_p_Items["CALLAZA_CSH"].CALLAZA_p_ValueConverted, false);
                 }
                 else
                 {

@@ -441,11 +441,12 @@ public class CALLAZA_FDHLZ : CALLAZA_Form
                         // OK mode (1) is handled by the branch below.
                         if (((SAPbouiCOM.ItemEvent)pVal).FormMode == 3 || ((SAPbouiCOM.ItemEvent)pVal).FormMode == 2)
                         {
-                            // FC "N" takes the insert path with the empty-report test, and the
-                            // form switches to update mode only if that test returns false. Every
-                            // other FC updates the existing header, but only after the
-                            // earlier-reports test passes.
-                            if (CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(base.CALLAZA_p_SboForm, "CALLAZA_CFC").ToString() == "N")
+                            // In add mode, FC "N" takes the insert path with the empty-report
+                            // test, and the form switches to update mode only if that test
+                            // returns false. Every other FC, and a saved report in update mode,
+                            // updates the existing header, but only after the earlier-reports
+                            // test passes.
+                            if (((SAPbouiCOM.ItemEvent)pVal).FormMode == 3 && CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(base.CALLAZA_p_SboForm, "CALLAZA_CFC").ToString() == "N")
                             {
                                 //Napni testovanie minulo hlasenie len pri ukladan je novy zaznam.
                                 if (!CALLAZA_p_Bussiness.CALLAZA_m_TestNulovehoHlasenia(base.CALLAZA_p_SboForm))

@@ -281,6 +281,30 @@ namespace CALLAZA.INTRASTAT.Tests
             }
         }
 
+        // A saved nil declaration changed and saved again is updated, not inserted a second time;
+        // a saved original is checked on "1" in the processing mode of its combo box.
+        [Theory]
+        [InlineData("SK", "1", "CALLAZA_FDHLU")]
+        [InlineData("CZ", "Y", "CALLAZA_FDHLCZ")]
+        public void SavingASavedDeclarationUpdatesItAndRunsTheCheckInItsProcessingMode(string country, string type, string form)
+        {
+            using (var s = TestSession.Start(country))
+            {
+                Unit(s, 1, type, type);
+                Settings(s, 1);
+                Declaration(s, 1, type, "D", "03", 2024, 1, "N", "R");
+                Declaration(s, 2, type, "D", "04", 2024, 1, "O", "R");
+                Run(s, "UPDATE \"@CALLAZA_IOHLA\" SET U_CALLAZA_SH = 'H' WHERE Code = '00000002'");
+                Open(s, 1);
+                s.Execute("select " + form + " CALLAZA_CSH P");
+                s.Execute("press " + form + " 1");
+                Assert.Equal("1|P", Value(s, "SELECT COUNT(*) || '|' || MAX(U_CALLAZA_SH) FROM \"@CALLAZA_IOHLA\" WHERE U_CALLAZA_MES = '03'"));
+                s.Execute("close " + form);
+                Open(s, 2);
+                Assert.Contains("sp_CALLAZA_IS_KontrolaPoloziekX does not exist", s.Execute("press " + form + " 1"));
+            }
+        }
+
         [Fact]
         public void ABlockedDeclarationRefusesItsItemsUntilItIsUnblocked()
         {

@@ -728,8 +728,9 @@ namespace CALLAZA.INTRASTAT
                     #endregion
                 }
             }
-            catch
+            catch (Exception callaza_l_err)
             {
+                this.CALLAZA_p_SboApplication.MessageBox(callaza_l_err.Message, 1, "", "", "");
             }
             base.CALLAZA_m_ITEM_PRESSED_BeforeActionTRUE(ref pVal, out BubbleEvent);
         }
@@ -1348,7 +1349,13 @@ namespace CALLAZA.INTRASTAT
             }
             catch (Exception callaza_l_err)
             {
-                throw callaza_l_err;
+                try
+                {
+                    this.CALLAZA_p_SboApplication.MessageBox(this.CALLAZA_p_FormName + ".CALLAZA_m_ThreadTlac: " + callaza_l_err.Message, 1, "", "", "");
+                }
+                catch
+                {
+                }
             }
         }
 
@@ -1404,6 +1411,7 @@ namespace CALLAZA.INTRASTAT
                 return;
             }
 
+            Boolean callaza_l_bFreeze = false;
             try
             {
                 if (this.CALLAZA_p_Bussiness.CALLAZA_m_TestPredoslychHlaseni(this.CALLAZA_p_SboForm))
@@ -1480,6 +1488,7 @@ namespace CALLAZA.INTRASTAT
                                     // refresh. The status bar is cleared after the import's
                                     // progress messages.
                                     this.CALLAZA_p_SboForm.Freeze(true);
+                                    callaza_l_bFreeze = true;
                                     this.CALLAZA_p_Bussiness.m_ImportX(
                                         callaza_l_sEOHLA1,
                                         CALLAZA_GlobalVars.callaza_glo_sGlobalTok,
@@ -1498,6 +1507,7 @@ namespace CALLAZA.INTRASTAT
                                             ref this._drcGridParam);
                                     this.CALLAZA_p_Bussiness.CALLAZA_m_TestKumulaciePoloziek(this.CALLAZA_p_SboForm);
                                     this.CALLAZA_p_SboForm.Freeze(false);
+                                    callaza_l_bFreeze = false;
                                     this.CALLAZA_p_SboForm.Update();
                                     this.CALLAZA_m_ModeOk();
                                     ((StatusBar)this.CALLAZA_p_SboApplication.StatusBar).SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_Error);
@@ -1514,6 +1524,11 @@ namespace CALLAZA.INTRASTAT
             }
             catch (Exception callaza_l_err)
             {
+                if (callaza_l_bFreeze)
+                {
+                    this.CALLAZA_p_SboForm.Freeze(false);
+                    this.CALLAZA_p_SboForm.Update();
+                }
                 this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_l_err.Message, 1, "", "", "");
             }
         }

@@ -875,7 +875,10 @@ namespace CALLAZA.INTRASTAT
 
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                this.CALLAZA_p_SboApplication.MessageBox(ex.Message, 1, "", "", "");
+            }
 
             // Odovzdaj udalost
             base.CALLAZA_m_ITEM_PRESSED_BeforeActionTRUE(ref pVal, out BubbleEvent);

@@ -599,9 +599,10 @@ public class CALLAZA_FDHLZ : CALLAZA_Form
                     break;
             }
         }
-        catch
+        catch (System.Exception ex)
         {
-            // Void.
+            // A failed save, delete or other button job is shown to the user.
+            CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(ex.Message, 1, "", "", "");
         }
 
         base.CALLAZA_m_ITEM_PRESSED_BeforeActionTRUE(ref pVal, out BubbleEvent);

@@ -1215,11 +1215,17 @@ namespace CALLAZA.INTRASTAT
                                 case "H":
                                     {
                                         CALLAZA_p_SboForm.Freeze(true);
-                                        CALLAZA_p_Bussiness.m_ImportX(ls_OHLA1, CALLAZA_GlobalVars.callaza_glo_sGlobalTok, this.CALLAZA_p_Items.Item("CALLAZA_CMES").CALLAZA_p_ValueConverted, this.CALLAZA_p_Items.Item("CALLAZA_CROK").CALLAZA_p_ValueConverted, CALLAZA_p_SboForm);
-                                        CALLAZA_p_Bussiness.m_RefreshGrid(CALLAZA_p_SboForm, ls_OHLA1, _sGrid, 1, ref _sboDataTable, ref _dtDataTable, ref _htGridMapping, ref _drcGridParam);
-                                        CALLAZA_p_Bussiness.CALLAZA_m_TestKumulaciePoloziek(CALLAZA_p_SboForm);
-                                        CALLAZA_p_SboForm.Freeze(false);
-                                        CALLAZA_p_SboForm.Update();
+                                        try
+                                        {
+                                            CALLAZA_p_Bussiness.m_ImportX(ls_OHLA1, CALLAZA_GlobalVars.callaza_glo_sGlobalTok, this.CALLAZA_p_Items.Item("CALLAZA_CMES").CALLAZA_p_ValueConverted, this.CALLAZA_p_Items.Item("CALLAZA_CROK").CALLAZA_p_ValueConverted, CALLAZA_p_SboForm);
+                                            CALLAZA_p_Bussiness.m_RefreshGrid(CALLAZA_p_SboForm, ls_OHLA1, _sGrid, 1, ref _sboDataTable, ref _dtDataTable, ref _htGridMapping, ref _drcGridParam);
+                                            CALLAZA_p_Bussiness.CALLAZA_m_TestKumulaciePoloziek(CALLAZA_p_SboForm);
+                                        }
+                                        finally
+                                        {
+                                            CALLAZA_p_SboForm.Freeze(false);
+                                            CALLAZA_p_SboForm.Update();
+                                        }
                                         base.CALLAZA_m_ModeOk();
                                         CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_None);
                                     }

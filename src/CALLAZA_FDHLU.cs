@@ -1673,15 +1673,21 @@ namespace CALLAZA.INTRASTAT
                                 {
                                     this.CALLAZA_p_SboForm.Freeze(true);
 
-                                    this.CALLAZA_p_Bussiness.m_ImportX(l_sEOHLA, CALLAZA_GlobalVars.callaza_glo_sGlobalTok, this.CALLAZA_p_Items["CALLAZA_CMES"].CALLAZA_p_ValueConverted, this.CALLAZA_p_Items["CALLAZA_CROK"].CALLAZA_p_ValueConverted, this.CALLAZA_p_SboForm);
+                                    // The form is unfrozen whether or not the import succeeds.
+                                    try
+                                    {
+                                        this.CALLAZA_p_Bussiness.m_ImportX(l_sEOHLA, CALLAZA_GlobalVars.callaza_glo_sGlobalTok, this.CALLAZA_p_Items["CALLAZA_CMES"].CALLAZA_p_ValueConverted, this.CALLAZA_p_Items["CALLAZA_CROK"].CALLAZA_p_ValueConverted, this.CALLAZA_p_SboForm);
 
-                                    this.CALLAZA_p_Bussiness.m_RefreshGrid(this.CALLAZA_p_SboForm, l_sEOHLA, _sGrid, 1, ref _sboDataTable, ref _dtDataTable, ref _htGridMapping, ref _drcGridParam);
+                                        this.CALLAZA_p_Bussiness.m_RefreshGrid(this.CALLAZA_p_SboForm, l_sEOHLA, _sGrid, 1, ref _sboDataTable, ref _dtDataTable, ref _htGridMapping, ref _drcGridParam);
 
-                                    this.CALLAZA_p_Bussiness.CALLAZA_m_TestKumulaciePoloziek(this.CALLAZA_p_SboForm);
+                                        this.CALLAZA_p_Bussiness.CALLAZA_m_TestKumulaciePoloziek(this.CALLAZA_p_SboForm);
+                                    }
+                                    finally
+                                    {
+                                        this.CALLAZA_p_SboForm.Freeze(false);
 
-                                    this.CALLAZA_p_SboForm.Freeze(false);
-
-                                    this.CALLAZA_p_SboForm.Update();
+                                        this.CALLAZA_p_SboForm.Update();
+                                    }
 
                                     CALLAZA_m_ModeOk();
 

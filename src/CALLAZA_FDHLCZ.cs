@@ -713,7 +713,8 @@ namespace CALLAZA.INTRASTAT
                         this.m_GetFZPOB();
                         break;
                     case "CALLAZA_HPob":
-                        // Ticking the checkbox opens the branch picker.
+                        // Ticking the checkbox opens the branch picker; unticking it clears the
+                        // filter and its stored codes.
                         if (((CheckBox)this.CALLAZA_p_Items[pVal.ItemUID].CALLAZA_p_SboCheckBox).Checked == true)
                         {
                             this.m_GetFZPOB();
@@ -722,6 +723,8 @@ namespace CALLAZA.INTRASTAT
                         {
                             this._sPob = "";
                             this._htPob.Clear();
+                            this.CALLAZA_p_Items["CALLAZA_EPob"].CALLAZA_p_ValueConverted = "";
+                            this.CALLAZA_p_Items["CALLAZA_EPob"].CALLAZA_p_ValueChanged = true;
                         }
                         break;
 

@@ -857,8 +857,8 @@ namespace CALLAZA.INTRASTAT
 
                     case "CALLAZA_HPob":
                         {
-                            // Unticking the branch box clears the selection, so the filter no
-                            // longer applies.
+                            // Unticking the branch box clears the selection and its stored
+                            // codes (EPob), so the filter no longer applies, now or after a save.
                             if ((this.CALLAZA_p_Items[pVal.ItemUID].CALLAZA_p_SboCheckBox as SAPbouiCOM.CheckBox).Checked)
                             {
                                 this.m_GetFZPOB();
@@ -867,6 +867,8 @@ namespace CALLAZA.INTRASTAT
                             {
                                 _sPob = "";
                                 _htPob.Clear();
+                                this.CALLAZA_p_Items["CALLAZA_EPob"].CALLAZA_p_ValueConverted = "";
+                                this.CALLAZA_p_Items["CALLAZA_EPob"].CALLAZA_p_ValueChanged = true;
                             }
 
                             break;

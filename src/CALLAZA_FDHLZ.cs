@@ -585,8 +585,8 @@ public class CALLAZA_FDHLZ : CALLAZA_Form
                     this.m_GetFZPOB();
                     break;
                 case "CALLAZA_HPob":
-                    // Unticking clears the branch filter at once. Ticking opens the picker, and
-                    // the result is applied on the next activation.
+                    // Unticking clears the branch filter and its stored codes at once. Ticking
+                    // opens the picker, and the result is applied on the next activation.
                     if(base.CALLAZA_p_Items[((SAPbouiCOM.ItemEvent)pVal).ItemUID].CALLAZA_p_SboCheckBox.Checked == true)
                     {
                         this.m_GetFZPOB();
@@ -595,6 +595,8 @@ public class CALLAZA_FDHLZ : CALLAZA_Form
                     {
                         this._sPob = "";
                         this._htPob.Clear();
+                        base.CALLAZA_p_Items["CALLAZA_EPob"].CALLAZA_p_ValueConverted = "";
+                        base.CALLAZA_p_Items["CALLAZA_EPob"].CALLAZA_p_ValueChanged = true;
                     }
                     break;
             }

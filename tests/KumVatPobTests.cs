@@ -208,6 +208,30 @@ namespace CALLAZA.INTRASTAT.Tests
             }
         }
 
+        // Job: unticking the branch filter drops the chosen branches, so the saved declaration has none.
+        [Theory]
+        [InlineData("1", "CALLAZA_FDHLU", "CALLAZA_FDPOLU")]
+        [InlineData("2", "CALLAZA_FDHLZ", "CALLAZA_FDPOLZ")]
+        public void UntickingTheBranchFilterSavesTheDeclarationWithoutBranches(string type, string form, string lines)
+        {
+            using (var s = TestSession.Start())
+            {
+                Seed(s, type);
+                Run(s, "UPDATE \"OADM\" SET \"EnableBranches\" = 'Y'");
+                Run(s, "INSERT INTO \"OBPL\" (\"BPLId\", \"BPLName\", \"City\", \"Disabled\") VALUES (1, 'Bratislava', 'Bratislava', 'N')");
+                Run(s, "INSERT INTO \"USR6\" (\"UserCode\", \"BPLId\") VALUES ('manager', 1)");
+                s.Execute("menu CALLAZA_IS_Prijatie");
+                s.Execute("press " + form + " CALLAZA_BPob");
+                s.Execute("cell CALLAZA_FZPOB CALLAZA_M Col7 1 Y");
+                s.Execute("press CALLAZA_FZPOB CALLAZA_B1");
+                Assert.Contains("CALLAZA_EPob [edit] = \"1\"", s.Execute("show " + form));
+                s.Execute("press " + form + " CALLAZA_HPob");
+                Assert.Contains("CALLAZA_HPob [check_box] [ ]", s.Execute("show " + form));
+                Assert.Contains("Form opened: " + lines, s.Execute("press " + form + " 5"));
+                Assert.Equal("", Values(s, "SELECT U_CALLAZA_POB FROM \"@CALLAZA_IOHLA\""));
+            }
+        }
+
         // Job: a saved declaration keeps its branch filter when it is reopened from the list and updated.
         [Fact]
         public void TheBranchFilterOfASavedDeclarationSurvivesAnUpdate()

@@ -282,11 +282,14 @@ public class CALLAZA_FDHLZ : CALLAZA_Form
                this.callaza_i_bCanceledGET = false;
             }
 
-            // Both entries are reset after every activation, whether or not anything ran, so a
-            // later activation cannot repeat an operation. The keys stay present because the
-            // switch above calls ToString on them.
-            this._htParamGET["code"] = "";
-            this._htParamGET["value"] = "";
+            // Both entries are reset after every activation once the dialog is closed, whether or
+            // not anything ran, so a later activation cannot repeat an operation. The keys stay
+            // present because the switch above calls ToString on them.
+            if (this.callaza_i_bActivatedGET == false)
+            {
+                this._htParamGET["code"] = "";
+                this._htParamGET["value"] = "";
+            }
         }
         catch
         {

@@ -235,6 +235,8 @@ namespace CALLAZA.INTRASTAT.Tests
                 Assert.DoesNotContain("MessageBox", output);
 
                 s.Execute("press CALLAZA_FDHLZ 6");
+                // a click on the declaration while the dialog is open keeps the pending operation
+                s.Execute("click CALLAZA_FDHLZ CALLAZA_MHLZ Col2 1");
                 s.Execute("press CALLAZA_FDGET CALLAZA_OTK3");
                 s.Execute("answer 2");
                 output = s.Execute("press CALLAZA_FDGET CALLAZA_BDO");

@@ -148,8 +148,8 @@ namespace CALLAZA.INTRASTAT
         protected override void CALLAZA_m_FORM_CLOSE_BeforeActionTRUE(ref ItemEvent pVal, out bool BubbleEvent)
         {
 
-            // Closing is blocked while the file-dialog thread runs. The flag is set only by that
-            // thread; the import thread does not set it.
+            // Closing is blocked while the file-dialog thread or the import thread runs. Both
+            // set the flag.
             BubbleEvent = !callaza_i_bThread;
             if (BubbleEvent)
             {
@@ -248,6 +248,7 @@ namespace CALLAZA.INTRASTAT
                 if (CALLAZA_m_CreateLog(callaza_i_sLogFile == ""))
                 {
                     Thread tImportCodeList = new Thread(new ThreadStart(CALLAZA_m_ThreadImportCodeList));
+                    callaza_i_bThread = true;
                     tImportCodeList.Start();
                 }
             }
@@ -292,8 +293,9 @@ namespace CALLAZA.INTRASTAT
                         callaza_l_dsXXXX.ReadXml(callaza_l_sInputFile);
 
                         // If the file lacks either table, the needed columns or any CodeList row,
-                        // no message is shown and the ready flag stays true. Only the CLC or
-                        // Version taken from the first CodeList row can stop the import here.
+                        // the ready flag is cleared. The CLC or Version taken from the first
+                        // CodeList row can also stop the import here.
+                        callaza_l_bReady = false;
                         if (callaza_l_dsXXXX.Tables.Contains("CodeList") && callaza_l_dsXXXX.Tables.Contains("SubCodeList"))
                         {
 
@@ -302,6 +304,7 @@ namespace CALLAZA.INTRASTAT
                                 if (callaza_l_dsXXXX.Tables["CodeList"].Rows.Count > 0)
                                 {
 
+                                    callaza_l_bReady = true;
                                     string callaza_l_sLocalization = callaza_l_dsXXXX.Tables["CodeList"].Rows[0]["CLC"].ToString();
                                     callaza_l_sVersionXML = callaza_l_dsXXXX.Tables["CodeList"].Rows[0]["Version"].ToString();
 
@@ -584,6 +587,7 @@ namespace CALLAZA.INTRASTAT
 
                 CALLAZA_m_CloseLog();
                 callaza_i_clsAddOn.CALLAZA_p_SboApplication.MetadataAutoRefresh = true;
+                callaza_i_bThread = false;
             }
 
         }

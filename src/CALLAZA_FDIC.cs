@@ -217,6 +217,7 @@ namespace CALLAZA.INTRASTAT
                 {
                     System.Threading.Thread pThread = null;
                     pThread = new System.Threading.Thread(new System.Threading.ThreadStart(CALLAZA_m_ThreadImportCodeList));
+                    callaza_i_bThread = true;
                     pThread.Start();
                 }
             }
@@ -252,6 +253,7 @@ namespace CALLAZA.INTRASTAT
                         callaza_l_dsTemp = new DataSet();
                         callaza_l_dsTemp.ReadXml(callaza_l_sXMLFile);
                         
+                        callaza_l_bStart = false;
                         if (callaza_l_dsTemp.Tables.Contains("CodeList") && callaza_l_dsTemp.Tables.Contains("SubCodeList"))
                         {
                             if (callaza_l_dsTemp.Tables["CodeList"].Columns.Contains("CLC") && callaza_l_dsTemp.Tables["CodeList"].Columns.Contains("Version"))
@@ -265,6 +267,7 @@ namespace CALLAZA.INTRASTAT
                                     {
                                         if (callaza_l_sCLVersion == callaza_i_clsAddOn.CALLAZA_p_CompanyCLVersionReq)
                                         {
+                                            callaza_l_bStart = true;
 
                                             callaza_l_sXSDFile = callaza_i_clsAddOn.CALLAZA_p_SchemaDirectoryPath + "CodeList_" + callaza_i_clsAddOn.CALLAZA_p_MainAddOn.CALLAZA_p_CLCReq + callaza_i_clsAddOn.CALLAZA_p_SchemaExtension; 
                                             callaza_l_dsTemp.Dispose();
@@ -484,6 +487,7 @@ namespace CALLAZA.INTRASTAT
                 }
                 CALLAZA_m_CloseLog();
                 callaza_i_clsAddOn.CALLAZA_p_SboApplication.MetadataAutoRefresh = true;
+                callaza_i_bThread = false;
             }
         }
 

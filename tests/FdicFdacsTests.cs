@@ -107,6 +107,23 @@ namespace CALLAZA.INTRASTAT.Tests
                 }
                 Assert.Equal("6", Value(s, "SELECT COUNT(*) FROM \"@CALLAZA_IOMJ\""));
                 Assert.Equal("1", Value(s, "SELECT COUNT(*) FROM \"@CALLAZA_IOMJ\" WHERE U_CALLAZA_KOD = 'own'"));
+
+                // a file without the list of its code lists is refused and the imported rows stay
+                string headerOnly = Path.Combine(Path.GetTempPath(), "code_list_header_" + Guid.NewGuid().ToString("N") + ".xml");
+                File.WriteAllText(headerOnly, "<CodeListFile><CodeList><CLC>SK</CLC><Version>1.0.0</Version></CodeList></CodeListFile>");
+                try
+                {
+                    s.Execute("menu CALLAZA_IS_ImportCL");
+                    s.Execute("set CALLAZA_FDIC CALLAZA_EC " + headerOnly);
+                    shown = ExecuteAndWaitFor(s, "press CALLAZA_FDIC 3", Failed);
+                    Assert.Contains("MessageBox: INTRASTAT: the code lists cannot be imported from this file.", shown);
+                    Assert.Equal("15", Value(s, "SELECT COUNT(*) FROM \"@CALLAZA_IOCS\""));
+                    s.Execute("press CALLAZA_FDIC 3");
+                }
+                finally
+                {
+                    File.Delete(headerOnly);
+                }
             }
         }
 

@@ -64,6 +64,8 @@ namespace CALLAZA.INTRASTAT
 
         #region Properties
 
+        private bool callaza_i_bNASOk;
+
         public CALLAZA_AddOn CALLAZA_p_AddOn
 		{
 			get { return callaza_i_clsAddOn; }
@@ -333,7 +335,11 @@ namespace CALLAZA.INTRASTAT
                             if (CALLAZA_p_SboForm.PaneLevel == 1)
                                 CALLAZA_m_AktualizujNastavenie(out BubbleEvent);
                             else if (CALLAZA_p_SboForm.PaneLevel == 2)
+                            {
+                                // A failed save cancels the OK, so the form stays in update mode.
                                 CALLAZA_m_DataManipulate();
+                                BubbleEvent = callaza_i_bNASOk;
+                            }
                         }
 					}
 					break;
@@ -649,6 +655,7 @@ namespace CALLAZA.INTRASTAT
 					else
 					{
 						CALLAZA_p_Items["CALLAZA_EONAS@"].CALLAZA_p_ValueConverted = callaza_l_sEONAS;
+						callaza_i_bNASOk = true;
 					}
 				}
 				else
@@ -683,6 +690,8 @@ namespace CALLAZA.INTRASTAT
 				CALLAZA_p_FormDataSupply.CALLAZA_m_RefreshDataSupply();
 				if (callaza_l_clsRecord.CALLAZA_p_IsError)
 					CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_l_clsRecord.CALLAZA_p_ErrorDescription, 1);
+				else
+					callaza_i_bNASOk = true;
 			}
 
 			catch (Exception exc)
@@ -724,6 +733,7 @@ namespace CALLAZA.INTRASTAT
 
 		private void CALLAZA_m_DataManipulate()
 		{
+			callaza_i_bNASOk = false;
 			try
 			{
 				if (CALLAZA_m_TestNAS())
@@ -874,7 +884,14 @@ namespace CALLAZA.INTRASTAT
 				callaza_i_bThread = true;
 
 				string callaza_l_sDir = CALLAZA_p_AddOn.CALLAZA_m_FolderBrowserDialog(System.Environment.SpecialFolder.Desktop, CALLAZA_p_Items["CALLAZA_LOUT"].CALLAZA_p_SboStaticText.Caption);
-				CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(CALLAZA_p_SboForm, "CALLAZA_EOUT", callaza_l_sDir);
+				// An empty result means the dialog was cancelled, and the form is left unchanged.
+				// A chosen folder is marked changed and update mode is switched on for OK.
+				if (callaza_l_sDir != "")
+				{
+					CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(CALLAZA_p_SboForm, "CALLAZA_EOUT", callaza_l_sDir);
+					CALLAZA_p_Items["CALLAZA_EOUT"].CALLAZA_p_ValueChanged = true;
+					CALLAZA_m_ModeUpdate();
+				}
 			}
 			catch (Exception exc)
 			{

@@ -83,6 +83,10 @@ namespace CALLAZA.INTRASTAT.Tests
                 Assert.Contains("Dialog result: " + folder, s.Execute("press CALLAZA_FDNAS CALLAZA_BOUT"));
                 s.Execute("press CALLAZA_FDNAS 1");
                 Assert.Equal(folder, Value(s, "SELECT U_CALLAZA_OUT FROM \"@CALLAZA_INAS\""));
+                // a cancelled dialog leaves the folder as it is
+                s.Host.Settings.DialogPath = "";
+                s.Execute("press CALLAZA_FDNAS CALLAZA_BOUT");
+                Assert.Contains("CALLAZA_EOUT [edit] = \"" + folder + "\"", s.Execute("show CALLAZA_FDNAS"));
             }
         }
 
@@ -99,6 +103,9 @@ namespace CALLAZA.INTRASTAT.Tests
                 s.Execute("select CALLAZA_FDNAS CALLAZA_CSH H");
                 s.Execute("press CALLAZA_FDNAS CALLAZA_HAZV");
                 Assert.Contains("CALLAZA_HAZV [check_box] [x]", s.Execute("show CALLAZA_FDNAS"));
+                // VEDL is kept only with ANP
+                s.Execute("press CALLAZA_FDNAS CALLAZA_HVEDL");
+                Assert.Contains("CALLAZA_HVEDL [check_box] [ ]", s.Execute("show CALLAZA_FDNAS"));
                 // another mode takes the restriction off and locks it
                 s.Execute("select CALLAZA_FDNAS CALLAZA_CSH S");
                 Assert.Contains("CALLAZA_HAZV [check_box] [ ] \"Restrict the import (mode H only)\" disabled", s.Execute("show CALLAZA_FDNAS"));
@@ -166,6 +173,7 @@ namespace CALLAZA.INTRASTAT.Tests
                 s.Execute("press CALLAZA_FDNAS CALLAZA_BDIR");
                 Assert.Contains("MessageBox: Save the settings first (OK)", s.Execute("press CALLAZA_FDNAS CALLAZA_BDIRZ"));
                 Assert.Contains("MessageBox: Fill in the required fields:\r\nReporting unit\r\nContact person [1:Ok]", s.Execute("press CALLAZA_FDNAS 1"));
+                Assert.Contains("mode=UPDATE", s.Execute("show CALLAZA_FDNAS"));
                 Assert.Equal("0", Value(s, "SELECT COUNT(*) FROM \"@CALLAZA_IONAS\""));
             }
         }

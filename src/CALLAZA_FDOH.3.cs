@@ -714,7 +714,14 @@ namespace CALLAZA.INTRASTAT
                         break;
                 }
             }
-            catch { }
+            catch (Exception e)
+            {
+                if (pVal.ItemUID == "1" && pVal.FormMode == (int)BoFormMode.fm_UPDATE_MODE)
+                {
+                    callaza_i_sPriznak = "U";
+                    this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(e.Message, 1, "", "", "");
+                }
+            }
 
             base.CALLAZA_m_ITEM_PRESSED_BeforeActionTRUE(ref pVal, out BubbleEvent);
         }

@@ -686,9 +686,9 @@ namespace CALLAZA.INTRASTAT
 
                                 if (callaza_l_sIDPolozkyOH != "")
                                 {
-                                    // The deletion rebuilds the changed-row list with every row.
-                                    // The deleted row's index is then taken out of that rebuilt
-                                    // list.
+                                    // The deletion rebuilds the changed-row list with every
+                                    // remaining row and clears the row field, so no index is then
+                                    // taken out of that rebuilt list.
                                     CALLAZA_m_VymazaniePolozkyOpravnehoHlasenia(callaza_l_sIDPolozkyOH);
                                     if (callaza_FDOH_alRowsChanged.Contains(callaza_i_iRowOH))
                                     {
@@ -715,7 +715,16 @@ namespace CALLAZA.INTRASTAT
                         break;
                 }
             }
-            catch { }
+            catch (Exception callaza_l_exc)
+            {
+                // An error while saving or checking keeps the form in update mode, as a failed
+                // check does; the error is shown.
+                if (pVal.ItemUID == "1" && pVal.FormMode == ((int)SAPbouiCOM.BoFormMode.fm_UPDATE_MODE))
+                {
+                    callaza_i_sPriznak = "U";
+                }
+                CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_l_exc.Message, 1);
+            }
 
             base.CALLAZA_m_ITEM_PRESSED_BeforeActionTRUE(ref pVal, out BubbleEvent);
         }
@@ -838,14 +847,15 @@ namespace CALLAZA.INTRASTAT
                 {
                     // Row numbers shift after a delete, so every remaining row is marked as
                     // changed.
+                    CALLAZA_m_RefreshTOH();
+                    CALLAZA_m_RefreshMOH();
                     callaza_FDOH_alRowsChanged.Clear();
                     int callaza_l_iRows = ((SAPbouiCOM.Matrix)this.CALLAZA_p_SboForm.Items.Item(this.callaza_i_sMatrixOH).Specific).RowCount;
                     for (int i = 1; i <= callaza_l_iRows; i++)
                     {
                         callaza_FDOH_alRowsChanged.Add(i);
                     }
-                    CALLAZA_m_RefreshTOH();
-                    CALLAZA_m_RefreshMOH();
+                    callaza_i_iRowOH = 0;
                 }
             }
             catch (Exception callaza_l_exc) { throw callaza_l_exc; }

@@ -104,6 +104,8 @@ public CALLAZA_Bussiness            CALLAZA_p_Bussiness         { get { return C
 public String CALLAZA_p_IdPOLU { get { return callaza_i_sIdPOLU; } }
 
 public String CALLAZA_p_KodCiselnika {get { return callaza_i_sKodCiselnika; }}
+
+private Boolean callaza_i_bInsertOk = false;
 //-------------------------------------------------------------------------------------
 protected override void CALLAZA_m_FormLoadEvent()
 {
@@ -201,7 +203,7 @@ protected override void CALLAZA_m_FormLoadEvent()
             CALLAZA_m_ModeOk();
         }
     }
-    catch (Exception e){ }
+    catch (Exception e){ CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(e.Message); }
     finally { CALLAZA_p_Bussiness.CALLAZA_m_ReleaseDataTable(callaza_lv_dtData); }
 
     
@@ -413,9 +415,16 @@ protected override void CALLAZA_m_ITEM_PRESSED_BeforeActionTRUE(ref ItemEvent pV
                         if (CALLAZA_DEMO.CALLAZA_m_CheckDemo(this, CALLAZA_p_Bussiness, out callaza_lv_sKeyDemoDb))
                         {
                             CALLAZA_m_InsertPOL();
-                            // The form closes right after insert, so the refresh done by the
-                            // insert runs first.
-                            CALLAZA_p_SboForm.Close();
+                            // The form closes right after a successful insert, so the refresh
+                            // done by the insert runs first.
+                            if (callaza_i_bInsertOk)
+                            {
+                                CALLAZA_p_SboForm.Close();
+                            }
+                            else
+                            {
+                                callaza_i_sPriznak = "I";
+                            }
                         }
                         else
                         {
@@ -1002,6 +1011,7 @@ private void CALLAZA_m_InsertPOL()
 {
     try
     {
+        callaza_i_bInsertOk = false;
         String              callaza_lv_sPrimaryKeyValue      = "";
         // Creates the record and gets its primary key. The key must be on the form before the
         // field values are written with it.
@@ -1025,6 +1035,7 @@ private void CALLAZA_m_InsertPOL()
 
         //--Prepocita udaje na formulari
         CALLAZA_m_ModeOk();
+        callaza_i_bInsertOk = true;
         
 
         //--Refresh FDHLU

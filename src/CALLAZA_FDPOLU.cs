@@ -294,8 +294,10 @@ namespace CALLAZA.INTRASTAT
           base.CALLAZA_m_ModeOk();
         }
       }
-      catch
+      catch (Exception callaza_l_oException)
       {
+        // A failed setup is shown; the form still opens.
+        CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_l_oException.Message, 1, "", "", "");
       }
       finally
       {
@@ -304,7 +306,7 @@ namespace CALLAZA.INTRASTAT
       }
 
       // The base load event is called after the local setup on every path, because exceptions
-      // above are swallowed.
+      // above are caught and shown.
       base.CALLAZA_m_FormLoadEvent();
     }
 

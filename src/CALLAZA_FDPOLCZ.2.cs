@@ -397,9 +397,17 @@ namespace CALLAZA.INTRASTAT
                                 if (CALLAZA.INTRASTAT.CALLAZA_DEMO.CALLAZA_m_CheckDemo(this, CALLAZA_p_Bussiness, out callaza_t_sMessage))
                                 {
                                     CALLAZA_m_InsertPOL();
-                                    // The form closes right after the insert. Insert errors are
-                                    // shown as messages and do not stop the close.
-                                    CALLAZA_p_SboForm.Close();
+                                    // After a successful insert (the form is then in OK mode) the
+                                    // form closes. After a reported error it stays open in add
+                                    // mode with the entered data.
+                                    if (CALLAZA_p_SboForm.Mode == SAPbouiCOM.BoFormMode.fm_OK_MODE)
+                                    {
+                                        CALLAZA_p_SboForm.Close();
+                                    }
+                                    else
+                                    {
+                                        callaza_i_sPriznak = "I";
+                                    }
                                 }
                                 else
                                 {

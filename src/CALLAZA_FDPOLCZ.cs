@@ -459,9 +459,18 @@ namespace CALLAZA.INTRASTAT
                                 if (CALLAZA_DEMO.CALLAZA_m_CheckDemo(this, CALLAZA_p_Bussiness, out callaza_l_sMssErr))
                                 {
                                     CALLAZA_m_InsertPOL();
-                                    // After a successful insert the form closes. Closing also
-                                    // refreshes the parent through the close handler.
-                                    CALLAZA_p_SboForm.Close();
+                                    // After a successful insert (the form is then in OK mode) the
+                                    // form closes. Closing also refreshes the parent through the
+                                    // close handler. After a reported error it stays open in add
+                                    // mode with the entered data.
+                                    if (CALLAZA_p_SboForm.Mode == SAPbouiCOM.BoFormMode.fm_OK_MODE)
+                                    {
+                                        CALLAZA_p_SboForm.Close();
+                                    }
+                                    else
+                                    {
+                                        callaza_i_sPriznak = "I";
+                                    }
                                 }
                                 else
                                 {

@@ -576,9 +576,16 @@ namespace CALLAZA.INTRASTAT
                 if (CALLAZA_DEMO.CALLAZA_m_CheckDemo(this, CALLAZA_p_Bussiness, out callaza_l_sErrMsg))
                 {
                   CALLAZA_m_InsertPOL();
-                  // The form closes right after the insert, even if the insert reported an error
-                  // in a message box.
-                  base.CALLAZA_p_SboForm.Close();
+                  // The form closes after the insert only when the insert put it into OK mode.
+                  // After a reported error it stays open in add mode with the entered data.
+                  if (base.CALLAZA_p_SboForm.Mode == SAPbouiCOM.BoFormMode.fm_OK_MODE)
+                  {
+                    base.CALLAZA_p_SboForm.Close();
+                  }
+                  else
+                  {
+                    callaza_i_sPriznak = "I";
+                  }
                 }
                 else
                 {

@@ -66,6 +66,7 @@ namespace CALLAZA.INTRASTAT
 
         private string callaza_i_sIdPOLZ = "";
         private string callaza_i_sSumDec = "";
+        private bool callaza_i_bInserted = false;
         /// <summary>
         /// Stays false until the first date validation has run. That first validation does not
         /// trigger a currency conversion.
@@ -410,10 +411,19 @@ namespace CALLAZA.INTRASTAT
                                 // form returns to OK mode and the demo message is shown.
                                 if (CALLAZA.INTRASTAT.CALLAZA_DEMO.CALLAZA_m_CheckDemo(this, CALLAZA_p_Bussiness, out callaza_sMessageDemo))
                                 {
+                                    this.callaza_i_bInserted = false;
                                     this.CALLAZA_m_InsertPOL();
                                     // The form closes right after a successful insert. A failed
-                                    // insert shows its error from InsertPOL.
-                                    this.CALLAZA_p_SboForm.Close();
+                                    // insert shows its error from InsertPOL and the form stays
+                                    // open in add mode.
+                                    if (this.callaza_i_bInserted)
+                                    {
+                                        this.CALLAZA_p_SboForm.Close();
+                                    }
+                                    else
+                                    {
+                                        this.callaza_i_sPriznak = "I";
+                                    }
                                 }
                                 else
                                 {
@@ -939,6 +949,7 @@ namespace CALLAZA.INTRASTAT
                     }
                     else
                     {
+                        this.callaza_i_bInserted = true;
                         this.CALLAZA_m_ModeOk();
                         this.CALLAZA_m_RefreshFDHL(true);
                     }

@@ -144,7 +144,7 @@ namespace CALLAZA.INTRASTAT
             {
                 string l_sCurrentDate = "";
                 //-----------------------------------------------------------
-                switch (this.CALLAZA_p_ParentObject.GetType().FullName)
+                switch (this.CALLAZA_p_ParentObject != null ? this.CALLAZA_p_ParentObject.GetType().FullName : "")
                 {
                     case "CALLAZA.INTRASTAT.CALLAZA_SAPMENU":
                         //-----------------------------------------------------------

@@ -598,6 +598,9 @@ namespace CALLAZA.INTRASTAT
                                 this.callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.callaza_i_clsAddOn.CALLAZA_p_AddOnCode, this.callaza_i_sFormName, "CALLAZA_m_ImportPoloziekDokladov_04");
                                 if (this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(this.callaza_i_sErrMsg, 2, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageYes, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageNo) == 1)
                                 {
+                                    // Stopping here leaves only the lines tried so far to be
+                                    // counted below.
+                                    riadky = arrayPolozkyDokladov.IndexOf(riadok) + 1;
                                     break;
                                 }
                                 #endregion

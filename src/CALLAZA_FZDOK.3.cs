@@ -474,6 +474,8 @@ namespace CALLAZA.INTRASTAT
                                 callaza_i_sErrMsg = CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_ImportPoloziekDokladov_04");
                                 if (CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 2, CALLAZA_p_Bussiness.CALLAZA_p_MessageYes, CALLAZA_p_Bussiness.CALLAZA_p_MessageNo) == 1)
                                 {
+                                    // Only the lines tried so far are counted below.
+                                    iCount = alSelectedRows.IndexOf(iRowIndex) + 1;
                                     break;
                                 }
                             }

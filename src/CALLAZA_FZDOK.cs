@@ -497,15 +497,20 @@ namespace CALLAZA.INTRASTAT
                             {
                                 this.callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.callaza_i_clsAddOn.CALLAZA_p_AddOnCode, this.callaza_i_sFormName, "CALLAZA_m_ImportPoloziekDokladov_04");
                                 if (this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(this.callaza_i_sErrMsg, 2, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageYes, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageNo, "") == 1)
+                                {
+                                    // Stopping here leaves only the lines tried so far to be
+                                    // counted below.
+                                    iTemp = alResult.IndexOf(iItem) + 1;
                                     break;
+                                }
                             }
                         }
                     }
 
                     // Success is reported when nothing failed, or when more than one line was
-                    // selected and not all of them failed. For example, 3 selected with 1 failed
+                    // tried and not all of them failed. For example, 3 selected with 1 failed
                     // counts as success, while 1 of 1 or 3 of 3 failed does not. If the loop
-                    // stopped after 5 errors out of 10 lines, it still counts as success.
+                    // stopped after the first 5 of 10 lines failed, it does not count as success.
                     if ((iPocetError != 0 && (iTemp != 1 && iTemp != iPocetError)) || iPocetError == 0)
                     {
                         //	Správne prešiel import údajov

@@ -142,6 +142,12 @@ namespace CALLAZA.INTRASTAT
             {
                 throw (ex);
             }
+            finally
+            {
+                // Cleared also when the search fails, so the next search starts from an empty
+                // filter.
+                CALLAZA_GlobalVars.callaza_glo_sConditions = "";
+            }
         }
     }
 }

@@ -151,6 +151,12 @@ namespace CALLAZA.INTRASTAT
             {
                 throw Exc;
             }
+            finally
+            {
+                // Cleared also when the search fails, so the next search starts from an empty
+                // filter.
+                CALLAZA_GlobalVars.callaza_glo_sConditions = "";
+            }
         }
         #endregion
     }

@@ -306,6 +306,7 @@ namespace CALLAZA.INTRASTAT
                 CALLAZA_m_NastavSelect();
 
                 CALLAZA_p_Bussiness.CALLAZA_m_SetMatrixClear(this.CALLAZA_p_SboForm, "CALLAZA_MVZP");
+                callaza_i_iRow = 0;
                 CALLAZA_p_Bussiness.CALLAZA_m_SetMatrixFromDataSupply(this.CALLAZA_p_SboForm, "CALLAZA_MVZP", CALLAZA_GlobalVars.callaza_glo_sSelectFZVZP);
                 CALLAZA_p_Bussiness.CALLAZA_m_MatrixSelectionModeAuto(this.CALLAZA_p_SboForm, "CALLAZA_MVZP");
 

@@ -276,6 +276,8 @@ namespace CALLAZA.INTRASTAT
                 CALLAZA_m_NastavPremenne();
                 CALLAZA_m_NastavSelect();
                 CALLAZA_p_Bussiness.CALLAZA_m_SetMatrixClear(this.CALLAZA_p_SboForm, "CALLAZA_MVZP");
+                // The refilled list has no clicked row until the user clicks one again.
+                callaza_i_iRow = 0;
                 CALLAZA_p_Bussiness.CALLAZA_m_SetMatrixFromDataSupply(this.CALLAZA_p_SboForm, "CALLAZA_MVZP", CALLAZA_GlobalVars.callaza_glo_sSelectFZVZP);
                 CALLAZA_p_Bussiness.CALLAZA_m_MatrixSelectionModeAuto(this.CALLAZA_p_SboForm, "CALLAZA_MVZP");
                 ((SAPbouiCOM.Matrix)this.CALLAZA_p_Matrixes["CALLAZA_MVZP"].CALLAZA_p_SboMatrix).AutoResizeColumns();

@@ -160,11 +160,17 @@ namespace CALLAZA.INTRASTAT.Tests
                 Seed(s, "1", "A", "03", 2024, "EUR");
                 Run(s, "INSERT INTO \"@CALLAZA_IHLA3\" (Code, Name, U_CALLAZA_HLA3, U_CALLAZA_POP, U_CALLAZA_TYP, U_CALLAZA_TOK, U_CALLAZA_USER, U_CALLAZA_KOD, U_CALLAZA_CLST, U_CALLAZA_KPOV,"
                     + " U_CALLAZA_DOA, U_CALLAZA_DOB, U_CALLAZA_DP, U_CALLAZA_DOPR, U_CALLAZA_HMOT, U_CALLAZA_SUMF, U_CALLAZA_CURR, U_CALLAZA_DATF, U_CALLAZA_SUMS)"
-                    + " VALUES ('00000001', '00000001', 1, 'Laptops from Germany', '1', 'A', 'manager', '84713000', 'DE', 'CN', '1', '1', 'EXW', '3', 3, 900, 'EUR', DATE '2024-03-20', 900)");
+                    + " VALUES ('00000001', '00000001', 1, 'Laptops from Germany', '1', 'A', 'manager', '84713000', 'DE', 'CN', '1', '1', 'EXW', '3', 3, 900, 'EUR', DATE '2024-03-20', 900),"
+                    + " ('00000002', '00000002', 2, 'Phones from Germany', '1', 'A', 'manager', '85171300', 'DE', 'CN', '1', '1', 'EXW', '3', 1, 100, 'EUR', DATE '2024-03-20', 100)");
                 Open(s);
                 s.Execute("press CALLAZA_FDHLU 5");
                 Assert.Contains("Form opened: CALLAZA_FZVZP", s.Execute("press CALLAZA_FDPOLU 7"));
                 Assert.Contains("| Laptops from Germany | 84713000 | 1 | A | DE | 900 | EUR |", s.Execute("show CALLAZA_FZVZP"));
+                // a row clicked before a new search is no choice in the new list
+                s.Execute("click CALLAZA_FZVZP CALLAZA_MVZP Col1 2");
+                s.Execute("set CALLAZA_FZVZP CALLAZA_EPOP Laptops");
+                s.Execute("press CALLAZA_FZVZP 5");
+                Assert.Equal("", s.Execute("press CALLAZA_FZVZP 6"));
                 s.Execute("click CALLAZA_FZVZP CALLAZA_MVZP Col1 1");
                 Assert.Contains("Form closed: CALLAZA_FZVZP", s.Execute("press CALLAZA_FZVZP 6"));
                 string form = s.Execute("show CALLAZA_FDPOLU");

@@ -138,7 +138,9 @@ public partial class CALLAZA_ReportPDF
 	{
 		try
 		{
-			ReportDocument reportDocument = new ReportDocument();
+			// The report document is closed and released when this block ends, after the print or
+			// the export.
+			using ReportDocument reportDocument = new ReportDocument();
 			reportDocument.Load(callaza_a_sPathToRpt);
 			reportDocument.SetDataSource(callaza_a_dsDataSet);
 			reportDocument.PrintOptions.PaperSize = PaperSize.PaperA4;

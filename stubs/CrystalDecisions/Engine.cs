@@ -29,9 +29,9 @@ namespace CrystalDecisions.CrystalReports.Engine
     /// path; the report's name is the file name without extension. Until a data set is given, the report
     /// has one table, "Command", which stands for the report's own query on the database: logon info
     /// applied to it is recorded (the query itself is not run here). SetDataSource(DataSet) makes the
-    /// data set's tables the report's tables.
+    /// data set's tables the report's tables. Close unloads it; Dispose closes it.
     /// </summary>
-    public class ReportDocument
+    public class ReportDocument : IDisposable
     {
         /// <summary>Name of the table that stands for a report's own database query.</summary>
         public const string CommandTableName = "Command";
@@ -112,6 +112,18 @@ namespace CrystalDecisions.CrystalReports.Engine
             parameterFields.Clear();
             tables.Clear();
             tables.Add(new Table(this, CommandTableName, null));
+        }
+
+        public void Close()
+        {
+            IsLoaded = false;
+            dataSet = null;
+            tables.Clear();
+        }
+
+        public void Dispose()
+        {
+            Close();
         }
 
         /// <summary>Gives the report its data: the data set's tables become the report's tables.</summary>

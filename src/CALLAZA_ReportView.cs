@@ -66,6 +66,7 @@ public partial class CALLAZA_ReportView
 
 	public void CALLAZA_m_ShowReport(string callaza_a_sNameRpt, string callaza_a_sLocation, Hashtable callaza_a_htParams, DataSet callaza_a_dsInputData, bool callaza_a_bSetConnectionInfo, bool callaza_a_bSetDataSourceDataSet, string callaza_a_sFilePath)
 	{
+		ReportDocument reportDocument = null;
 		try
 		{
 			// The flag is read only here; table logon below is applied whatever its value.
@@ -81,7 +82,7 @@ public partial class CALLAZA_ReportView
 			// The path is folder + name + the add-on report extension, so a given folder must end
 			// with a separator.
 			callaza_a_sFile = (string.IsNullOrEmpty(callaza_a_sFilePath) ? (CALLAZA_p_AddOn.CALLAZA_p_RptDirectoryPath + callaza_a_sNameRpt + CALLAZA_p_AddOn.CALLAZA_p_RptExtension) : (callaza_a_sFilePath + callaza_a_sNameRpt + CALLAZA_p_AddOn.CALLAZA_p_RptExtension));
-			ReportDocument reportDocument = new ReportDocument();
+			reportDocument = new ReportDocument();
 			reportDocument.Load(callaza_a_sFile);
 			TableLogOnInfos tableLogOnInfos = new TableLogOnInfos();
 			TableLogOnInfo tableLogOnInfo = new TableLogOnInfo();
@@ -244,11 +245,16 @@ public partial class CALLAZA_ReportView
 		finally
 		{
 			// ShowDialog blocks, so this runs after the window closes or after a failure; the
-			// field is cleared for the next call.
+			// field is cleared for the next call, and the report document is closed and released.
 			if (callaza_i_crCrystalReportViewer != null)
 			{
 				callaza_i_crCrystalReportViewer.Dispose();
 				callaza_i_crCrystalReportViewer = null;
+			}
+			if (reportDocument != null)
+			{
+				reportDocument.Close();
+				reportDocument.Dispose();
 			}
 		}
 	}

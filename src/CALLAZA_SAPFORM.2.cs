@@ -256,12 +256,12 @@ namespace CALLAZA.INTRASTAT
                     }
                     else if (CALLAZA_p_AddOn.p_PickerParamDOC["Init"].ToString() == "IS_KOD_DOC")
                     {
-                        CALLAZA_p_AddOn.p_PickerParamPOL["Init"] = "";
+                        CALLAZA_p_AddOn.p_PickerParamDOC["Init"] = "";
                         this.m_HandleFormPickerSet("IS_KOD_DOC", ref pVal);
                     }
                     else if (CALLAZA_p_AddOn.p_PickerParamMAT["Init"].ToString() == "IS_KOD_MAT")
                     {
-                        CALLAZA_p_AddOn.p_PickerParamPOL["Init"] = "";
+                        CALLAZA_p_AddOn.p_PickerParamMAT["Init"] = "";
                         this.m_HandleFormPickerSet("IS_KOD_MAT", ref pVal);
                     }
                 }
@@ -283,10 +283,9 @@ namespace CALLAZA.INTRASTAT
                         this.m_RFH();
                     }
 
-                    // Mode 1 is skipped, so the cached form and matrix still point to the last
-                    // document activated in any other mode.
-                    if (callaza_i_alFormsToOperate.Contains(pVal.FormTypeEx) == true &&
-                        pVal.FormMode != 1)
+                    // The cached form and matrix are refreshed to the activated document in every
+                    // mode.
+                    if (callaza_i_alFormsToOperate.Contains(pVal.FormTypeEx) == true)
                     {
                         // FA vystaveny, FA prijata, DL vystaveny, DL prijaty,DB vystaveny,DB prijaty,PO vystavena
 

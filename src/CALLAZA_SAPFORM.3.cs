@@ -360,11 +360,10 @@ namespace CALLAZA.INTRASTAT
           //--------------------------------------------------------------------
           // Standardny form
           //--------------------------------------------------------------------
-          if (this.callaza_i_alFormsToOperate.Contains(pVal.FormTypeEx) &&
-              pVal.FormMode != (int)BoFormMode.fm_OK_MODE)
+          if (this.callaza_i_alFormsToOperate.Contains(pVal.FormTypeEx))
           {
-            // The document form, its UDF side form and matrix "38" are cached here. The other
-            // handlers use the last activated document, which is skipped in OK mode.
+            // The document form, its UDF side form and matrix "38" are cached here, in every
+            // mode. The other handlers use the last activated document.
             this.callaza_i_sboFormDoc = this.CALLAZA_p_SboApplication.Forms.Item(pVal.FormUID);
 
             //------------------------------------------------------------------

@@ -298,7 +298,7 @@ namespace CALLAZA.INTRASTAT
 
     /// <summary>
     /// Refreshes the cached document form, its UDF panel and its row matrix whenever a document
-    /// form that is not in OK mode gains focus. The other handlers work only on these cached
+    /// form gains focus, in any mode. The other handlers work only on these cached
     /// references.
     /// </summary>
     protected override void CALLAZA_m_FORM_ACTIVATE_BeforeActionFALSE(ref ItemEvent pVal, out bool BubbleEvent)
@@ -314,7 +314,7 @@ namespace CALLAZA.INTRASTAT
             m_RFH();
           }
 
-          if (callaza_i_alFormsToOperate.Contains(pVal.FormTypeEx) && pVal.FormMode != (int)BoFormMode.fm_OK_MODE)
+          if (callaza_i_alFormsToOperate.Contains(pVal.FormTypeEx))
           {
             callaza_i_sboFormDoc = CALLAZA_p_SboApplication.Forms.Item(pVal.FormUID);
 

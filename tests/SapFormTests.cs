@@ -4,6 +4,7 @@
 // partners, items and company settings.
 using System;
 using System.Globalization;
+using System.Text.RegularExpressions;
 using Xunit;
 using static CALLAZA.INTRASTAT.Tests.Db;
 
@@ -240,6 +241,26 @@ namespace CALLAZA.INTRASTAT.Tests
                     + " ORDER BY \"LineNum\") FROM \"RDR1\""));
                 s.Execute("cell 139 38 1 3 A002");
                 Assert.Contains("3 | A002 |  | Phone |", s.Execute("show 139"));
+            });
+        }
+
+        // Two orders open: a line changed in the saved one, which came to the front in OK mode, is
+        // handled in that order, not in the other one.
+        [Fact]
+        public void ALineChangedInASavedOrderBroughtToTheFrontIsHandledInThatOrder()
+        {
+            WithSettings("P", s =>
+            {
+                string first = Regex.Match(s.Execute("open 139"), "Form opened: (\\S+) 139 ").Groups[1].Value;
+                s.Execute("set 139 4 C001");
+                s.Execute("cell 139 38 1 1 A001");
+                Assert.Contains("Client: Sales Order 1 added.", s.Execute("press 139 1"));
+                string second = Regex.Match(s.Execute("open 139"), "Form opened: (\\S+) 139 ").Groups[1].Value;
+                Assert.Contains("Client: Sales Order 1 loaded.", s.Execute("menu 1288"));
+                s.Execute("cell " + first + " 38 1 1 A004");
+
+                s.Execute("cell " + second + " 38 11 1 3");
+                Assert.Contains("1 | A001 |  | Horse |  | 3 |  | 1 | O | Intrastat | 01012100 | p/st | DE | 01 |  | 7.5 | 6", s.Execute("show " + second));
             });
         }
 

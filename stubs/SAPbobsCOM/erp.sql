@@ -49,8 +49,8 @@ CREATE TABLE IF NOT EXISTS "CUFD" (
 
 -- The ERP tables that the add-on's company structure (src/Resources/CALLAZA_Company.xml) gives user
 -- fields U_CALLAZA_... at the start: business partners, items, and the marketing documents with their
--- lines. Here only their keys; the columns that the add-on's queries read come with the issues that
--- read them (as ALTER TABLE ... ADD COLUMN IF NOT EXISTS, so that an existing company gets them too).
+-- lines. Here only their keys; the columns that the add-on's queries read are added further down
+-- (as ALTER TABLE ... ADD COLUMN IF NOT EXISTS, so that an existing company gets them too).
 CREATE TABLE IF NOT EXISTS "OCRD" ("CardCode" varchar(15) NOT NULL PRIMARY KEY);
 CREATE TABLE IF NOT EXISTS "OITM" ("ItemCode" varchar(50) NOT NULL PRIMARY KEY);
 CREATE TABLE IF NOT EXISTS "OINV" ("DocEntry" integer NOT NULL PRIMARY KEY); -- A/R invoices

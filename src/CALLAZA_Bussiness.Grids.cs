@@ -217,7 +217,7 @@ namespace CALLAZA.INTRASTAT
         /// a typed in-memory table and numbers the rows. The form stays frozen until the end, even
         /// when an error occurs.
         /// </summary>
-        public void m_RefreshGrid(Form a_sboForm, string a_sWELNEVAN, string a_sGrid, int a_iIndex, ref SAPbouiCOM.DataTable a_sboDataTable, ref System.Data.DataTable a_dtDataTable, ref Hashtable a_htGridMapping, ref DataRow[] a_drcGridParam)
+        public void m_RefreshGrid(Form a_sboForm, string a_sOHLA, string a_sGrid, int a_iIndex, ref SAPbouiCOM.DataTable a_sboDataTable, ref System.Data.DataTable a_dtDataTable, ref Hashtable a_htGridMapping, ref DataRow[] a_drcGridParam)
         {
             a_sboForm.Freeze(true);
 
@@ -231,7 +231,7 @@ namespace CALLAZA.INTRASTAT
 
                 // Single quotes in the value are doubled so it stays inside a string literal in
                 // the query.
-                string a_sSelect = callaza_i_sSelectPolozky.Replace("callaza_parameter1", a_sWELNEVAN.Replace("'", "''"));
+                string a_sSelect = callaza_i_sSelectPolozky.Replace("callaza_parameter1", a_sOHLA.Replace("'", "''"));
                 a_sSelect = a_sSelect.Replace("callaza_parameter2", CALLAZA_p_AddOn.CALLAZA_p_LocalCurrency);
                 // The culture is switched before the settings are read and the values are parsed
                 // below.

@@ -350,7 +350,7 @@ namespace CALLAZA.INTRASTAT
                     // procedure.
                     if (odfx_lcl_Typ == "") { odfx_lcl_Typ = "N"; }
 
-                    string odfx_lcl_FZroka = "";
+                    string odfx_lcl_sFZPOB = "";
                     Hashtable odfx_lcl_htFZPOB = new Hashtable();
 
                     string odfx_lcl_sHPob = CALLAZA_m_GetItemValue(a_sboForm, "CALLAZA_HPob").ToString();
@@ -360,7 +360,7 @@ namespace CALLAZA.INTRASTAT
                     // FZroka stays "".
                     if (odfx_lcl_sHPob.ToLower() == "true")
                     {
-                        odfx_lcl_FZroka = m_SetValueFZPOB(odfx_lcl_sEPob, ref odfx_lcl_htFZPOB);
+                        odfx_lcl_sFZPOB = m_SetValueFZPOB(odfx_lcl_sEPob, ref odfx_lcl_htFZPOB);
                     }
                     //Insert
                     ArrayList odfx_lcl_Parms = new ArrayList();
@@ -373,7 +373,7 @@ namespace CALLAZA.INTRASTAT
                     odfx_lcl_Parms.Add(a_sRok);
                     odfx_lcl_Parms.Add(odfx_lcl_Typ);
                     odfx_lcl_Parms.Add(CALLAZA_p_AddOn.CALLAZA_p_LocalCurrency);
-                    odfx_lcl_Parms.Add(odfx_lcl_FZroka);
+                    odfx_lcl_Parms.Add(odfx_lcl_sFZPOB);
 
                     odfx_lcl_Parms.Add(a_sOHLA);
                     

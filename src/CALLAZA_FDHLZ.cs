@@ -771,7 +771,7 @@ public class CALLAZA_FDHLZ : CALLAZA_Form
                FDHLZ -> CALLAZA_FDPOLZ
              */
 
-            string sQwe = CALLAZA_GlobalVars.callaza_glo_FDPOLZ;
+            string sGloFDPOLZ_old = CALLAZA_GlobalVars.callaza_glo_FDPOLZ;
             // The global is blanked before the item form is created and restored right after. This
             // makes CALLAZA_m_CreateForm treat the detail window as new instead of reusing the one
             // tracked in the global.
@@ -781,7 +781,7 @@ public class CALLAZA_FDHLZ : CALLAZA_Form
             }
 
             CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FDPOLZ", this, true);
-            CALLAZA_GlobalVars.callaza_glo_FDPOLZ = sQwe;
+            CALLAZA_GlobalVars.callaza_glo_FDPOLZ = sGloFDPOLZ_old;
         }
         catch (System.Exception ex)
         {

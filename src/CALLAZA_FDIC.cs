@@ -658,16 +658,16 @@ namespace CALLAZA.INTRASTAT
         #region Common
         private string CALLAZA_m_CompanyGetLastErrorMessage()
         {
-            string callaza_l_sesult = "";
+            string callaza_l_sResult = "";
 
             Int32 l_iErrCode;
             string l_sErrDescription;
 
             CALLAZA_p_SboCompany.GetLastError(out l_iErrCode, out l_sErrDescription);
 
-            callaza_l_sesult = "ErrorCode: " + l_iErrCode.ToString() + "; Description: " + l_sErrDescription;
+            callaza_l_sResult = "ErrorCode: " + l_iErrCode.ToString() + "; Description: " + l_sErrDescription;
 
-            return callaza_l_sesult;
+            return callaza_l_sResult;
         }
 
         private string CALLAZA_m_DoplnNaPocetZnakov(int callaza_a_iInputValue, int callaza_a_iPocetZnakov)

@@ -836,7 +836,7 @@ namespace CALLAZA.INTRASTAT
         /// </summary>
         private void CALLAZA_m_UpdateKO()
         {
-            string xKOLOG = "";
+            string sOKO = "";
 
             try
             {
@@ -850,9 +850,9 @@ namespace CALLAZA.INTRASTAT
 
                     // The key comes from the hidden code field of the current record, not from a
                     // value kept in memory.
-                    xKOLOG = (CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_EOKO@")).ToString();
+                    sOKO = (CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_EOKO@")).ToString();
 
-                    this.CALLAZA_p_PrimaryKeyItem.CALLAZA_p_Value = xKOLOG;
+                    this.CALLAZA_p_PrimaryKeyItem.CALLAZA_p_Value = sOKO;
 
                     // aktualizace zaznamu v tabulce
                     CALLAZA_RecordResult callaza_RecordOKO = this.CALLAZA_p_FormDataProcess.CALLAZA_m_RecordUpdate(

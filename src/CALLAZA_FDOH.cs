@@ -794,7 +794,7 @@ namespace CALLAZA.INTRASTAT
             {
                 //**********************************************
                 //start stored procedure
-                CALLAZA_StoredProc callaza_l_spsp = new CALLAZA_StoredProc(this.CALLAZA_p_AddOn, this.CALLAZA_p_AddOn.CALLAZA_p_SboCompany);
+                CALLAZA_StoredProc callaza_l_clsStoredProc = new CALLAZA_StoredProc(this.CALLAZA_p_AddOn, this.CALLAZA_p_AddOn.CALLAZA_p_SboCompany);
 
                 ArrayList callaza_l_alParameterList = new ArrayList();
                 callaza_l_alParameterList.Add(callaza_a_sEIDPH);
@@ -802,7 +802,7 @@ namespace CALLAZA.INTRASTAT
                 callaza_l_alParameterList.Add(CALLAZA_GlobalVars.callaza_glo_sPouzivatel);
                 callaza_l_alParameterList.Add(CALLAZA_p_AddOn.CALLAZA_p_LocalCurrency);
 
-                callaza_l_rsResultSP = callaza_l_spsp.CALLAZA_m_RunSP("sp_" + this.CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_OpravneHlasenie", callaza_l_alParameterList);
+                callaza_l_rsResultSP = callaza_l_clsStoredProc.CALLAZA_m_RunSP("sp_" + this.CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_OpravneHlasenie", callaza_l_alParameterList);
                 if (callaza_l_rsResultSP.CALLAZA_p_IsError)
                 {
                     CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_l_rsResultSP.CALLAZA_p_ErrorMsg, 1);
@@ -831,14 +831,14 @@ namespace CALLAZA.INTRASTAT
             {
                 //**********************************************
                 //start stored procedure
-                CALLAZA_StoredProc callaza_l_spsp = new CALLAZA_StoredProc(this.CALLAZA_p_AddOn, this.CALLAZA_p_AddOn.CALLAZA_p_SboCompany);
+                CALLAZA_StoredProc callaza_l_clsStoredProc = new CALLAZA_StoredProc(this.CALLAZA_p_AddOn, this.CALLAZA_p_AddOn.CALLAZA_p_SboCompany);
 
                 ArrayList callaza_l_alParameterList = new ArrayList();
                 // The item ID is passed as a number, together with the fixed flag "N".
                 callaza_l_alParameterList.Add(CALLAZA_m_ParseInt(callaza_a_sIDPolozkyOH));
                 callaza_l_alParameterList.Add("N");
 
-                callaza_l_rsResultSP = callaza_l_spsp.CALLAZA_m_RunSP("sp_" + this.CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_VymazanieOprPolozky", callaza_l_alParameterList);
+                callaza_l_rsResultSP = callaza_l_clsStoredProc.CALLAZA_m_RunSP("sp_" + this.CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_VymazanieOprPolozky", callaza_l_alParameterList);
                 if (callaza_l_rsResultSP.CALLAZA_p_IsError)
                 {
                     CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_l_rsResultSP.CALLAZA_p_ErrorMsg, 1);
@@ -874,7 +874,7 @@ namespace CALLAZA.INTRASTAT
             {
                 //**********************************************
                 //start stored procedure
-                CALLAZA_StoredProc callaza_l_spsp = new CALLAZA_StoredProc(this.CALLAZA_p_AddOn, this.CALLAZA_p_AddOn.CALLAZA_p_SboCompany);
+                CALLAZA_StoredProc callaza_l_clsStoredProc = new CALLAZA_StoredProc(this.CALLAZA_p_AddOn, this.CALLAZA_p_AddOn.CALLAZA_p_SboCompany);
 
                 ArrayList callaza_l_alParameterList = new ArrayList();
                 callaza_l_alParameterList.Add(callaza_a_sEIDOH);
@@ -883,7 +883,7 @@ namespace CALLAZA.INTRASTAT
                 callaza_l_alParameterList.Add(this.CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(this.CALLAZA_p_SboForm, this.callaza_i_sMatrix, "Col1", callaza_i_iRow));
                 callaza_l_alParameterList.Add(callaza_a_sTypPol);
 
-                callaza_l_rsResultSP = callaza_l_spsp.CALLAZA_m_RunSP("sp_" + this.CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_OpravneHlaseniePolozka", callaza_l_alParameterList);
+                callaza_l_rsResultSP = callaza_l_clsStoredProc.CALLAZA_m_RunSP("sp_" + this.CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_OpravneHlaseniePolozka", callaza_l_alParameterList);
                 if (callaza_l_rsResultSP.CALLAZA_p_IsError)
                 {
                     CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_l_rsResultSP.CALLAZA_p_ErrorMsg, 1);
@@ -917,12 +917,12 @@ namespace CALLAZA.INTRASTAT
                 callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_RefreshTOH_01");
                 // The message text holds three labels separated by ';'. Fewer than three parts
                 // makes the indexing below throw.
-                string[] callaza_l_sMultiLape = callaza_i_sErrMsg.Split(new char[] { ';' });
+                string[] callaza_l_sLabels = callaza_i_sErrMsg.Split(new char[] { ';' });
 
                 callaza_l_sSelect = this.callaza_i_sSelectOprHlas;
-                callaza_l_sSelect = callaza_l_sSelect.Replace("%par1%", callaza_l_sMultiLape[0]);
-                callaza_l_sSelect = callaza_l_sSelect.Replace("%par2%", callaza_l_sMultiLape[1]);
-                callaza_l_sSelect = callaza_l_sSelect.Replace("%par3%", callaza_l_sMultiLape[2]);
+                callaza_l_sSelect = callaza_l_sSelect.Replace("%par1%", callaza_l_sLabels[0]);
+                callaza_l_sSelect = callaza_l_sSelect.Replace("%par2%", callaza_l_sLabels[1]);
+                callaza_l_sSelect = callaza_l_sSelect.Replace("%par3%", callaza_l_sLabels[2]);
                 callaza_l_sSelect = callaza_l_sSelect.Replace("callaza_parameter1", CALLAZA_p_AddOn.CALLAZA_p_MessagesLng);
                 callaza_l_sSelect = callaza_l_sSelect.Replace("callaza_parameter(S_EIDOH@)", callaza_l_sEIDOH);
 
@@ -1497,12 +1497,12 @@ namespace CALLAZA.INTRASTAT
             {
                 //**********************************************
                 //start stored procedure
-                CALLAZA_StoredProc callaza_l_spsp = new CALLAZA_StoredProc(this.CALLAZA_p_AddOn, this.CALLAZA_p_AddOn.CALLAZA_p_SboCompany);
+                CALLAZA_StoredProc callaza_l_clsStoredProc = new CALLAZA_StoredProc(this.CALLAZA_p_AddOn, this.CALLAZA_p_AddOn.CALLAZA_p_SboCompany);
 
                 ArrayList callaza_l_alParameterList = new ArrayList();
                 callaza_l_alParameterList.Add(callaza_a_sEIDOH);
 
-                CALLAZA_ResultSP callaza_l_rsResultSP = callaza_l_spsp.CALLAZA_m_RunSP("sp_" + this.CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_VymazanieOprHlasenia", callaza_l_alParameterList);
+                CALLAZA_ResultSP callaza_l_rsResultSP = callaza_l_clsStoredProc.CALLAZA_m_RunSP("sp_" + this.CALLAZA_p_AddOn.CALLAZA_p_PrefixNamespace + this.CALLAZA_p_AddOn.CALLAZA_p_AddOnCode + "_VymazanieOprHlasenia", callaza_l_alParameterList);
                 if (callaza_l_rsResultSP.CALLAZA_p_IsError)
                 {
                     CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_l_rsResultSP.CALLAZA_p_ErrorMsg, 1);

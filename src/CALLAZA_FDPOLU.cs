@@ -871,9 +871,9 @@ namespace CALLAZA.INTRASTAT
           // Zistenie toku hlasenia
           string callaza_l_sIDHLA = CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(base.CALLAZA_p_SboForm, "CALLAZA_EOHLA").ToString();
           // Assumes the flow query returns at least one row. Rows[0] throws on an empty result.
-          System.Data.DataTable callaza_l_oReulst = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_i_sSelectTok.Replace("callaza_parameter", callaza_l_sIDHLA));
+          System.Data.DataTable callaza_l_oResult = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(callaza_i_sSelectTok.Replace("callaza_parameter", callaza_l_sIDHLA));
           // Under FDOH, flow "A" selects page 1, and any other flow selects page 2.
-          if (callaza_l_oReulst.Rows[0]["U_CALLAZA_TOK"].ToString() == "A")
+          if (callaza_l_oResult.Rows[0]["U_CALLAZA_TOK"].ToString() == "A")
           {
             callaza_l_oStaticText.Caption = callaza_l_oStaticText.Caption + "*";
             ((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).PaneLevel = 1;
@@ -890,7 +890,7 @@ namespace CALLAZA.INTRASTAT
             ((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).PaneLevel = 2;
           }
 
-          string callaza_l_sOHLA = callaza_l_oReulst.Rows[0]["U_CALLAZA_OHLA"].ToString();
+          string callaza_l_sOHLA = callaza_l_oResult.Rows[0]["U_CALLAZA_OHLA"].ToString();
           CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(base.CALLAZA_p_SboForm, "CALLAZA_EHLA", callaza_l_sOHLA);
         }
 

@@ -896,13 +896,13 @@ namespace CALLAZA.INTRASTAT
                 // runs only after confirmation.
                 if (this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(this.callaza_i_sErrMsg, 2, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageYes, this.CALLAZA_p_Bussiness.CALLAZA_p_MessageNo, "") == 1)
                 {
-                    CALLAZA.Base.Record.CALLAZA_Record cdpsa = new CALLAZA.Base.Record.CALLAZA_Record(this.CALLAZA_p_AddOn.CALLAZA_p_SboCompany, "CALLAZA_IHLA3");
+                    CALLAZA.Base.Record.CALLAZA_Record clsRecord = new CALLAZA.Base.Record.CALLAZA_Record(this.CALLAZA_p_AddOn.CALLAZA_p_SboCompany, "CALLAZA_IHLA3");
                     sCode = this.CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_EHLA3@").ToString();
                     // The code is padded to 8 characters, because the stored record key is matched
                     // in that width.
                     sCode = this.CALLAZA_p_Bussiness.CALLAZA_m_DoplnNaPocetZnakov(sCode, 8);
-                    cdpsa.CALLAZA_p_Code = sCode;
-                    CALLAZA_RecordResult clsResult = cdpsa.CALLAZA_m_Remove();
+                    clsRecord.CALLAZA_p_Code = sCode;
+                    CALLAZA_RecordResult clsResult = clsRecord.CALLAZA_m_Remove();
                     if (clsResult.CALLAZA_p_IsError == true)
                     {
                         this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(clsResult.CALLAZA_p_ErrorCode + clsResult.CALLAZA_p_ErrorMsg, 1, "", "", "");

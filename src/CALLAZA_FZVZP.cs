@@ -307,7 +307,7 @@ namespace CALLAZA.INTRASTAT
         private void CALLAZA_m_NastavPremenne()
         {
             string sCCLST = "";
-            string sCusser = "";
+            string sUSER = "";
 
             try
             {
@@ -362,8 +362,8 @@ namespace CALLAZA.INTRASTAT
                 // as no filter, so an empty user value filters for an empty user.
                 if (sCCLST != "-" && sCCLST != "") { callaza_FZVZPloc_CCLST = " AND U_CALLAZA_CLST='" + sCCLST.Replace("'", "''") + "'"; } else { callaza_FZVZPloc_CCLST = ""; }
 
-                sCusser = CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_CUSER").ToString();
-                if (sCusser != "-") { callaza_FZVZPloc_CUSER = " AND U_CALLAZA_USER=N'" + sCusser.Replace("'", "''") + "'"; } else { callaza_FZVZPloc_CUSER = ""; }
+                sUSER = CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_CUSER").ToString();
+                if (sUSER != "-") { callaza_FZVZPloc_CUSER = " AND U_CALLAZA_USER=N'" + sUSER.Replace("'", "''") + "'"; } else { callaza_FZVZPloc_CUSER = ""; }
 
             }
             catch (Exception ex)

@@ -227,8 +227,7 @@ namespace SAPbobsCOM
                 case BoFieldTypes.db_Memo:
                     return reader.GetString(i);
                 default:
-                    object o = reader.GetValue(i);
-                    return o;
+                    return reader.GetValue(i);
             }
         }
 

@@ -309,9 +309,9 @@ public class CALLAZA_FDHLZ : CALLAZA_Form
             if(base.CALLAZA_p_Items.Count > 0)
             {
                 // Item UIDs containing "CALLAZA_M" (the matrix) never become the focused item.
-                if (((SAPbouiCOM.ItemEvent)pVal).ItemUID.IndexOf("CALLAZA_M") == -1)
+                if (pVal.ItemUID.IndexOf("CALLAZA_M") == -1)
                 {
-                    CALLAZA_p_FocusedItem = CALLAZA_p_Items[((SAPbouiCOM.ItemEvent)pVal).ItemUID];
+                    CALLAZA_p_FocusedItem = CALLAZA_p_Items[pVal.ItemUID];
                 }
             }
         }
@@ -328,13 +328,13 @@ public class CALLAZA_FDHLZ : CALLAZA_Form
     {
         try
         {
-            if (((SAPbouiCOM.ItemEvent)pVal).ItemChanged == true)
+            if (pVal.ItemChanged == true)
             {
-                if(((SAPbouiCOM.ItemEvent)pVal).ItemUID.IndexOf("CALLAZA_M") == -1)
+                if(pVal.ItemUID.IndexOf("CALLAZA_M") == -1)
                 {
-                    base.CALLAZA_p_Items[((SAPbouiCOM.ItemEvent)pVal).ItemUID].CALLAZA_p_ValueChanged = true;
+                    base.CALLAZA_p_Items[pVal.ItemUID].CALLAZA_p_ValueChanged = true;
                 }
-                switch(((SAPbouiCOM.ItemEvent)pVal).ItemUID)
+                switch(pVal.ItemUID)
                 {
                     case "CALLAZA_CMES":
                     case "CALLAZA_CROK":
@@ -359,13 +359,13 @@ public class CALLAZA_FDHLZ : CALLAZA_Form
     {
         try
         {
-            if (((SAPbouiCOM.ItemEvent)pVal).ItemChanged == true)
+            if (pVal.ItemChanged == true)
             {
-                if(((SAPbouiCOM.ItemEvent)pVal).ItemUID.IndexOf("CALLAZA_M") == -1)
+                if(pVal.ItemUID.IndexOf("CALLAZA_M") == -1)
                 {
-                    base.CALLAZA_p_Items[((SAPbouiCOM.ItemEvent)pVal).ItemUID].CALLAZA_p_ValueChanged = true;
+                    base.CALLAZA_p_Items[pVal.ItemUID].CALLAZA_p_ValueChanged = true;
                 }
-                switch(((SAPbouiCOM.ItemEvent)pVal).ItemUID)
+                switch(pVal.ItemUID)
                 {
                     case "CALLAZA_EOSJ":
                         // The number is also rebuilt when the reporting unit changes.
@@ -389,10 +389,10 @@ public class CALLAZA_FDHLZ : CALLAZA_Form
         try
         {
             // Row 0 is the title row, so only data rows store the selected item key.
-            if(((SAPbouiCOM.ItemEvent)pVal).ItemUID == "CALLAZA_MHLZ" && ((SAPbouiCOM.ItemEvent)pVal).Row > 0)
+            if(pVal.ItemUID == "CALLAZA_MHLZ" && pVal.Row > 0)
             {
                 //Idetnifikace dat rádku matice.
-                CALLAZA_GlobalVars.callaza_FDHLZ_sEHLA1 = CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(base.CALLAZA_p_SboForm, ((SAPbouiCOM.ItemEvent)pVal).ItemUID, "Col1", ((SAPbouiCOM.ItemEvent)pVal).Row);
+                CALLAZA_GlobalVars.callaza_FDHLZ_sEHLA1 = CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(base.CALLAZA_p_SboForm, pVal.ItemUID, "Col1", pVal.Row);
             }    
         }
         catch
@@ -409,11 +409,11 @@ public class CALLAZA_FDHLZ : CALLAZA_Form
         try
         {
             // Opening the item detail is blocked while the report is locked.
-            if (((SAPbouiCOM.ItemEvent)pVal).ItemUID == "CALLAZA_MHLZ" && ((SAPbouiCOM.ItemEvent)pVal).Row > 0
+            if (pVal.ItemUID == "CALLAZA_MHLZ" && pVal.Row > 0
                 && !CALLAZA_p_Bussiness.CALLAZA_m_BlokovaneHlasenie(base.CALLAZA_p_Items["CALLAZA_EBLK"].CALLAZA_p_ValueConverted))
             {
                 //Idetnifikace dat rádku matice.
-                CALLAZA_GlobalVars.callaza_FDHLZ_sEHLA1 = CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(base.CALLAZA_p_SboForm, ((SAPbouiCOM.ItemEvent)pVal).ItemUID, "Col1", ((SAPbouiCOM.ItemEvent)pVal).Row);
+                CALLAZA_GlobalVars.callaza_FDHLZ_sEHLA1 = CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(base.CALLAZA_p_SboForm, pVal.ItemUID, "Col1", pVal.Row);
                 //Zobrazenie detailu riadku FDHLZ.
                 this.CALLAZA_m_DetailRiadkaFDHLZ(ref pVal);
             }
@@ -434,22 +434,22 @@ public class CALLAZA_FDHLZ : CALLAZA_Form
         {
             // The source form is remembered for every button press, so child forms know which
             // report form opened them.
-            CALLAZA_GlobalVars.callaza_glo_sZdrojovyFormular = ((SAPbouiCOM.ItemEvent)pVal).FormUID;
-            switch(((SAPbouiCOM.ItemEvent)pVal).ItemUID)
+            CALLAZA_GlobalVars.callaza_glo_sZdrojovyFormular = pVal.FormUID;
+            switch(pVal.ItemUID)
             {
                 case "1":
                     if (!CALLAZA_p_Bussiness.CALLAZA_m_BlokovaneHlasenie(base.CALLAZA_p_Items["CALLAZA_EBLK"].CALLAZA_p_ValueConverted))
                     {
                         // In the SAP Business One form modes, 3 is add mode and 2 is update mode.
                         // OK mode (1) is handled by the branch below.
-                        if (((SAPbouiCOM.ItemEvent)pVal).FormMode == 3 || ((SAPbouiCOM.ItemEvent)pVal).FormMode == 2)
+                        if (pVal.FormMode == 3 || pVal.FormMode == 2)
                         {
                             // In add mode, FC "N" takes the insert path with the empty-report
                             // test, and the form switches to update mode only if that test
                             // returns false. Every other FC, and a saved report in update mode,
                             // updates the existing header, but only after the earlier-reports
                             // test passes.
-                            if (((SAPbouiCOM.ItemEvent)pVal).FormMode == 3 && CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(base.CALLAZA_p_SboForm, "CALLAZA_CFC").ToString() == "N")
+                            if (pVal.FormMode == 3 && CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(base.CALLAZA_p_SboForm, "CALLAZA_CFC").ToString() == "N")
                             {
                                 //Napni testovanie minulo hlasenie len pri ukladan je novy zaznam.
                                 if (!CALLAZA_p_Bussiness.CALLAZA_m_TestNulovehoHlasenia(base.CALLAZA_p_SboForm))
@@ -467,7 +467,7 @@ public class CALLAZA_FDHLZ : CALLAZA_Form
                                 }
                             }
                         }
-                        else if (((SAPbouiCOM.ItemEvent)pVal).FormMode == (int)SAPbouiCOM.BoFormMode.fm_OK_MODE && CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(base.CALLAZA_p_SboForm, "CALLAZA_CFC").ToString() == "O" && CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(base.CALLAZA_p_SboForm, "CALLAZA_CSTAV").ToString() == "R")
+                        else if (pVal.FormMode == (int)SAPbouiCOM.BoFormMode.fm_OK_MODE && CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(base.CALLAZA_p_SboForm, "CALLAZA_CFC").ToString() == "O" && CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(base.CALLAZA_p_SboForm, "CALLAZA_CSTAV").ToString() == "R")
                         {
                             this.CALLAZA_m_ExecTest("0", false);
                         }
@@ -590,7 +590,7 @@ public class CALLAZA_FDHLZ : CALLAZA_Form
                 case "CALLAZA_HPob":
                     // Unticking clears the branch filter and its stored codes at once. Ticking
                     // opens the picker, and the result is applied on the next activation.
-                    if(base.CALLAZA_p_Items[((SAPbouiCOM.ItemEvent)pVal).ItemUID].CALLAZA_p_SboCheckBox.Checked == true)
+                    if(base.CALLAZA_p_Items[pVal.ItemUID].CALLAZA_p_SboCheckBox.Checked == true)
                     {
                         this.m_GetFZPOB();
                     }

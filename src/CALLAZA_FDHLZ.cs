@@ -440,9 +440,8 @@ public class CALLAZA_FDHLZ : CALLAZA_Form
                 case "1":
                     if (!CALLAZA_p_Bussiness.CALLAZA_m_BlokovaneHlasenie(base.CALLAZA_p_Items["CALLAZA_EBLK"].CALLAZA_p_ValueConverted))
                     {
-                        // In the SAP Business One form modes, 3 is add mode and 2 is update mode.
-                        // OK mode (1) is handled by the branch below.
-                        if (pVal.FormMode == 3 || pVal.FormMode == 2)
+                        // OK mode is handled by the branch below.
+                        if (pVal.FormMode == (int)SAPbouiCOM.BoFormMode.fm_ADD_MODE || pVal.FormMode == (int)SAPbouiCOM.BoFormMode.fm_UPDATE_MODE)
                         {
                             // In add mode, FC "N" takes the insert path with the empty-report
                             // test, and the form switches to update mode only if that test

@@ -435,7 +435,7 @@ namespace CALLAZA.INTRASTAT
                 switch (pVal.ItemUID)
                 {
                     case "1":
-                        if (pVal.FormMode == 2)
+                        if (pVal.FormMode == (int)SAPbouiCOM.BoFormMode.fm_UPDATE_MODE)
                         {
                             if (CALLAZA_m_Test())
                             {
@@ -449,7 +449,7 @@ namespace CALLAZA.INTRASTAT
                                 callaza_i_sPriznak = "U";
                             }
                         }
-                        else if (pVal.FormMode == 3)
+                        else if (pVal.FormMode == (int)SAPbouiCOM.BoFormMode.fm_ADD_MODE)
                         {
                             if (CALLAZA_m_Test())
                             {

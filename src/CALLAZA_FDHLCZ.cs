@@ -654,7 +654,7 @@ namespace CALLAZA.INTRASTAT
                             // because verification walks the grid rows. This only happens if the
                             // user sorted by another column.
                             if (_bGridSort)
-                                ((GridColumn)this._sboGrid.Columns.Item(this._htGridMapping[this._sColUidDefault].ToString())).TitleObject.Sort(BoGridSortType.gst_Ascending);
+                                this._sboGrid.Columns.Item(this._htGridMapping[this._sColUidDefault].ToString()).TitleObject.Sort(BoGridSortType.gst_Ascending);
                             this.CALLAZA_p_Bussiness.m_OverenieICDPH(this, this.CALLAZA_p_SboForm, this._sGrid, this.CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_EOHLA@").ToString(), ref this._htGridMapping, "S_CALLAZA_IDOP", ref this._alPlatneICDPH, ref this._alNEPlatneICDPH, ref this._alNEOvereneICDPH, true);
                         }
                         break;
@@ -872,7 +872,7 @@ namespace CALLAZA.INTRASTAT
                     this.CALLAZA_p_SboForm.Freeze(false);
                     this.CALLAZA_p_SboForm.Update();
                 }
-                ((StatusBar)this.CALLAZA_p_SboApplication.StatusBar).SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_Error);
+                this.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_Error);
             }
         }
 
@@ -1587,7 +1587,7 @@ namespace CALLAZA.INTRASTAT
                                     this.CALLAZA_p_SboForm.Freeze(false);
                                     this.CALLAZA_p_SboForm.Update();
                                     this.CALLAZA_m_ModeOk();
-                                    ((StatusBar)this.CALLAZA_p_SboApplication.StatusBar).SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_Error);
+                                    this.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_Error);
                                 }
                                 break;
                         }
@@ -1648,7 +1648,7 @@ namespace CALLAZA.INTRASTAT
                                 this.CALLAZA_p_SboForm.Freeze(false);
                                 this.CALLAZA_p_SboForm.Update();
                                 this.CALLAZA_m_ModeOk();
-                                ((StatusBar)this.CALLAZA_p_SboApplication.StatusBar).SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_Error);
+                                this.CALLAZA_p_SboApplication.StatusBar.SetText("", BoMessageTime.bmt_Short, BoStatusBarMessageType.smt_Error);
                             }
                             break;
                     }
@@ -1735,7 +1735,7 @@ namespace CALLAZA.INTRASTAT
                 if (callaza_l_bResult & callaza_l_bEnIC && this._bThreadOverenieICDPH == false)
                 {
                     if(_bGridSort)
-                        ((GridColumn)this._sboGrid.Columns.Item(this._htGridMapping[this._sColUidDefault].ToString())).TitleObject.Sort(BoGridSortType.gst_Ascending);
+                        this._sboGrid.Columns.Item(this._htGridMapping[this._sColUidDefault].ToString()).TitleObject.Sort(BoGridSortType.gst_Ascending);
 
                     this.CALLAZA_p_Bussiness.m_OverenieICDPH(this, this.CALLAZA_p_SboForm, this._sGrid, this.CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(this.CALLAZA_p_SboForm, "CALLAZA_EOHLA@").ToString(), ref this._htGridMapping, "S_CALLAZA_IDOP", ref this._alPlatneICDPH, ref this._alNEPlatneICDPH, ref this._alNEOvereneICDPH, false);
                 }

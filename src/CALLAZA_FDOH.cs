@@ -167,8 +167,8 @@ namespace CALLAZA.INTRASTAT
                     this.CALLAZA_p_SboForm.Items.Item(this.callaza_i_sMatrixOH).Top = (int)callaza_i_htResize["CALLAZA_MOH_T"];
                     this.CALLAZA_p_SboForm.Items.Item(this.callaza_i_sMatrixOH).Left = (int)callaza_i_htResize["CALLAZA_MOH_L"];
 
-                    ((SAPbouiCOM.Matrix)this.CALLAZA_p_Matrixes[this.callaza_i_sMatrix].CALLAZA_p_SboMatrix).AutoResizeColumns();
-                    ((SAPbouiCOM.Matrix)this.CALLAZA_p_Matrixes[this.callaza_i_sMatrixOH].CALLAZA_p_SboMatrix).AutoResizeColumns();
+                    this.CALLAZA_p_Matrixes[this.callaza_i_sMatrix].CALLAZA_p_SboMatrix.AutoResizeColumns();
+                    this.CALLAZA_p_Matrixes[this.callaza_i_sMatrixOH].CALLAZA_p_SboMatrix.AutoResizeColumns();
                 }
                 else
                 {
@@ -967,10 +967,10 @@ namespace CALLAZA.INTRASTAT
                 this.CALLAZA_p_Bussiness.CALLAZA_m_SetMatrixClear(this.CALLAZA_p_SboForm, this.callaza_i_sMatrixOH);
                 this.CALLAZA_p_Bussiness.CALLAZA_m_SetMatrixFromDataSupply(this.CALLAZA_p_SboForm, this.callaza_i_sMatrixOH, callaza_l_sSelect);
                 this.CALLAZA_p_Bussiness.CALLAZA_m_MatrixSelectionModeAuto(this.CALLAZA_p_SboForm, this.callaza_i_sMatrixOH);
-                ((SAPbouiCOM.Matrix)this.CALLAZA_p_Matrixes[this.callaza_i_sMatrixOH].CALLAZA_p_SboMatrix).AutoResizeColumns();
+                this.CALLAZA_p_Matrixes[this.callaza_i_sMatrixOH].CALLAZA_p_SboMatrix.AutoResizeColumns();
                 // After a refresh the selected correction row is set to the last row. The combo
                 // refresh that follows reads its Col3.
-                callaza_i_iRowOH = ((SAPbouiCOM.Matrix)this.CALLAZA_p_Matrixes[this.callaza_i_sMatrixOH].CALLAZA_p_SboMatrix).RowCount;
+                callaza_i_iRowOH = this.CALLAZA_p_Matrixes[this.callaza_i_sMatrixOH].CALLAZA_p_SboMatrix.RowCount;
             }
             catch (Exception callaza_l_exc) { throw callaza_l_exc; }
         }

@@ -324,28 +324,28 @@ namespace CALLAZA.INTRASTAT
         // Zmena rozmeru formulara
         if (callaza_i_bResize)
         {
-          SAPbouiCOM.Item callaza_l_sboItemCALLAZA_RPOLU = ((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).Items.Item("CALLAZA_RPOLU");
-          SAPbouiCOM.Item callaza_l_sboItemCALLAZA_LL    = ((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).Items.Item("CALLAZA_LL");
+          SAPbouiCOM.Item callaza_l_sboItemCALLAZA_RPOLU = base.CALLAZA_p_SboForm.Items.Item("CALLAZA_RPOLU");
+          SAPbouiCOM.Item callaza_l_sboItemCALLAZA_LL    = base.CALLAZA_p_SboForm.Items.Item("CALLAZA_LL");
 
           // Zmena rozmeru GRID-u
           callaza_l_sboItemCALLAZA_RPOLU.Top    = (int)callaza_i_htResize["CALLAZA_RPOLU_T"];
           // Keeps 10 pixels of horizontal margin.
-          callaza_l_sboItemCALLAZA_RPOLU.Width  = ((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).ClientWidth - 10;
-          callaza_l_sboItemCALLAZA_RPOLU.Height = ((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).ClientHeight - callaza_l_sboItemCALLAZA_RPOLU.Top - (int)callaza_i_htResize["CALLAZA_RPOLU_H"];
+          callaza_l_sboItemCALLAZA_RPOLU.Width  = base.CALLAZA_p_SboForm.ClientWidth - 10;
+          callaza_l_sboItemCALLAZA_RPOLU.Height = base.CALLAZA_p_SboForm.ClientHeight - callaza_l_sboItemCALLAZA_RPOLU.Top - (int)callaza_i_htResize["CALLAZA_RPOLU_H"];
 
           // Premiestnenie tlacidiel
-          callaza_l_sboItemCALLAZA_LL.Top  = ((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).ClientHeight - (int)callaza_i_htResize["CALLAZA_LL_T"];
+          callaza_l_sboItemCALLAZA_LL.Top  = base.CALLAZA_p_SboForm.ClientHeight - (int)callaza_i_htResize["CALLAZA_LL_T"];
           callaza_l_sboItemCALLAZA_LL.Left = (int)callaza_i_htResize["CALLAZA_LL_L"];
         }
         else
         {
           // Vypocitanie 
-          callaza_i_htResize.Add("CALLAZA_RPOLU_T", ((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).Items.Item("CALLAZA_RPOLU").Top);
-          callaza_i_htResize.Add("CALLAZA_RPOLU_H", ((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).ClientHeight - ((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).Items.Item("CALLAZA_RPOLU").Top -
-                                                                                                  ((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).Items.Item("CALLAZA_RPOLU").Height);
+          callaza_i_htResize.Add("CALLAZA_RPOLU_T", base.CALLAZA_p_SboForm.Items.Item("CALLAZA_RPOLU").Top);
+          callaza_i_htResize.Add("CALLAZA_RPOLU_H", base.CALLAZA_p_SboForm.ClientHeight - base.CALLAZA_p_SboForm.Items.Item("CALLAZA_RPOLU").Top -
+                                                                                                  base.CALLAZA_p_SboForm.Items.Item("CALLAZA_RPOLU").Height);
 
-          callaza_i_htResize.Add("CALLAZA_LL_T", ((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).ClientHeight - ((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).Items.Item("CALLAZA_LL").Top);
-          callaza_i_htResize.Add("CALLAZA_LL_L", ((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).Items.Item("CALLAZA_LL").Left);
+          callaza_i_htResize.Add("CALLAZA_LL_T", base.CALLAZA_p_SboForm.ClientHeight - base.CALLAZA_p_SboForm.Items.Item("CALLAZA_LL").Top);
+          callaza_i_htResize.Add("CALLAZA_LL_L", base.CALLAZA_p_SboForm.Items.Item("CALLAZA_LL").Left);
 
           // From here on, resize events use the stored offsets.
           callaza_i_bResize = true;
@@ -368,7 +368,7 @@ namespace CALLAZA.INTRASTAT
       try
       {
         // Obnovenie formulara
-        ((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).Refresh();
+        base.CALLAZA_p_SboForm.Refresh();
         
         // Globalna premenna pre ukladanie sloziek konkretneho otvoreneho okna formulara
         CALLAZA_GlobalVars.callaza_glo_FDPOLU = base.CALLAZA_p_SboForm.UniqueID;
@@ -448,7 +448,7 @@ namespace CALLAZA.INTRASTAT
         {
           // Typ pouzitia
           CALLAZA_p_AddOn.p_PickerParamPOL["Init"]     = "IS_KOD_POL";
-          CALLAZA_p_AddOn.p_PickerParamPOL["Form"]     = ((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).UniqueID;
+          CALLAZA_p_AddOn.p_PickerParamPOL["Form"]     = base.CALLAZA_p_SboForm.UniqueID;
           CALLAZA_p_AddOn.p_PickerParamPOL["Value"]    = CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(base.CALLAZA_p_SboForm, pVal.ItemUID).ToString();
 
           // Parametre Grid-u
@@ -619,7 +619,7 @@ namespace CALLAZA.INTRASTAT
           case "7":
 
             // Vyvolanie formulara
-            CALLAZA_GlobalVars.callaza_glo_FDPOL = ((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).UniqueID;
+            CALLAZA_GlobalVars.callaza_glo_FDPOL = base.CALLAZA_p_SboForm.UniqueID;
             CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZVZP", this, true);
             break;
 
@@ -628,7 +628,7 @@ namespace CALLAZA.INTRASTAT
 
             // Globalna premenna pre ukladanie sloziek konkretneho otvoreneho okna formulara
             CALLAZA_GlobalVars.callaza_FDVZP_Zdroj = "CALLAZA_FDPOL";
-            CALLAZA_GlobalVars.callaza_glo_FDPOL   = ((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).UniqueID;
+            CALLAZA_GlobalVars.callaza_glo_FDPOL   = base.CALLAZA_p_SboForm.UniqueID;
 
             // Vyvolanie formulara
             CALLAZA_GlobalVars.callaza_FDVZP_UlozitAkoVzor = true;
@@ -827,7 +827,7 @@ namespace CALLAZA.INTRASTAT
         base.CALLAZA_p_FormDataSupply.CALLAZA_m_MoveFirst();
 
         // Urcenie pouzitia stranky
-        StaticText callaza_l_oStaticText = (StaticText)((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).Items.Item("CALLAZA_LKPOV").Specific;
+        StaticText callaza_l_oStaticText = (StaticText)base.CALLAZA_p_SboForm.Items.Item("CALLAZA_LKPOV").Specific;
         
         // OH formulara FDHL
         if (callaza_i_sParentFormUID.IndexOf("CALLAZA_FDHLU") != -1) 
@@ -836,29 +836,29 @@ namespace CALLAZA.INTRASTAT
           // an asterisk. Otherwise page 1 is shown with only KPOV starred.
           if (CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(CALLAZA_GlobalVars.callaza_glo_FDHLU, "CALLAZA_CTOK").ToString() == "D")
           {
-            string callaza_l_sTitle = ((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).Title;
+            string callaza_l_sTitle = base.CALLAZA_p_SboForm.Title;
             callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_LoadFormExist_01");
-            ((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).Title = callaza_l_sTitle.Trim() + " - " + callaza_i_sErrMsg;
+            base.CALLAZA_p_SboForm.Title = callaza_l_sTitle.Trim() + " - " + callaza_i_sErrMsg;
 
             // Throws when the year is empty or not a number. The exception propagates out of the
             // load.
             if (int.Parse(_sRok) > 2021)
             {
               callaza_l_oStaticText.Caption = callaza_l_oStaticText.Caption + "*";
-              callaza_l_oStaticText = (StaticText)((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).Items.Item("CALLAZA_LIDOP").Specific;
+              callaza_l_oStaticText = (StaticText)base.CALLAZA_p_SboForm.Items.Item("CALLAZA_LIDOP").Specific;
               callaza_l_oStaticText.Caption = callaza_l_oStaticText.Caption + "*";
             }
 
-            ((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).PaneLevel = 2;
+            base.CALLAZA_p_SboForm.PaneLevel = 2;
           }
           else
           {
-            string callaza_l_sTitle = ((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).Title;
+            string callaza_l_sTitle = base.CALLAZA_p_SboForm.Title;
             callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_LoadFormExist_02");
-            ((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).Title = callaza_l_sTitle.Trim() + " - " + callaza_i_sErrMsg;
+            base.CALLAZA_p_SboForm.Title = callaza_l_sTitle.Trim() + " - " + callaza_i_sErrMsg;
 
             callaza_l_oStaticText.Caption = callaza_l_oStaticText.Caption + "*";
-            ((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).PaneLevel = 1;
+            base.CALLAZA_p_SboForm.PaneLevel = 1;
           }
 
           // Linkovanie Hlavicky dokumentu s tlacivom ICH
@@ -876,18 +876,18 @@ namespace CALLAZA.INTRASTAT
           if (callaza_l_oResult.Rows[0]["U_CALLAZA_TOK"].ToString() == "A")
           {
             callaza_l_oStaticText.Caption = callaza_l_oStaticText.Caption + "*";
-            ((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).PaneLevel = 1;
+            base.CALLAZA_p_SboForm.PaneLevel = 1;
           }
           else
           {
             if (int.Parse(_sRok) > 2021)
             {
               callaza_l_oStaticText.Caption = callaza_l_oStaticText.Caption + "*";
-              callaza_l_oStaticText = (StaticText)((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).Items.Item("CALLAZA_LIDOP").Specific;
+              callaza_l_oStaticText = (StaticText)base.CALLAZA_p_SboForm.Items.Item("CALLAZA_LIDOP").Specific;
               callaza_l_oStaticText.Caption = callaza_l_oStaticText.Caption + "*";
             }
 
-            ((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).PaneLevel = 2;
+            base.CALLAZA_p_SboForm.PaneLevel = 2;
           }
 
           string callaza_l_sOHLA = callaza_l_oResult.Rows[0]["U_CALLAZA_OHLA"].ToString();
@@ -916,22 +916,22 @@ namespace CALLAZA.INTRASTAT
       try
       {
         // Rozlisenie pouzitia stranky
-        StaticText callaza_l_oStaticText = (StaticText)((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).Items.Item("CALLAZA_LKPOV").Specific;
+        StaticText callaza_l_oStaticText = (StaticText)base.CALLAZA_p_SboForm.Items.Item("CALLAZA_LKPOV").Specific;
         if (CALLAZA_GlobalVars.callaza_glo_sGlobalTok == "D")
         {
           if (int.Parse(_sRok) > 2021)
           {
             callaza_l_oStaticText.Caption = callaza_l_oStaticText.Caption + "*";
-            callaza_l_oStaticText = (StaticText)((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).Items.Item("CALLAZA_LIDOP").Specific;
+            callaza_l_oStaticText = (StaticText)base.CALLAZA_p_SboForm.Items.Item("CALLAZA_LIDOP").Specific;
             callaza_l_oStaticText.Caption = callaza_l_oStaticText.Caption + "*";
           }
 
-          ((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).PaneLevel = 2;
+          base.CALLAZA_p_SboForm.PaneLevel = 2;
         }
         else
         {
           callaza_l_oStaticText.Caption = callaza_l_oStaticText.Caption + "*";
-          ((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).PaneLevel = 1;
+          base.CALLAZA_p_SboForm.PaneLevel = 1;
         }
 
         // Inicializacia specifickych udajov hlavicky riadka na prvotne udaje
@@ -1001,7 +1001,7 @@ namespace CALLAZA.INTRASTAT
     {
       try
       {
-        CALLAZA_GlobalVars.callaza_glo_sZdrojovyFormular = ((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).UniqueID;
+        CALLAZA_GlobalVars.callaza_glo_sZdrojovyFormular = base.CALLAZA_p_SboForm.UniqueID;
         callaza_i_sIdPOLU = CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(base.CALLAZA_p_SboForm, "CALLAZA_EHLA1@").ToString();
         CALLAZA_p_AddOn.CALLAZA_m_CreateForm("CALLAZA_FZKUM", this, true);
       }
@@ -1020,7 +1020,7 @@ namespace CALLAZA.INTRASTAT
         ArrayList callaza_l_alItems = new ArrayList();
 
         callaza_l_alItems.Add("2");
-        foreach (SAPbouiCOM.Item callaza_l_oItem in ((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).Items)
+        foreach (SAPbouiCOM.Item callaza_l_oItem in base.CALLAZA_p_SboForm.Items)
         {
           if (callaza_l_oItem.UniqueID.IndexOf("CALLAZA_N") > -1)
           {
@@ -1028,7 +1028,7 @@ namespace CALLAZA.INTRASTAT
           }
         }
 
-        foreach (SAPbouiCOM.Item callaza_l_oItem in ((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).Items)
+        foreach (SAPbouiCOM.Item callaza_l_oItem in base.CALLAZA_p_SboForm.Items)
         {
           if (callaza_l_oItem.UniqueID.IndexOf("CALLAZA_BH") != -1)
           {
@@ -1115,7 +1115,7 @@ namespace CALLAZA.INTRASTAT
                 callaza_l_alItems.Add("CALLAZA_CDOPR");
 
                 // Test kumulacie poloziek
-                if (CALLAZA_p_Bussiness.CALLAZA_m_TestKumulaciePoloziek(((SAPbouiCOM.Forms)base.CALLAZA_p_SboApplication.Forms).Item(callaza_i_sParentFormUID)) > 0)
+                if (CALLAZA_p_Bussiness.CALLAZA_m_TestKumulaciePoloziek(base.CALLAZA_p_SboApplication.Forms.Item(callaza_i_sParentFormUID)) > 0)
                 {
                   // The flag is set only here. It decides which delete procedure is used later.
                   _bKUM = true;
@@ -1379,7 +1379,7 @@ namespace CALLAZA.INTRASTAT
             CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", ""); 
 
             // Zatvorenie formulara
-            ((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).Close();
+            base.CALLAZA_p_SboForm.Close();
 
             callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_VymazPolozkuAjHlasenie_02");
             CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg + "\r\n" + callaza_l_ResultSP.CALLAZA_p_ErrorMsg, 1, "", "", ""); 
@@ -1389,8 +1389,8 @@ namespace CALLAZA.INTRASTAT
             // Zatvorenie formularov
             callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_VymazPolozkuAjHlasenie_03");
             CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", ""); 
-            ((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).Close();
-            ((SAPbouiCOM.Form)CALLAZA_p_AddOn.CALLAZA_p_SboApplication.Forms.Item(CALLAZA_GlobalVars.callaza_glo_FDHLU)).Close();
+            base.CALLAZA_p_SboForm.Close();
+            CALLAZA_p_AddOn.CALLAZA_p_SboApplication.Forms.Item(CALLAZA_GlobalVars.callaza_glo_FDHLU).Close();
           }
         }
       }
@@ -1456,7 +1456,7 @@ namespace CALLAZA.INTRASTAT
           callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_VymazLenPolozku_01");
           CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", ""); 
 
-          ((SAPbouiCOM.Form)base.CALLAZA_p_SboForm).Close();
+          base.CALLAZA_p_SboForm.Close();
         }
       }
       catch (Exception callaza_l_oException)
@@ -1474,7 +1474,7 @@ namespace CALLAZA.INTRASTAT
         // Refresh parent formularu
         if (CALLAZA_GlobalVars.callaza_glo_FDHLU != "")
         {
-          SAPbouiCOM.Form callaza_l_sboParentForm = (SAPbouiCOM.Form)CALLAZA_p_AddOn.CALLAZA_p_SboApplication.Forms.Item(CALLAZA_GlobalVars.callaza_glo_FDHLU);
+          SAPbouiCOM.Form callaza_l_sboParentForm = CALLAZA_p_AddOn.CALLAZA_p_SboApplication.Forms.Item(CALLAZA_GlobalVars.callaza_glo_FDHLU);
           if (callaza_l_sboParentForm.Items.Item("1").Enabled)
           {
             if (callaza_a_bForce || (base.CALLAZA_p_SboForm.Mode == SAPbouiCOM.BoFormMode.fm_OK_MODE 

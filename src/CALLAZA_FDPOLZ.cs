@@ -866,7 +866,7 @@ namespace CALLAZA.INTRASTAT
 
                                         // Deleting and applying templates are allowed only when
                                         // the cumulation test on the parent returns zero or less.
-                                        int callaza_iPOCP = this.CALLAZA_p_Bussiness.CALLAZA_m_TestKumulaciePoloziek((SAPbouiCOM.Form)this.CALLAZA_p_SboApplication.Forms.Item(this.callaza_i_sParentFormUID));
+                                        int callaza_iPOCP = this.CALLAZA_p_Bussiness.CALLAZA_m_TestKumulaciePoloziek(this.CALLAZA_p_SboApplication.Forms.Item(this.callaza_i_sParentFormUID));
 
                                         if (callaza_iPOCP <= 0)
                                         {
@@ -1108,7 +1108,7 @@ namespace CALLAZA.INTRASTAT
                         // When both deletes succeed, this form and the declaration form are both
                         // closed.
                         this.CALLAZA_p_SboForm.Close();
-                        ((SAPbouiCOM.Form)this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.Forms.Item(CALLAZA_GlobalVars.callaza_glo_FDHLZ)).Close();
+                        this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.Forms.Item(CALLAZA_GlobalVars.callaza_glo_FDHLZ).Close();
                     }
                 }
 
@@ -1200,7 +1200,7 @@ namespace CALLAZA.INTRASTAT
             {
                 if (CALLAZA_GlobalVars.callaza_glo_FDHLZ != "")
                 {
-                    SAPbouiCOM.Form callaza_sboForm = (SAPbouiCOM.Form)this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.Forms.Item(CALLAZA_GlobalVars.callaza_glo_FDHLZ);
+                    SAPbouiCOM.Form callaza_sboForm = this.CALLAZA_p_AddOn.CALLAZA_p_SboApplication.Forms.Item(CALLAZA_GlobalVars.callaza_glo_FDHLZ);
 
                     if (callaza_sboForm.Items.Item("1").Enabled)
                     {

@@ -395,14 +395,14 @@ namespace CALLAZA.INTRASTAT
             if (this.callaza_i_sPriznak == "U")
             {
                 //alebo z add mode sa prepne na update mode
-                ((Form)this.CALLAZA_p_SboForm).Mode = BoFormMode.fm_UPDATE_MODE;
+                this.CALLAZA_p_SboForm.Mode = BoFormMode.fm_UPDATE_MODE;
                 //alebo resetujeme priznak
                 this.callaza_i_sPriznak = "";
             }
             else if (this.callaza_i_sPriznak == "I")
             {
                 //alebo update mode sa prepne na add mode
-                ((Form)this.CALLAZA_p_SboForm).Mode = BoFormMode.fm_ADD_MODE;
+                this.CALLAZA_p_SboForm.Mode = BoFormMode.fm_ADD_MODE;
                 //alebo resetujeme priznak
                 this.callaza_i_sPriznak = "";
             }
@@ -759,7 +759,7 @@ namespace CALLAZA.INTRASTAT
                 // The flag is cleared before add mode is set, so a later load of this form type
                 // opens a saved template in edit mode.
                 CALLAZA_GlobalVars.callaza_FDVZP_UlozitAkoVzor = false;
-                ((Form)this.CALLAZA_p_SboForm).Mode = BoFormMode.fm_ADD_MODE;
+                this.CALLAZA_p_SboForm.Mode = BoFormMode.fm_ADD_MODE;
 
                 this.CALLAZA_p_SboForm.Freeze(false);
             }

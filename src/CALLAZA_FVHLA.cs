@@ -92,25 +92,25 @@ namespace CALLAZA.INTRASTAT
                 if (callaza_i_bResize)
                 {
                     // Zmenim rozmery sub formu
-                    ((SAPbouiCOM.Item)((SAPbouiCOM.Items)base.CALLAZA_p_SboForm.Items).Item("CALLAZA_RTOK")).Top    = (int)callaza_i_htResize["CALLAZA_RTOK_T"];
-                    ((SAPbouiCOM.Item)((SAPbouiCOM.Items)base.CALLAZA_p_SboForm.Items).Item("CALLAZA_RTOK")).Left   = (int)callaza_i_htResize["CALLAZA_RTOK_L"];
-                    ((SAPbouiCOM.Item)((SAPbouiCOM.Items)base.CALLAZA_p_SboForm.Items).Item("CALLAZA_RTOK")).Width  = ((base.CALLAZA_p_SboForm.ClientWidth - 10 - 10) / 2);
-                    ((SAPbouiCOM.Item)((SAPbouiCOM.Items)base.CALLAZA_p_SboForm.Items).Item("CALLAZA_RTOK")).Height = (base.CALLAZA_p_SboForm.ClientHeight - ((SAPbouiCOM.Item)((SAPbouiCOM.Items)base.CALLAZA_p_SboForm.Items).Item("CALLAZA_RTOK")).Top - (int)callaza_i_htResize["CALLAZA_RTOK_H"]);
-                    ((SAPbouiCOM.Item)((SAPbouiCOM.Items)base.CALLAZA_p_SboForm.Items).Item("CALLAZA_RSTAV")).Top    = (int)callaza_i_htResize["CALLAZA_RTOK_T"];
-                    ((SAPbouiCOM.Item)((SAPbouiCOM.Items)base.CALLAZA_p_SboForm.Items).Item("CALLAZA_RSTAV")).Left   = ((SAPbouiCOM.Item)((SAPbouiCOM.Items)base.CALLAZA_p_SboForm.Items).Item("CALLAZA_RTOK")).Left + ((SAPbouiCOM.Item)((SAPbouiCOM.Items)base.CALLAZA_p_SboForm.Items).Item("CALLAZA_RTOK")).Width + 10;
-                    ((SAPbouiCOM.Item)((SAPbouiCOM.Items)base.CALLAZA_p_SboForm.Items).Item("CALLAZA_RSTAV")).Width  = ((SAPbouiCOM.Item)((SAPbouiCOM.Items)base.CALLAZA_p_SboForm.Items).Item("CALLAZA_RTOK")).Width;
-                    ((SAPbouiCOM.Item)((SAPbouiCOM.Items)base.CALLAZA_p_SboForm.Items).Item("CALLAZA_RSTAV")).Height = ((SAPbouiCOM.Item)((SAPbouiCOM.Items)base.CALLAZA_p_SboForm.Items).Item("CALLAZA_RTOK")).Height;
+                    base.CALLAZA_p_SboForm.Items.Item("CALLAZA_RTOK").Top    = (int)callaza_i_htResize["CALLAZA_RTOK_T"];
+                    base.CALLAZA_p_SboForm.Items.Item("CALLAZA_RTOK").Left   = (int)callaza_i_htResize["CALLAZA_RTOK_L"];
+                    base.CALLAZA_p_SboForm.Items.Item("CALLAZA_RTOK").Width  = ((base.CALLAZA_p_SboForm.ClientWidth - 10 - 10) / 2);
+                    base.CALLAZA_p_SboForm.Items.Item("CALLAZA_RTOK").Height = (base.CALLAZA_p_SboForm.ClientHeight - base.CALLAZA_p_SboForm.Items.Item("CALLAZA_RTOK").Top - (int)callaza_i_htResize["CALLAZA_RTOK_H"]);
+                    base.CALLAZA_p_SboForm.Items.Item("CALLAZA_RSTAV").Top    = (int)callaza_i_htResize["CALLAZA_RTOK_T"];
+                    base.CALLAZA_p_SboForm.Items.Item("CALLAZA_RSTAV").Left   = base.CALLAZA_p_SboForm.Items.Item("CALLAZA_RTOK").Left + base.CALLAZA_p_SboForm.Items.Item("CALLAZA_RTOK").Width + 10;
+                    base.CALLAZA_p_SboForm.Items.Item("CALLAZA_RSTAV").Width  = base.CALLAZA_p_SboForm.Items.Item("CALLAZA_RTOK").Width;
+                    base.CALLAZA_p_SboForm.Items.Item("CALLAZA_RSTAV").Height = base.CALLAZA_p_SboForm.Items.Item("CALLAZA_RTOK").Height;
                 }
                 else
                 {
                     // Ulozim rozmery sub formu
-                    callaza_i_htResize.Add("CALLAZA_RTOK_T", ((SAPbouiCOM.Item)((SAPbouiCOM.Items)base.CALLAZA_p_SboForm.Items).Item("CALLAZA_RTOK")).Top);
+                    callaza_i_htResize.Add("CALLAZA_RTOK_T", base.CALLAZA_p_SboForm.Items.Item("CALLAZA_RTOK").Top);
                     // Hashtable.Add throws on a duplicate key; the flag set after these Adds keeps
                     // them to one run, and the empty catch swallows any failure.
-                    callaza_i_htResize.Add("CALLAZA_RTOK_L", ((SAPbouiCOM.Item)((SAPbouiCOM.Items)base.CALLAZA_p_SboForm.Items).Item("CALLAZA_RTOK")).Left);
+                    callaza_i_htResize.Add("CALLAZA_RTOK_L", base.CALLAZA_p_SboForm.Items.Item("CALLAZA_RTOK").Left);
                     // Stored as the distance from the pane bottom to the client bottom, e.g.
                     // client height 400, top 50, height 300 gives 50.
-                    callaza_i_htResize.Add("CALLAZA_RTOK_H", (base.CALLAZA_p_SboForm.ClientHeight - ((SAPbouiCOM.Item)((SAPbouiCOM.Items)base.CALLAZA_p_SboForm.Items).Item("CALLAZA_RTOK")).Top - ((SAPbouiCOM.Item)((SAPbouiCOM.Items)base.CALLAZA_p_SboForm.Items).Item("CALLAZA_RTOK")).Height));
+                    callaza_i_htResize.Add("CALLAZA_RTOK_H", (base.CALLAZA_p_SboForm.ClientHeight - base.CALLAZA_p_SboForm.Items.Item("CALLAZA_RTOK").Top - base.CALLAZA_p_SboForm.Items.Item("CALLAZA_RTOK").Height));
                     callaza_i_bResize = true;
                 }
             }

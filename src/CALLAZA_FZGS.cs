@@ -281,7 +281,7 @@ namespace CALLAZA.INTRASTAT
                 CALLAZA_p_Bussiness.CALLAZA_m_SetMatrixClear(this.CALLAZA_p_SboForm, "CALLAZA_MHLA");
                 CALLAZA_p_Bussiness.CALLAZA_m_SetMatrixFromDataSupply(this.CALLAZA_p_SboForm, "CALLAZA_MHLA", sTemp);
                 CALLAZA_p_Bussiness.CALLAZA_m_MatrixSelectionModeAuto(this.CALLAZA_p_SboForm, "CALLAZA_MHLA");
-                ((Matrix)this.CALLAZA_p_Matrixes["CALLAZA_MHLA"].CALLAZA_p_SboMatrix).AutoResizeColumns();
+                this.CALLAZA_p_Matrixes["CALLAZA_MHLA"].CALLAZA_p_SboMatrix.AutoResizeColumns();
             }
             catch (Exception exc)
             {

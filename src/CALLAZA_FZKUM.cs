@@ -379,7 +379,7 @@ namespace CALLAZA.INTRASTAT
                 CALLAZA_Items callaza_l_oItems = null;
                 // The record update is keyed on the primary key item, so it is set to the
                 // declaration id first.
-                CALLAZA_p_PrimaryKeyItem.CALLAZA_p_Value = (string)(callaza_l_sItemValue);
+                CALLAZA_p_PrimaryKeyItem.CALLAZA_p_Value = callaza_l_sItemValue;
                 CALLAZA.Base.Record.CALLAZA_RecordResult callaza_l_oRecordResult = CALLAZA_p_FormDataProcess.CALLAZA_m_RecordUpdate(callaza_i_sUserTableName1, CALLAZA_p_PrimaryKeyItem.CALLAZA_p_Value, callaza_l_oItems, CALLAZA_p_AdditiveValues);
 
                 // The data supply is reloaded before any error is shown, so the form reflects what

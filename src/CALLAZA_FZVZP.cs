@@ -120,7 +120,7 @@ namespace CALLAZA.INTRASTAT
                     this.CALLAZA_p_SboForm.Items.Item("CALLAZA_OTOKD").Left = this.CALLAZA_p_SboForm.Items.Item("CALLAZA_LTOK").Left;
                     this.CALLAZA_p_SboForm.Items.Item("CALLAZA_OTOKV").Left = this.CALLAZA_p_SboForm.Items.Item("CALLAZA_LTOK").Left;
 
-                    ((SAPbouiCOM.Matrix)this.CALLAZA_p_Matrixes["CALLAZA_MVZP"].CALLAZA_p_SboMatrix).AutoResizeColumns();
+                    this.CALLAZA_p_Matrixes["CALLAZA_MVZP"].CALLAZA_p_SboMatrix.AutoResizeColumns();
                 }
                 else
                 {
@@ -280,7 +280,7 @@ namespace CALLAZA.INTRASTAT
                 callaza_i_iRow = 0;
                 CALLAZA_p_Bussiness.CALLAZA_m_SetMatrixFromDataSupply(this.CALLAZA_p_SboForm, "CALLAZA_MVZP", CALLAZA_GlobalVars.callaza_glo_sSelectFZVZP);
                 CALLAZA_p_Bussiness.CALLAZA_m_MatrixSelectionModeAuto(this.CALLAZA_p_SboForm, "CALLAZA_MVZP");
-                ((SAPbouiCOM.Matrix)this.CALLAZA_p_Matrixes["CALLAZA_MVZP"].CALLAZA_p_SboMatrix).AutoResizeColumns();
+                this.CALLAZA_p_Matrixes["CALLAZA_MVZP"].CALLAZA_p_SboMatrix.AutoResizeColumns();
             }
             catch (Exception ex)
             {
@@ -379,7 +379,7 @@ namespace CALLAZA.INTRASTAT
             {
                 iRow = pVal.Row;
 
-                ((SAPbouiCOM.Matrix)((SAPbouiCOM.Form)this.CALLAZA_p_SboForm).Items.Item("CALLAZA_MVZP").Specific).GetLineData(iRow);
+                ((SAPbouiCOM.Matrix)this.CALLAZA_p_SboForm.Items.Item("CALLAZA_MVZP").Specific).GetLineData(iRow);
 
                 // GetLineData loads the clicked row into the bound data sources, so this reads
                 // that row's S_CALLAZA_HLA3 value for the detail form.

@@ -448,7 +448,7 @@ public class CALLAZA_FDHLZ : CALLAZA_Form
                             // returns false. Every other FC, and a saved report in update mode,
                             // updates the existing header, but only after the earlier-reports
                             // test passes.
-                            if (pVal.FormMode == 3 && CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(base.CALLAZA_p_SboForm, "CALLAZA_CFC").ToString() == "N")
+                            if (pVal.FormMode == (int)SAPbouiCOM.BoFormMode.fm_ADD_MODE && CALLAZA_p_Bussiness.CALLAZA_m_GetItemValue(base.CALLAZA_p_SboForm, "CALLAZA_CFC").ToString() == "N")
                             {
                                 //Napni testovanie minulo hlasenie len pri ukladan je novy zaznam.
                                 if (!CALLAZA_p_Bussiness.CALLAZA_m_TestNulovehoHlasenia(base.CALLAZA_p_SboForm))

@@ -1,8 +1,6 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Xunit;
 using static CALLAZA.INTRASTAT.Tests.Db;
 
@@ -16,22 +14,6 @@ namespace CALLAZA.INTRASTAT.Tests
 
         private static string SampleCodeList(TestSession s) => Path.Combine(s.Segment.CALLAZA_p_CodeListDirectoryPath, "CodeList_SK.xml");
 
-        /// <summary>Runs a command whose work goes on in a thread of the add-on and waits until the client
-        /// shows the text; returns what the client showed from the command on.</summary>
-        private static string ExecuteAndWaitFor(TestSession s, string command, string text)
-        {
-            int start = s.Host.Transcript.Length;
-            s.Execute(command);
-            var watch = Stopwatch.StartNew();
-            while (true)
-            {
-                string shown = s.Host.Transcript.Substring(start);
-                if (shown.Contains(text)) return shown;
-                if (watch.Elapsed > TimeSpan.FromSeconds(60)) throw new TimeoutException("\"" + text + "\" not shown after " + command + ":\n" + shown);
-                Thread.Sleep(50);
-            }
-        }
-
         [Fact]
         public void ImportsTheCodeListFileChosenInTheDialogIntoTheCodeListTablesAndWritesItsLog()
         {
@@ -40,11 +22,11 @@ namespace CALLAZA.INTRASTAT.Tests
             using (var s = TestSession.Start(settings))
             {
                 s.Execute("menu CALLAZA_IS_ImportCL");
-                string dialog = ExecuteAndWaitFor(s, "press CALLAZA_FDIC CALLAZA_BC", "Keys: {END}");
+                string dialog = s.ExecuteAndWaitFor("press CALLAZA_FDIC CALLAZA_BC", "Keys: {END}");
                 Assert.Contains("Dialog (file): Choose the code-list file [" + s.Segment.CALLAZA_p_CodeListDirectoryPath, dialog);
                 Assert.Contains("CALLAZA_EC [edit] = \"" + settings.DialogPath + "\"", s.Execute("show CALLAZA_FDIC"));
 
-                ExecuteAndWaitFor(s, "press CALLAZA_FDIC 3", Imported);
+                s.ExecuteAndWaitFor("press CALLAZA_FDIC 3", Imported);
 
                 Assert.Equal("5", Value(s, "SELECT COUNT(*) FROM \"@CALLAZA_IOMJ\""));
                 Assert.Equal("6", Value(s, "SELECT COUNT(*) FROM \"@CALLAZA_IODO\""));
@@ -75,7 +57,7 @@ namespace CALLAZA.INTRASTAT.Tests
                 string missing = Path.Combine(Path.GetTempPath(), "no_code_list_" + Guid.NewGuid().ToString("N") + ".xml");
                 s.Execute("menu CALLAZA_IS_ImportCL");
                 s.Execute("set CALLAZA_FDIC CALLAZA_EC " + missing);
-                string shown = ExecuteAndWaitFor(s, "press CALLAZA_FDIC 3", Failed);
+                string shown = s.ExecuteAndWaitFor("press CALLAZA_FDIC 3", Failed);
                 Assert.Contains("MessageBox: The code-list file does not exist:\r\n" + missing, shown);
                 Assert.Contains("MessageBox: INTRASTAT: the code lists cannot be imported from this file.", shown);
                 s.Execute("press CALLAZA_FDIC 3");
@@ -86,7 +68,7 @@ namespace CALLAZA.INTRASTAT.Tests
                 {
                     s.Execute("menu CALLAZA_IS_ImportCL");
                     s.Execute("set CALLAZA_FDIC CALLAZA_EC " + czech);
-                    shown = ExecuteAndWaitFor(s, "press CALLAZA_FDIC 3", Failed);
+                    shown = s.ExecuteAndWaitFor("press CALLAZA_FDIC 3", Failed);
                     Assert.Contains("MessageBox: The code-list file is meant for another country (localization) than the company's:\r\n" + czech, shown);
                     Assert.Equal("0", Value(s, "SELECT COUNT(*) FROM \"@CALLAZA_IOCS\""));
                     s.Execute("press CALLAZA_FDIC 3");
@@ -102,7 +84,7 @@ namespace CALLAZA.INTRASTAT.Tests
                 {
                     s.Execute("menu CALLAZA_IS_ImportCL");
                     s.Execute("set CALLAZA_FDIC CALLAZA_EC " + SampleCodeList(s));
-                    ExecuteAndWaitFor(s, "press CALLAZA_FDIC 3", Imported);
+                    s.ExecuteAndWaitFor("press CALLAZA_FDIC 3", Imported);
                     s.Execute("press CALLAZA_FDIC 3");
                 }
                 Assert.Equal("6", Value(s, "SELECT COUNT(*) FROM \"@CALLAZA_IOMJ\""));
@@ -115,7 +97,7 @@ namespace CALLAZA.INTRASTAT.Tests
                 {
                     s.Execute("menu CALLAZA_IS_ImportCL");
                     s.Execute("set CALLAZA_FDIC CALLAZA_EC " + headerOnly);
-                    shown = ExecuteAndWaitFor(s, "press CALLAZA_FDIC 3", Failed);
+                    shown = s.ExecuteAndWaitFor("press CALLAZA_FDIC 3", Failed);
                     Assert.Contains("MessageBox: INTRASTAT: the code lists cannot be imported from this file.", shown);
                     Assert.Equal("15", Value(s, "SELECT COUNT(*) FROM \"@CALLAZA_IOCS\""));
                     s.Execute("press CALLAZA_FDIC 3");

@@ -6,7 +6,6 @@
 // settings, declarations, their lines, exchange rates and the company's branches are seeded with INSERTs;
 // an existing declaration opens from the declaration list.
 using System;
-using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Runtime.CompilerServices;
@@ -131,10 +130,8 @@ namespace CALLAZA.INTRASTAT.Tests
                 Open(s);
                 s.Execute("answer 1");
                 s.Execute("answer 1");
-                s.Execute("press CALLAZA_FDHLU CALLAZA_BKIP");
                 // the check runs in a thread of the add-on
-                var watch = Stopwatch.StartNew();
-                while (!s.Output.ToString().Contains("Write the list into the file") && watch.ElapsedMilliseconds < 20000) System.Threading.Thread.Sleep(50);
+                s.ExecuteAndWaitFor("press CALLAZA_FDHLU CALLAZA_BKIP", "Write the list into the file");
                 string output = s.Output.ToString().Replace("\r\n", "\n");
                 Assert.Contains("MessageBox: Verify the partners' VAT numbers of \"INTRASTAT declaration - full\" in the VAT register?\nThe check runs in the background. [1:Yes] [2:No] -> 1", output);
                 Match message = Regex.Match(output, "MessageBox: The check of the partners' VAT numbers found:\n- VAT numbers that are not registered \\(red in \"INTRASTAT declaration - full\"\\)\n"
@@ -160,9 +157,7 @@ namespace CALLAZA.INTRASTAT.Tests
                 Seed(s, "1");
                 Assert.Contains("Form opened: CALLAZA_FDHLU", s.Execute("menu CALLAZA_IS_Odoslanie"));
                 s.Execute("answer 1");
-                s.Execute("press CALLAZA_FDHLU CALLAZA_BKIP");
-                var watch = Stopwatch.StartNew();
-                while (!s.Output.ToString().Contains("m_ThreadOverenieICDPH::") && watch.ElapsedMilliseconds < 20000) System.Threading.Thread.Sleep(50);
+                s.ExecuteAndWaitFor("press CALLAZA_FDHLU CALLAZA_BKIP", "m_ThreadOverenieICDPH::");
                 Assert.Contains("MessageBox: CALLAZA_Bussiness.m_ThreadOverenieICDPH:: ", s.Output.ToString());
                 Assert.Contains("CALLAZA_BKIP [button] \"Verify VAT IDs\"\n", s.Execute("show CALLAZA_FDHLU").Replace("\r\n", "\n"));
             }

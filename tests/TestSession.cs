@@ -4,9 +4,11 @@
 // assembly (the test output). Execute runs a host command and returns what the client showed.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
+using System.Threading;
 using CALLAZA.Base.MainAddOn;
 using CALLAZA.Host;
 
@@ -103,6 +105,22 @@ namespace CALLAZA.INTRASTAT.Tests
 
         /// <summary>Runs a host command (menus, menu UID, forms, open, show, set ...); returns what the client showed.</summary>
         public string Execute(string commandLine) => Host.Execute(commandLine);
+
+        /// <summary>Runs a command whose work goes on in a thread of the add-on and waits until the client
+        /// shows the text; returns what the client showed from the command on.</summary>
+        public string ExecuteAndWaitFor(string command, string text)
+        {
+            int start = Host.Transcript.Length;
+            Execute(command);
+            var watch = Stopwatch.StartNew();
+            while (true)
+            {
+                string shown = Host.Transcript.Substring(start);
+                if (shown.Contains(text)) return shown;
+                if (watch.Elapsed > TimeSpan.FromSeconds(60)) throw new TimeoutException("\"" + text + "\" not shown after " + command + ":\n" + shown);
+                Thread.Sleep(50);
+            }
+        }
 
         public void Dispose()
         {

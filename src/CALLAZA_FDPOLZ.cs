@@ -66,7 +66,6 @@ namespace CALLAZA.INTRASTAT
 
         private string callaza_i_sIdPOLZ = "";
         private string callaza_i_sSumDec = "";
-        private bool callaza_i_bInserted = false;
         /// <summary>
         /// Stays false until the first date validation has run. That first validation does not
         /// trigger a currency conversion.
@@ -411,12 +410,11 @@ namespace CALLAZA.INTRASTAT
                                 // form returns to OK mode and the demo message is shown.
                                 if (CALLAZA.INTRASTAT.CALLAZA_DEMO.CALLAZA_m_CheckDemo(this, CALLAZA_p_Bussiness, out callaza_sMessageDemo))
                                 {
-                                    this.callaza_i_bInserted = false;
                                     this.CALLAZA_m_InsertPOL();
-                                    // The form closes right after a successful insert. A failed
-                                    // insert shows its error from InsertPOL and the form stays
-                                    // open in add mode.
-                                    if (this.callaza_i_bInserted)
+                                    // The form closes right after a successful insert (the form is
+                                    // then in OK mode). A failed insert shows its error from
+                                    // InsertPOL and the form stays open in add mode.
+                                    if (this.CALLAZA_p_SboForm.Mode == SAPbouiCOM.BoFormMode.fm_OK_MODE)
                                     {
                                         this.CALLAZA_p_SboForm.Close();
                                     }
@@ -949,7 +947,6 @@ namespace CALLAZA.INTRASTAT
                     }
                     else
                     {
-                        this.callaza_i_bInserted = true;
                         this.CALLAZA_m_ModeOk();
                         this.CALLAZA_m_RefreshFDHL(true);
                     }

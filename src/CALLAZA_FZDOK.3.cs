@@ -376,13 +376,13 @@ namespace CALLAZA.INTRASTAT
                 {
                     string sQuery;
                     bool bKurzyOK = true;
-                    string sMustInsertXXX;
+                    string sSaveDateOINM;
                     string sCALLAZA_IDDOKL;
                     string sCALLAZA_IDPOL;
                     string sCALLAZA_TABDOKL;
                     string sCALLAZA_TABPOL;
                     string sErrMsg;
-                    string sCNAZ;
+                    string sLine;
                     int iPocetChyb = 0;
 
                     // The exchange-rate check runs only under a CALLAZA_FDHLCZ parent, and only
@@ -427,17 +427,17 @@ namespace CALLAZA.INTRASTAT
                     }
                     //  Nastav nazov pouzivatela v databaze
                     sQuery = callaza_i_sSelectNAS.Replace("callaza_parameter", (CALLAZA_GlobalVars.callaza_glo_sPouzivatel ?? "").Replace("'", "''"));
-                    sMustInsertXXX = CALLAZA_p_Bussiness.CALLAZA_m_GetFirstValueFromRecord(sQuery);
-                    if (sMustInsertXXX == "")
+                    sSaveDateOINM = CALLAZA_p_Bussiness.CALLAZA_m_GetFirstValueFromRecord(sQuery);
+                    if (sSaveDateOINM == "")
                     {
-                        sMustInsertXXX = "N";
+                        sSaveDateOINM = "N";
                     }
 
                     sCALLAZA_IDDOKL = "";
                     sCALLAZA_IDPOL = "";
                     sCALLAZA_TABDOKL = "";
                     sCALLAZA_TABPOL = "";
-                    sCNAZ = "";
+                    sLine = "";
 
                     string sPriceOINM = "";
 
@@ -454,15 +454,15 @@ namespace CALLAZA.INTRASTAT
                         // A failing line does not stop the loop. Its error is shown and the next
                         // line is tried.
                         if (!CALLAZA_m_ExecuteSP_ImportPolozkyDokladu(sCALLAZA_IDDOKL, sCALLAZA_IDPOL, sCALLAZA_TABDOKL, sCALLAZA_TABPOL, callaza_i_sIDHla, 
-                                                        sMustInsertXXX, sPriceOINM, out sErrMsg))
+                                                        sSaveDateOINM, sPriceOINM, out sErrMsg))
                         {   
                             iPocetChyb++;
 
                             callaza_i_sErrMsg = CALLAZA.Base.CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_ImportPoloziekDokladov_02");
                             callaza_i_sErrMsg = callaza_i_sErrMsg.Replace("%par1%", CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(CALLAZA_p_SboForm, "CALLAZA_MPOL", "Col3", iRowIndex));
-                            sCNAZ = CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(CALLAZA_p_SboForm, "CALLAZA_MPOL", "Col14", iRowIndex);
-                            // CNAZ is shown plus one, so a stored 0 appears to the user as line 1.
-                            callaza_i_sErrMsg = callaza_i_sErrMsg.Replace("%par2%", (base.CALLAZA_m_ParseInt(sCNAZ) + 1).ToString());
+                            sLine = CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(CALLAZA_p_SboForm, "CALLAZA_MPOL", "Col14", iRowIndex);
+                            // The line is shown plus one, so a stored 0 appears to the user as line 1.
+                            callaza_i_sErrMsg = callaza_i_sErrMsg.Replace("%par2%", (base.CALLAZA_m_ParseInt(sLine) + 1).ToString());
                             callaza_i_sErrMsg += "\r\n" + sErrMsg;
                             CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg);
 

@@ -464,7 +464,7 @@ namespace CALLAZA.INTRASTAT
                     if (sSaveDateOINM == "")
                         sSaveDateOINM = "N";
 
-                    string sIDDokl = "", sIDPol = "", sCNAZ = "", sTabDokl = "", sTabPol = "", sPriceOINM = "";
+                    string sIDDokl = "", sIDPol = "", sTabDokl = "", sTabPol = "", sPriceOINM = "", sLine = "";
                     string sErrMsg;
                     int iPocetError = 0;
 
@@ -474,19 +474,19 @@ namespace CALLAZA.INTRASTAT
                     {
                         sIDDokl = this.CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(this.CALLAZA_p_SboForm, "CALLAZA_MPOL", "Col1", iItem);
                         sIDPol = this.CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(this.CALLAZA_p_SboForm, "CALLAZA_MPOL", "Col2", iItem);
-                        sCNAZ = this.CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(this.CALLAZA_p_SboForm, "CALLAZA_MPOL", "Col13", iItem);
-                        sTabDokl = this.CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(this.CALLAZA_p_SboForm, "CALLAZA_MPOL", "Col12", iItem);
-                        sTabPol = this.CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(this.CALLAZA_p_SboForm, "CALLAZA_MPOL", "Col15", iItem);
+                        sTabDokl = this.CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(this.CALLAZA_p_SboForm, "CALLAZA_MPOL", "Col13", iItem);
+                        sTabPol = this.CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(this.CALLAZA_p_SboForm, "CALLAZA_MPOL", "Col12", iItem);
+                        sPriceOINM = this.CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(this.CALLAZA_p_SboForm, "CALLAZA_MPOL", "Col15", iItem);
 
-                        if (!this.CALLAZA_m_ExecuteSP_ImportPolozkyDokladu(sIDDokl, sIDPol, sCNAZ, sTabDokl, this.callaza_i_sIDHla, sSaveDateOINM, sTabPol, out sErrMsg))
+                        if (!this.CALLAZA_m_ExecuteSP_ImportPolozkyDokladu(sIDDokl, sIDPol, sTabDokl, sTabPol, this.callaza_i_sIDHla, sSaveDateOINM, sPriceOINM, out sErrMsg))
                         {
                             iPocetError++;
                             this.callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(this.callaza_i_clsAddOn.CALLAZA_p_AddOnCode, this.callaza_i_sFormName, "CALLAZA_m_ImportPoloziekDokladov_02");
                             this.callaza_i_sErrMsg = this.callaza_i_sErrMsg.Replace("%par1%", this.CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(this.CALLAZA_p_SboForm, "CALLAZA_MPOL", "Col3", iItem));
-                            sPriceOINM = this.CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(this.CALLAZA_p_SboForm, "CALLAZA_MPOL", "Col14", iItem);
+                            sLine = this.CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(this.CALLAZA_p_SboForm, "CALLAZA_MPOL", "Col14", iItem);
                             // The value in Col14 is shown one higher than stored, so "3" appears
                             // as 4.
-                            this.callaza_i_sErrMsg = this.callaza_i_sErrMsg.Replace("%par2%", (this.CALLAZA_m_ParseInt(sPriceOINM) + 1).ToString());
+                            this.callaza_i_sErrMsg = this.callaza_i_sErrMsg.Replace("%par2%", (this.CALLAZA_m_ParseInt(sLine) + 1).ToString());
                             // The procedure's own error text is appended on a new line below the
                             // localized message.
                             this.callaza_i_sErrMsg = this.callaza_i_sErrMsg + "\r\n" + sErrMsg;

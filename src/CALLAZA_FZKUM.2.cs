@@ -85,16 +85,14 @@ namespace CALLAZA.INTRASTAT
 							string vDocEntry, vObjType;
 							SAPbouiCOM.BoLinkedObject vBoObject;
 							
-							vDocEntry = this.CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(this.CALLAZA_p_SboForm, "CALLAZA_MKUM", "Col11", pVal.Row);
-							vObjType = this.CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(this.CALLAZA_p_SboForm, "CALLAZA_MKUM", "Col12", pVal.Row);
+							vObjType = this.CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(this.CALLAZA_p_SboForm, "CALLAZA_MKUM", "Col11", pVal.Row);
+							vDocEntry = this.CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(this.CALLAZA_p_SboForm, "CALLAZA_MKUM", "Col12", pVal.Row);
 		
 							vBoObject = SAPbouiCOM.BoLinkedObject.lf_Invoice;
 		
-							// The switch tests the value read from Col11, not the object type from
-							// Col12, so the object type a row opens with depends on which of these
-							// codes that column holds; any other value keeps the AR invoice
-							// default set above.
-							switch (vDocEntry)
+							// The switch tests the object type read from Col11; any other value keeps
+							// the AR invoice default set above.
+							switch (vObjType)
 							{
 								case "13": //AR Invoice
 									vBoObject = SAPbouiCOM.BoLinkedObject.lf_Invoice;
@@ -120,12 +118,12 @@ namespace CALLAZA.INTRASTAT
 								case "20": //Goods Receipt PO
 									vBoObject = SAPbouiCOM.BoLinkedObject.lf_GoodsReceiptPO;
 									break;
-							} //switch (vDocEntry)
+							} //switch (vObjType)
 		
-							// The object type is written into CALLAZA_EDEB before the link is set
+							// The document key is written into CALLAZA_EDEB before the link is set
 							// and clicked, so the link button sees it when it opens the document.
-							this.CALLAZA_p_Items.get_Item("CALLAZA_EDEB").CALLAZA_p_ValueConverted = vObjType;
-							this.CALLAZA_p_Bussiness.CALLAZA_m_LinkToBObject(this.CALLAZA_p_SboForm, "CALLAZA_NDEB", vBoObject, vDocEntry);
+							this.CALLAZA_p_Items.get_Item("CALLAZA_EDEB").CALLAZA_p_ValueConverted = vDocEntry;
+							this.CALLAZA_p_Bussiness.CALLAZA_m_LinkToBObject(this.CALLAZA_p_SboForm, "CALLAZA_NDEB", vBoObject, vObjType);
 							this.CALLAZA_p_Items.get_Item("CALLAZA_NDEB").CALLAZA_p_SboItem.Click(SAPbouiCOM.BoCellClickType.ct_Linked);
 						} //if (pVal.ColUID = "Col10")
 					} //if (pVal.Row > 0)

@@ -110,15 +110,15 @@ namespace CALLAZA.INTRASTAT
                     // reloaded list goes to pane 5.
                     CALLAZA_GlobalVars.callaza_glo_bOpravneHlasenie = true;
                     string p_sValueEIDPPODO = CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(CALLAZA_p_SboForm, "CALLAZA_MHLA", "Col1", callaza_i_iRow);
-                    string p_sValueLovac = CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(CALLAZA_p_SboForm, "CALLAZA_MHLA", "Col7", callaza_i_iRow);
-                    string p_sSYS = CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(CALLAZA_p_SboForm, "CALLAZA_MHLA", "Col6", callaza_i_iRow);
+                    string p_sValueOprava = CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(CALLAZA_p_SboForm, "CALLAZA_MHLA", "Col7", callaza_i_iRow);
+                    string p_sPocetPol = CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(CALLAZA_p_SboForm, "CALLAZA_MHLA", "Col6", callaza_i_iRow);
 
-                    string p_sKontrolaOppovhLov = CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(CALLAZA_p_SboForm, "CALLAZA_MHLA", "Col9", callaza_i_iRow);
+                    string p_sSKPlatnost = CALLAZA_p_Bussiness.CALLAZA_m_GetMatrixCellValue(CALLAZA_p_SboForm, "CALLAZA_MHLA", "Col9", callaza_i_iRow);
 
                     // Col6 equal to "0" leads to creating a corrective declaration of type "D"
                     // through the stored procedure, and only after the user answers Yes (button
                     // 1).
-                    if (p_sSYS == "0")
+                    if (p_sPocetPol == "0")
                         {
                             callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_ITEM_PRESSED_BeforeActionFALSE_01");
                             if (CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 2, CALLAZA_p_Bussiness.CALLAZA_p_MessageYes, CALLAZA_p_Bussiness.CALLAZA_p_MessageNo, "") == 1)    //Ano
@@ -126,7 +126,7 @@ namespace CALLAZA.INTRASTAT
                                 CALLAZA_m_OpravneHlasenie(p_sValueEIDPPODO, "D");
                             }
                         }
-                        else if (p_sKontrolaOppovhLov != "Y")
+                        else if (p_sSKPlatnost != "Y")
                         {
                             callaza_i_sErrMsg = CALLAZA_Lang.CALLAZA_m_GetErrMsgForm(callaza_i_clsAddOn.CALLAZA_p_AddOnCode, callaza_i_sFormName, "CALLAZA_m_ITEM_PRESSED_BeforeActionFALSE_02");
                             CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(callaza_i_sErrMsg, 1, "", "", "");
@@ -139,7 +139,7 @@ namespace CALLAZA.INTRASTAT
                             // Col7 picks the pane and the matrix on the detail form: "Y" gives
                             // pane 2 with MPHZ and query 3; otherwise CZ gives pane 3 with MPHCZ
                             // and query 8, and any other value gives pane 1 with MPHU and query 2.
-                            if (p_sValueLovac != "Y")
+                            if (p_sValueOprava != "Y")
                             {
                                 if (CALLAZA_p_AddOn.CALLAZA_p_CLCReq == "CZ")
                                 {

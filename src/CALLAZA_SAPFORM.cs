@@ -2115,7 +2115,7 @@ namespace CALLAZA.INTRASTAT
               // RatesParams order: [0] date, [1] 1-based combo position, [2] row, [3] column
               // title.
               CALLAZA_p_Bussiness.CALLAZA_m_SetItemValue(callaza_lc_sboForm, "12", CALLAZA_p_Bussiness.CALLAZA_p_RatesParams[0].ToString());
-              ((ComboBox)callaza_lc_sboForm.Items.Item("13").Specific).Select(CALLAZA_m_ParseInt(CALLAZA_p_Bussiness.CALLAZA_p_RatesParams[1].ToString()) - 1, BoSearchKey.psk_ByDescription);
+              ((ComboBox)callaza_lc_sboForm.Items.Item("13").Specific).Select(CALLAZA_m_ParseInt(CALLAZA_p_Bussiness.CALLAZA_p_RatesParams[1].ToString()) - 1, BoSearchKey.psk_Index);
 
               // The column is found by its visible title because the cell click needs the column
               // object.

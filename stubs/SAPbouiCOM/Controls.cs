@@ -222,9 +222,6 @@ namespace SAPbouiCOM
                     int i = Convert.ToInt32(Index, CultureInfo.InvariantCulture);
                     return i >= 0 && i < list.Count ? list[i] : null;
                 case BoSearchKey.psk_ByDescription:
-                    // a number (not a text) with psk_ByDescription is the position: the add-on
-                    // presets the month combo of the rates form with its 0-based position so
-                    if (Index is int p) return p >= 0 && p < list.Count ? list[p] : null;
                     string d = Convert.ToString(Index, CultureInfo.InvariantCulture);
                     return list.Find(x => x.Description == d);
                 default:

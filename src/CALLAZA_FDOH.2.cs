@@ -361,7 +361,7 @@ namespace CALLAZA.INTRASTAT
 							l_dtCisObdobie = null;
 							try
 							{
-								l_sSelectObdobie = callaza_i_sSelectObdobie.Replace("callaza_parameter(OHLA)", CALLAZA_m_GetIDPovodnehoHlasenia());
+								l_sSelectObdobie = callaza_i_sSelectObdobie.Replace("callaza_parameter(OHLA)", CALLAZA_m_SqlText(CALLAZA_m_GetIDPovodnehoHlasenia()));
 								l_dtCisObdobie = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(l_sSelectObdobie);
 								if (l_dtCisObdobie != null && l_dtCisObdobie.Rows.Count > 0)
 								{
@@ -643,8 +643,13 @@ namespace CALLAZA.INTRASTAT
 					#endregion
 				}
 			}
-			catch
+			catch (Exception e)
 			{
+				if (pVal.ItemUID == "1" && pVal.FormMode == (int)BoFormMode.fm_UPDATE_MODE)
+				{
+					callaza_i_sPriznak = "U";
+					CALLAZA_p_AddOn.CALLAZA_p_SboApplication.MessageBox(e.Message, 1, "", "", "");
+				}
 			}
 			base.CALLAZA_m_ITEM_PRESSED_BeforeActionTRUE(ref pVal, out BubbleEvent);
 		}
@@ -761,14 +766,15 @@ namespace CALLAZA.INTRASTAT
 				}
 				else
 				{
+					CALLAZA_m_RefreshTOH();
+					CALLAZA_m_RefreshMOH();
 					callaza_FDOH_alRowsChanged.Clear();
 					int l_iRowCount = ((SAPbouiCOM.Matrix)CALLAZA_p_SboForm.Items.Item(callaza_i_sMatrixOH).Specific).RowCount;
 					for (int l_iI = 1; l_iI <= l_iRowCount; l_iI++)
 					{
 						callaza_FDOH_alRowsChanged.Add(l_iI);
 					}
-					CALLAZA_m_RefreshTOH();
-					CALLAZA_m_RefreshMOH();
+					callaza_i_iRowOH = 0;
 				}
 				return;
 			}
@@ -1456,7 +1462,7 @@ namespace CALLAZA.INTRASTAT
 			try
 			{
 				string l_sSelect = CALLAZA_p_Bussiness.CALLAZA_m_GetSelectFromXml(this.CALLAZA_p_SqlSourceFileName, 7);
-				l_sSelect = l_sSelect.Replace("callaza_parameter(S_EIDPH@)", CALLAZA_m_GetIDPovodnehoHlasenia());
+				l_sSelect = l_sSelect.Replace("callaza_parameter(S_EIDPH@)", CALLAZA_m_SqlText(CALLAZA_m_GetIDPovodnehoHlasenia()));
 				l_sSelect = l_sSelect.Replace("callaza_parameter(S_CPPH)", CALLAZA_m_GetCisloPolozkyPovodnehoHlasenia());
 				ArrayList l_alMessages = new ArrayList();
 				l_dtPolozky = CALLAZA_p_Bussiness.CALLAZA_m_GetDataTable(l_sSelect);

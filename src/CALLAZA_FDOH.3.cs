@@ -686,8 +686,8 @@ namespace CALLAZA.INTRASTAT
                                     this.CALLAZA_m_VymazaniePolozkyOpravnehoHlasenia(callaza_l_sIDPolozkyOH);
 
                                     // A successful delete has already re-marked every remaining
-                                    // row as changed. This removal only affects the row number
-                                    // that used to be selected.
+                                    // row as changed and cleared the row field, so this removal
+                                    // takes nothing out of that list.
                                     if (callaza_FDOH_alRowsChanged.Contains(callaza_i_iRowOH))
                                     {
                                         callaza_FDOH_alRowsChanged.Remove(callaza_i_iRowOH);
@@ -855,14 +855,15 @@ namespace CALLAZA.INTRASTAT
                 {
                     // Deleting shifts the row positions. Every remaining row is therefore marked
                     // changed, so the next save rewrites all of them and none is skipped.
+                    this.CALLAZA_m_RefreshTOH();
+                    this.CALLAZA_m_RefreshMOH();
+
                     callaza_FDOH_alRowsChanged.Clear();
                     for (int i = 1; i <= this.CALLAZA_p_SboForm.Items.Item(callaza_i_sMatrixOH).Specific.RowCount; i++)
                     {
                         callaza_FDOH_alRowsChanged.Add(i);
                     }
-
-                    this.CALLAZA_m_RefreshTOH();
-                    this.CALLAZA_m_RefreshMOH();
+                    callaza_i_iRowOH = 0;
                 }
             }
             catch (Exception e)
